@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using App.Views;
+using App.Views2;
+using PackageBrowser;
+using PropertyBindings;
+using Avalonia.Controls;
+using Avalonia.Controls.Templates;
+
+namespace App.Serialization {
+	internal sealed class ViewLocator : IDataTemplate {
+		public Control Build(object data) {
+			// A null object gets no view and is not cached.
+			if (data == null) {
+				return null;
+			}
+			Type type = data.GetType();
+			if (!factoryCache.TryGetValue(type, out Func<Control> factory)) {
+				// The factory is built once per runtime type and reused, so every later object of
+				// the same type gets a new view from the same factory without another table
+				// lookup.
+				factoryCache.Add(type, factory = CreateFactory(data, type));
+			}
+			return factory();
+		}
+		private static Func<Control> CreateFactory(object data, Type type) {
+			var state = new BuildState {
+				Data = data,
+			};
+			// Reaching ViewModelBase or the top of the hierarchy means no mapped ancestor exists,
+			// so a text notice is shown instead.
+			if (type == null || type == typeof(ViewModelBase)) {
+				return new Func<Control>(state.CreateFallbackView);
+			}
+			if (ViewMap.TryGetValue(type, out state.ViewType)) {
+				return new Func<Control>(state.CreateViewFromType);
+			}
+			// The lookup uses exact types only, so a subclass with no entry falls back to its
+			// nearest mapped ancestor. The walk ends at ViewModelBase, or at null above object for
+			// types outside that hierarchy.
+			return CreateFactory(state.Data, type.BaseType);
+		}
+		public bool Match(object data) {
+			return data is ViewModelBase;
+		}
+		private readonly Dictionary<Type, Func<Control>> factoryCache = new Dictionary<Type, Func<Control>>();
+		private static readonly IReadOnlyDictionary<Type, Type> ViewMap = new Dictionary<Type, Type>
+		{
+			{ typeof(ItemEditorViewModel), typeof(MainView) },
+			{ typeof(BuilderListViewModel), typeof(MainView2) },
+			{ typeof(PropertyListViewModel), typeof(RootView) },
+			{ typeof(BuilderDialogViewModel), typeof(MainView4) },
+			{ typeof(ItemListViewModel), typeof(ItemCollectionView) },
+			{ typeof(CacheEntryViewModel), typeof(CacheEntryView) },
+			{ typeof(ExtensionEntry), typeof(ExtensionEntryView) },
+			{ typeof(ExtensionFilter), typeof(ProgressView) },
+			{ typeof(ImportCommand), typeof(ProgressView2) },
+			{ typeof(MainViewModel), typeof(ShellView) },
+			{ typeof(ReportListViewModel), typeof(ItemListView) },
+			{ typeof(ReportPageViewModel), typeof(PageHost) },
+			{ typeof(TextSetting), typeof(TextSettingView) },
+			{ typeof(FieldOption), typeof(SummaryView) },
+			{ typeof(FieldSelector), typeof(SelectionView) },
+			{ typeof(LocalizedProperty), typeof(LocalizedPropertyView) },
+			{ typeof(DownloadPanel), typeof(ProgressView3) },
+			{ typeof(RepositoryViewModel), typeof(MainView5) },
+			{ typeof(PackageSelectionViewModel), typeof(PagePickerView) },
+			{ typeof(Host), typeof(PagesView) },
+			{ typeof(ReportListViewModel2), typeof(DashboardView2) },
+			{ typeof(ReportItemViewModel), typeof(XamlView) },
+			{ typeof(AssemblyCatalog), typeof(AboutView) },
+			{ typeof(DevelopViewModel), typeof(EditorView) },
+			{ typeof(ExtensionsViewModel), typeof(FileDropView) },
+			{ typeof(HillshadeViewModel), typeof(OptionsPanel) },
+			{ typeof(MainViewModel2), typeof(TabbedView) },
+		};
+		private sealed class BuildState {
+			public object Data;
+			public Type ViewType;
+			internal Control CreateFallbackView() {
+				return new TextBlock {
+					Text = "Type '" + Data.GetType().FullName,
+				};
+			}
+			internal Control CreateViewFromType() {
+				// A new view is created on every call, so each mapped view type needs a public
+				// parameterless constructor.
+				return (Control)Activator.CreateInstance(ViewType);
+			}
+		}
+	}
+}

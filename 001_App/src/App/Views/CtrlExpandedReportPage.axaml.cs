@@ -1,0 +1,33 @@
+namespace App.Views;
+
+using Avalonia.Controls;
+using System.Diagnostics.CodeAnalysis;
+using System.CodeDom.Compiler;
+using Avalonia.Markup.Xaml;
+using Avalonia.Media;
+using Avalonia.Layout;
+using Material.Styles.Assists;
+using Material.Styles.Controls;
+using Avalonia.Controls.Documents;
+using Avalonia.Data;
+using Avalonia.Data.Converters;
+
+internal sealed class CtrlExpandedReportPage : UserControl {
+
+	/// <summary>
+	/// 构造函数
+	/// </summary>
+	public CtrlExpandedReportPage() {
+		InitializeComponent();
+	}
+	[GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.13.0")]
+	[ExcludeFromCodeCoverage]
+	public void InitializeComponent(
+		bool loadXaml = true
+	)
+	{
+		if (loadXaml) {
+			AvaloniaXamlLoader.Load(this);
+		}
+	}
+}

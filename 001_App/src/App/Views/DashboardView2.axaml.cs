@@ -1,0 +1,12 @@
+using Avalonia.Controls;
+
+namespace App.Views;
+
+internal sealed partial class DashboardView2 : UserControl {
+	/// <summary>
+	/// Loads the XAML, whose template swaps in DashboardView as this control's visual tree.
+	/// </summary>
+	public DashboardView2() {
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,17 @@
+using Avalonia;
+using Avalonia.Controls;
+using Avalonia.Markup.Xaml;
+
+namespace App.Views;
+
+internal sealed partial class MainView4 : UserControl
+{
+    /// <summary>
+    /// Code-behind for the resources list; its layout and bindings live in the paired XAML.
+    /// </summary>
+    public MainView4()
+    {
+        // Must run before any bindings or named controls are used.
+        InitializeComponent();
+    }
+}

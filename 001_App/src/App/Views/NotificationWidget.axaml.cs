@@ -1,0 +1,12 @@
+using Avalonia.Controls;
+
+namespace App.Views;
+
+sealed partial class RootView : UserControl {
+    /// <summary>
+    /// Content and empty-list toggling come from the XAML, which InitializeComponent loads.
+    /// </summary>
+    public RootView() {
+        InitializeComponent();
+    }
+}

@@ -1,0 +1,159 @@
+using App.Serialization;
+using Avalonia.Platform.Storage;
+using Avalonia.Threading;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using Components;
+using Pellaren.EEW.Extensions;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace PackageBrowser
+{
+	internal sealed partial class ExtensionFilter : ViewModelBase, IDisposable
+	{
+		private readonly Dictionary<string, ExtensionViewModel> _extensions;
+		private readonly HashSet<ExtensionInfo> _loadedInfos;
+
+		[ObservableProperty]
+		private bool _isLoading;
+
+		public ObservableCollection<ExtensionSelection> Entries => _entries;
+		private readonly ObservableCollection<ExtensionSelection> _entries;
+		public ObservableCollection<StringPair> Errors => _errors;
+		private readonly ObservableCollection<StringPair> _errors;
+		public ObservableCollection<string> Messages => _messages;
+		private readonly ObservableCollection<string> _messages;
+
+		private readonly Task _importTask;
+		private readonly CancellationTokenSource _cancellation;
+		private bool _disposed;
+
+		[RelayCommand]
+		public void Apply()
+		{
+			foreach (var v in Entries)
+			{
+				bool hasCurrent = ExtensionRegistry2.Instance.GetEntry(v).CurrentExtension != null;
+				var sourcePath = ExtensionRegistry2.GetSourcePath(v.Second);
+				string targetPath;
+				if (hasCurrent) targetPath = sourcePath;
+				else
+				{
+					if (Directory.Exists(sourcePath)) Directory.Delete(sourcePath, true);
+					targetPath = ExtensionRegistry2.GetCachePath(v.Second);
+				}
+				// Clears the target so no files from an earlier copy remain.
+				if (Directory.Exists(targetPath)) Directory.Delete(targetPath, true);
+				DirectoryCopier.CopyDirectoryRecursive(v.Label, targetPath, true);
+			}
+			ExtensionRegistry2.Instance.NotifyChanged();
+			DialogHostService.CloseDialogWithResult(Entries);
+			Dispose();
+		}
+		[RelayCommand]
+		public void Cancel()
+		{
+			_cancellation.Cancel();
+			// Waits for the imports to stop before Dispose deletes the unpacked folders.
+			_importTask.Wait();
+			DialogHostService.CloseDialog();
+			Dispose();
+		}
+		public void Dispose()
+		{
+			// Makes repeat calls harmless, so folders are not deleted twice.
+			if (_disposed) return;
+			_disposed = true;
+			foreach (var v in Entries)
+			{
+				if (!v.Enabled) continue;
+				Directory.Delete(v.Label, true);
+			}
+			_cancellation.Dispose();
+		}
+
+		private async Task ImportItem(IStorageItem query, CancellationToken ct)
+		{
+			try
+			{
+				await ExtractArchive(query, ct).ConfigureAwait(true);
+			}
+			catch (Exception ex)
+			{
+				Dispatcher.UIThread.Post(() => Errors.Add(new(query.Path.ToString(), ex.Message)));
+				// Rethrown so the import task also ends in the failure.
+				throw;
+			}
+		}
+
+		private async Task ExtractArchive(IStorageItem query, CancellationToken ct)
+		{
+			if (query.TryGetLocalPath() is string path)
+			{
+				if (File.Exists(path))
+				{
+					using var archive = ZipFile.OpenRead(path);
+					if (!archive.Entries.Any(e => e.Name.EndsWith(".dll", StringComparison.OrdinalIgnoreCase)))
+						throw new FileNotFoundException(LocalizeExtension.Localize("CannotOpenZip"));
+					string dir = Path.Combine(MainApplication.Instance.Services.TempPath, Guid.NewGuid().ToString("N", CultureInfo.InvariantCulture));
+					try
+					{
+						archive.ExtractToDirectory(dir);
+						await ProcessFolder(dir, true, ct).ConfigureAwait(true);
+					}
+					catch (Exception)
+					{
+						// Only the temporary extraction folder is removed on failure; a folder the
+						// user picked is left alone.
+						Directory.Delete(dir, true);
+						throw;
+					}
+				}
+				else if (Directory.Exists(path)) await ProcessFolder(path, false, ct).ConfigureAwait(true);
+				else throw new NotSupportedException(LocalizeExtension.Localize("CannotOpenPath"));
+			}
+			else throw new IOException(LocalizeExtension.Localize("NonLocalPath"));
+		}
+
+		private async Task ProcessFolder(string path, bool isTemporary, CancellationToken ct)
+		{
+			var info = new DirectoryInfo(path);
+			// Find assembly name
+			var files = info.GetFiles("ext_*.dll");
+			// Exactly one ext_*.dll must sit in the top level of the folder.
+			if (files.Length == 0) throw new FileNotFoundException(LocalizeExtension.Localize("CannotOpenPath"));
+			if (files.Length > 1) throw new InvalidOperationException(LocalizeExtension.Localize("CannotOpenPath"));
+			var n = files[0].Name;
+			// Strips the four-character ".dll" suffix, so "ext_foo.dll" gives the assembly name
+			// "ext_foo".
+			var assemblyName = n[..(n.Length - 4)];
+			var dllpath = Path.Combine(info.FullName, assemblyName + ".dll");
+			if (!File.Exists(dllpath)) throw new FileNotFoundException(LocalizeExtension.Localize("CannotOpenPath"));
+			// Read info
+			var einfo = await ExtensionRegistry2.Instance.Resolver.ResolveDllAsync(dllpath, info, assemblyName, ct).ConfigureAwait(true);
+			_extensions.TryGetValue(assemblyName, out var current);
+			// Rejects a package whose hash matches the extension already requested under the same
+			// assembly name.
+			if (current?.RequestedExtension is ExtensionInfo requested && requested.Hash.SequenceEqual(einfo.Hash))
+				throw new InvalidOperationException(LocalizeExtension.Localize("CannotOpenPath"));
+			// Check duplicate
+			lock (_loadedInfos)
+			{
+				// Imports can run at once, so the check and the add stay under one lock to catch
+				// the same package picked twice.
+				if (_loadedInfos.Contains(einfo)) throw new InvalidOperationException(LocalizeExtension.Localize("CannotOpenPath"));
+				_loadedInfos.Add(einfo);
+			}
+			// Entries and Errors are bound to the view, so they are only changed on the UI thread.
+			Dispatcher.UIThread.Post(() => Entries.Add(new(current?.RequestedExtension, einfo, path, isTemporary)));
+		}
+	}
+}

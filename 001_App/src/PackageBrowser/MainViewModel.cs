@@ -1,0 +1,161 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Threading;
+using System.Threading.Tasks;
+using Avalonia.Threading;
+using Pellaren.EEW;
+using Pellaren.EEW.App;
+using Pellaren.EEW.FERegion;
+using Pellaren.EEW.MapElement;
+using Pellaren.EEW.Report;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using ReportCore;
+namespace PackageBrowser
+{
+    internal sealed partial class MainViewModel : NavigationViewModel, IDisposable
+    {
+        private readonly ReportPageViewModel dataModel;
+        [ObservableProperty]
+        private bool _isLoading;
+        [ObservableProperty]
+        private bool _hasError;
+        private readonly ObservableCollection<Host> _features;
+        private readonly ViewFactory _viewFactory;
+        public void Dispose()
+        {
+            MapElement.Dispose();
+            feLoader.Dispose();
+        }
+        [RelayCommand]
+        public void Select(string id)
+        {
+            NavigateTo(_viewFactory.GetView(id, this));
+        }
+        protected override void OnPropertyChanged(System.ComponentModel.PropertyChangedEventArgs e)
+        {
+            base.OnPropertyChanged(e);
+            switch (e.PropertyName)
+            {
+            case "AutoExpand":
+            case "AutoSelect":
+                // Recomputed only when AutoExpand or AutoSelect change; true only on the root page
+                // while nothing is loading.
+                HasError = IsRootPage && !IsLoading;
+                break;
+            }
+        }
+        private void _Receive(object _, ReportModel report)
+        {
+            grouper.OnReport(report);
+            feLoader.OnReport(report);
+        }
+        private void AddGroup(ReportGroup group)
+        {
+            lock (_features)
+            {
+                PromoteGroup(group);
+            }
+        }
+        /// <summary>
+        /// Moves the group's host to index 0 so the most recently updated group is first. A group
+        /// seen before reuses its cached Host instead of getting a new one. Callers hold the
+        /// _features lock.
+        /// </summary>
+        private Host PromoteGroup(ReportGroup group)
+        {
+            if (hostMap.TryGetValue(group, out Host host))
+            {
+                _features.Remove(host);
+            }
+            else
+            {
+                hostMap.Add(group, host = new Host());
+            }
+            host.LoadReports(group);
+            _features.Insert(0, host);
+            return host;
+        }
+        private void RemoveGroup(ReportGroup group)
+        {
+            lock (_features)
+            {
+                if (hostMap.TryGetValue(group, out Host host))
+                {
+                    _features.Remove(host);
+                }
+            }
+        }
+        private void UpdateReport(ReportModel report, ReportChangeKind kind)
+        {
+            ReportGroup group = grouper.GetGroup(report);
+            if (group != null)
+            {
+                lock (_features)
+                {
+                    PromoteGroup(group);
+                }
+            }
+            // The report list is updated even when no group is found for the report.
+            if (kind == ReportChangeKind.Added)
+            {
+                dataModel.ReportList.Add(report);
+            }
+            else if (kind == ReportChangeKind.Removed)
+            {
+                dataModel.ReportList.Remove(report);
+            }
+        }
+        /// <summary>
+        /// Changes are posted to the UI thread so the bound collections are only modified there.
+        /// </summary>
+        private void OnGroupAdded(object sender, ReportGroup group)
+        {
+            Dispatcher.UIThread.Post(delegate
+            {
+                AddGroup(group);
+            });
+        }
+        private void OnGroupRemoved(object sender, ReportGroup group)
+        {
+            Dispatcher.UIThread.Post(delegate
+            {
+                RemoveGroup(group);
+            });
+        }
+        private void OnReportUpdated(ReportModel report, ReportChangeKind kind)
+        {
+            Dispatcher.UIThread.Post(delegate
+            {
+                UpdateReport(report, kind);
+            });
+        }
+        private Task Load()
+        {
+            // Uses CancellationToken.None, so loading cannot be cancelled once started.
+            return feLoader.DeserializeAll(CancellationToken.None);
+        }
+        private sealed class ViewFactory
+        {
+            private static readonly Dictionary<string, Func<MainViewModel, IItemListView>> Creators = new Dictionary<string, Func<MainViewModel, IItemListView>>
+            {
+                { "Reports", owner => new ReportPageViewModel { ReportGroups = owner._features } },
+                { "Earthquakes", owner => new ItemListViewModel() },
+                { "History", owner => new MainViewModel2() },
+                { "Map", owner => new RepositoryViewModel() },
+            };
+            private readonly Dictionary<string, IItemListView> _views = new Dictionary<string, IItemListView>();
+            public IItemListView GetView(string id, MainViewModel owner)
+            {
+                if (!_views.TryGetValue(id, out IItemListView view))
+                {
+                    // Each id's view is built once and cached, so returning to a page keeps its
+                    // state; an id missing from Creators throws KeyNotFoundException.
+                    _views.Add(id, view = Creators[id](owner));
+                }
+                return view;
+            }
+        }
+    }
+}

@@ -1,0 +1,179 @@
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Globalization;
+using System.Threading.Tasks;
+using App.Serialization;
+using Avalonia.Controls.Documents;
+using CommunityToolkit.Mvvm.ComponentModel;
+using Pellaren.EEW;
+using Pellaren.EEW.App;
+using Pellaren.EEW.Features;
+using Pellaren.EEW.Report;
+using SkiaSharp;
+
+namespace PackageBrowser;
+
+/// <summary>
+/// Holds the report items handed to FeatureIndexer, tagged with an order so the list's set and an
+/// item's own set can be told apart.
+/// </summary>
+sealed class ResultSet {
+	readonly int _order;
+	public ResultSet(int order) {
+		_order = order;
+	}
+	public int Order => _order;
+	public IEnumerable<ReportItemViewModel> Items { get; private set; }
+	public event ValueChangedHandler<IEnumerable<ReportItemViewModel>> Changed;
+	/// <summary>
+	/// Copies the items into a fresh list first, so later changes to the caller's sequence do not
+	/// alter Items; Changed still passes the caller's sequence as the new value.
+	/// </summary>
+	public void SetItems(IEnumerable<ReportItemViewModel> items) {
+		var oldItems = Items;
+		List<ReportItemViewModel> list = [];
+		list.AddRange(items);
+		Items = new ListWrapper<ReportItemViewModel>(list);
+		Changed?.Invoke(this, oldItems, items);
+	}
+	public SortedSet<int> SortedIndices { get; } = [];
+	public SKRect? Bounds { get; set; }
+}
+
+sealed partial class ResultSetComparer : IComparer<ResultSet> {
+	public static readonly ResultSetComparer Instance = new();
+}
+
+sealed partial class ReportListViewModel2 : ReportViewModelBase, IItemListView {
+	/// <summary>
+	/// Order 0 marks the list's own result set; ReportItemViewModel uses 1.
+	/// </summary>
+	const int ListResultSetOrder = 0;
+	[ObservableProperty]
+	ReportItemViewModel _selectedItem;
+	[ObservableProperty]
+	ReportItemViewModel _parentItem;
+	[ObservableProperty]
+	bool _selectedFeatureMissing;
+	[ObservableProperty]
+	bool _isReady;
+	ResultSet _resultSet;
+	public override string DisplayName => LocalizeExtension.Localize("ReportList");
+	public ObservableCollection<ReportItemViewModel> Items => _collection;
+	readonly ObservableCollection<ReportItemViewModel> _collection = [];
+	readonly Dictionary<ReportModel, ReportItemViewModel> _groups = [];
+	public ReportListViewModel2() { }
+	public ReportListViewModel2(ReportGroup pblist) {
+		LoadReport(pblist);
+	}
+	/// <summary>
+	/// Locks the group so its contents cannot change between taking the latest report and copying
+	/// all reports into Items.
+	/// </summary>
+	public void LoadReport(ReportGroup pblist) {
+		lock (pblist) {
+			ReportModel latest = pblist.GetLatest();
+			// The latest report is shown alone only when its revision is displayable and the group
+			// holds no more than one report.
+			UpdateFromReport(latest, IsRevisionDisplayable(latest.RevisionKey) && pblist.Count <= 1);
+
+			Items.Clear();
+			foreach (ReportModel pb in pblist) {
+				ReportItemViewModel g;
+				// Reuses the view model already made for a report, so reloading keeps each
+				// report's state and does not create duplicates.
+				if (!_groups.TryGetValue(pb, out g))
+					_groups.Add(pb, g = new(pb));
+				// Inserting at index 0 reverses the group's order, so the last report enumerated
+				// ends up first and is selected.
+				Items.Insert(0, g);
+			}
+			// Throws if the group is empty, since Items then has no first element.
+			SelectedItem = Items[0];
+			SelectedFeatureMissing = SelectedItem.IsFeatureMissing;
+		}
+	}
+	public void Unload() {
+		SelectedItem = null;
+		if (_resultSet == null) return;
+		FeatureIndexer.Instance.RemoveNode(_resultSet);
+		_resultSet = null;
+	}
+	/// <summary>
+	/// Throws if LoadReport has not filled Items; Attach again without Unload replaces _resultSet
+	/// without removing the earlier node.
+	/// </summary>
+	public void Attach() {
+		SelectedItem = Items[0];
+		_resultSet = new ResultSet(ListResultSetOrder);
+		_UpdateResultSet();
+		FeatureIndexer.Instance.AddNode(_resultSet);
+	}
+	void _UpdateResultSet() {
+		if (_resultSet == null) return;
+		IEnumerable<ReportItemViewModel> items = SelectedItem != null
+			? new ReportItemCommand<ReportItemViewModel>(SelectedItem)
+			: Array.Empty<ReportItemViewModel>();
+		_resultSet.SetItems(items);
+	}
+	/// <summary>
+	/// ParentItem gets a copy, so span and inline changes on it do not reach the selected item.
+	/// </summary>
+	partial void OnSelectedItemChanged(ReportItemViewModel oldValue, ReportItemViewModel newValue) {
+		ParentItem = newValue?.Clone();
+		_UpdateResultSet();
+	}
+}
+
+sealed partial class ReportItemViewModel : ReportViewModelBase, IItemListView {
+	const int ItemResultSetOrder = 1;
+	internal Feature feature;
+	[ObservableProperty]
+	bool _isSelected;
+	EventHandler _changed;
+	ResultSet _resultSet;
+	public override string DisplayName => LocalizeExtension.Localize("ReportItem");
+	public Task<ExtensionEntry> FeatureLoad => _LoadFeature();
+	Task<ExtensionEntry> _LoadFeature() {
+		if (feature == null) return null;
+		return ExtensionEntry.FromFeature(feature, _culture, null);
+	}
+	public bool IsFeatureMissing => feature == null;
+	readonly CultureInfo _culture = CultureInfo.InvariantCulture;
+	public ReportItemViewModel() { }
+	/// <summary>
+	/// MemberwiseClone shares reference fields, so spans and inlines are copied or rebuilt to keep
+	/// the clone's text separate from the original.
+	/// </summary>
+	public ReportItemViewModel Clone() {
+		var clone = (ReportItemViewModel)MemberwiseClone();
+		if (TitleSpan != null) clone.TitleSpan = TitleSpan.CloneWithoutInlines();
+		ObservableCollection<RichTextSpan> spans = [];
+		foreach (var span in Spans)
+			spans.Add(span.CloneWithoutInlines());
+		clone.Spans = spans;
+		clone.Inlines = new InlineCollection();
+		clone.UpdateInlines();
+		return clone;
+	}
+	public event EventHandler Changed {
+		add => _changed += value;
+		remove => _changed -= value;
+	}
+	/// <summary>
+	/// Handlers run before the node is removed; after this call the item stays out of the index
+	/// until Attach runs again.
+	/// </summary>
+	public void RaiseChanged() {
+		_changed?.Invoke(this, EventArgs.Empty);
+		if (_resultSet == null) return;
+		FeatureIndexer.Instance.RemoveNode(_resultSet);
+		_resultSet = null;
+	}
+	public void Attach() {
+		_resultSet = new ResultSet(ItemResultSetOrder);
+		_resultSet.SetItems(new ReportItemCommand<ReportItemViewModel>(this));
+		FeatureIndexer.Instance.AddNode(_resultSet);
+	}
+}

@@ -1,0 +1,125 @@
+using App.Serialization;
+using App.Views;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using Components;
+using Pellaren.Packages;
+using System;
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+
+namespace PackageBrowser {
+	internal sealed partial class RepositoryViewModel : ViewModelBase, IItemListView, IDisposable {
+		public string Title => LocalizeExtension.Localize("<unreadable>");
+		public RepositoryViewModel() {
+			m_repositories = [
+				new Uri("https://packages.example/eew/installer/PackageList.json"),
+				new Uri("https://packages.example/eew/canary/installer/PackageList.json")
+			];
+			// Assigning the selected repository runs the generated change handler, which builds
+			// the fetcher and starts the first refresh.
+			SelectedRepository = Repositories[0];
+			ExtensionRegistry2.Instance.Changed += OnResourceNotifyEvent;
+		}
+
+		public void Dispose() {
+			ExtensionRegistry2.Instance.Changed -= OnResourceNotifyEvent;
+			m_fetcher?.Dispose();
+			// Cancel first so pending continuations stop before the source is disposed.
+			m_cts.Cancel();
+			m_cts.Dispose();
+		}
+		void OnResourceNotifyEvent(object sender, EventArgs e) {
+			// Runs only after the current fetch has completed successfully, and is dropped once
+			// the token is cancelled on dispose.
+			FetchTask.Task.ContinueWith(UpdatePackages, m_cts.Token, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.Current);
+		}
+		void UpdatePackages(Task<PackageListViewModel> t) {
+			var list = t.Result;
+			if (list == null) return;
+			list.RefreshAll();
+			// Counts changed packages across the whole list, not just those passing the filter.
+			VisiblePackageCount = list.AllPackages.Count(p => p.IsSelectionChanged);
+			ApplyFilter(list);
+		}
+
+		[ObservableProperty]
+		int m_sortOrder;
+		partial void OnSortOrderChanged(int value) {
+			FetchTask.Task.ContinueWith(
+				t => ApplyFilter(t.Result),
+				m_cts.Token,
+				TaskContinuationOptions.OnlyOnRanToCompletion,
+				TaskScheduler.Current
+			);
+		}
+		[ObservableProperty]
+		ObservableCollection<Uri> m_repositories;
+		readonly CancellationTokenSource m_cts = new();
+		PackageInfoFetcher m_fetcher;
+		[ObservableProperty]
+		Uri m_selectedRepository;
+		partial void OnSelectedRepositoryChanged(Uri value) {
+			m_fetcher = new PackageInfoFetcher(value, LocalPackageRepository.Instance) {
+				UserAgent = Core.MainCodedata.AppPackageName
+			};
+			Refresh();
+		}
+		[RelayCommand]
+		public void Refresh() {
+			IsLoading = false;
+			VisiblePackageCount = 0;
+			// The cache is cleared first so the new fetch gets the list from the repository.
+			m_fetcher?.ClearCache();
+			FetchTask = new DeferredResult<PackageListViewModel>(FetchPackagesAsync());
+			FetchTask.Task.ContinueWith(
+				OnFetchCompleted,
+				m_cts.Token,
+				TaskContinuationOptions.None,
+				TaskScheduler.Current
+			);
+		}
+		void OnFetchCompleted(Task<PackageListViewModel> t) {
+			// The continuation uses no options, so this runs whatever the fetch outcome, before
+			// the list is refreshed.
+			IsLoading = true;
+			UpdatePackages(t);
+		}
+		async Task<PackageListViewModel> FetchPackagesAsync() {
+			if (m_fetcher == null) return null;
+			var packageInfo = await m_fetcher.FetchPackageInfoCollectionAsync(m_cts.Token).ConfigureAwait(true);
+			// Ordinal comparison keeps the id order the same under every culture.
+			var packages = Convert(packageInfo).OrderBy(p => p.Id2, StringComparer.Ordinal);
+			return new PackageListViewModel(packages, m_fetcher, m_cts.Token);
+		}
+		static IEnumerable<ExtensionViewModel> Convert(PackageInfoCollection packageInfo) {
+			foreach (var p in packageInfo) {
+				// Packages with no entry for the current platform are left out of the list.
+				if (p.Platforms.TryGetValue(Core.MainCodedata.Runtime.Platform, out var platform)) {
+					yield return ExtensionViewModel.Create(p, platform);
+				}
+			}
+		}
+		void ApplyFilter(PackageListViewModel list) {
+			if (list == null) return;
+			Func<ExtensionViewModel, bool> filter;
+			// 1 shows packages being fetched, 2 shows changed packages, and any other value shows
+			// all.
+			if (SortOrder == 1) filter = p => p.IsFetching;
+			else if (SortOrder == 2) filter = p => p.IsSelectionChanged;
+			else filter = p => true;
+			list.Filter(filter);
+		}
+
+		[ObservableProperty]
+		DeferredResult<PackageListViewModel> m_fetchTask;
+
+		[ObservableProperty]
+		bool m_isLoading;
+		[ObservableProperty]
+		int m_visiblePackageCount;
+	}
+}

@@ -1,0 +1,77 @@
+using System;
+using System.Collections;
+using System.Collections.ObjectModel;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using App.Serialization;
+using Avalonia.Threading;
+using CommunityToolkit.Mvvm.ComponentModel;
+using CommunityToolkit.Mvvm.Input;
+using Components;
+
+namespace PackageBrowser;
+
+sealed record StringPair(string Key, string Value);
+
+interface IItemListView {
+	string Title { get; }
+
+	IEnumerable Items => null;
+
+	void Initialize() { }
+	void Reset() { }
+	void Refresh() { }
+	void Shutdown() { }
+}
+
+sealed partial class ImportCommand : ViewModelBase {
+	[ObservableProperty] string _errorMessage;
+	[ObservableProperty] bool _hasError;
+	[ObservableProperty] bool _isLoading;
+
+	RelayCommand _loadCommand;
+	public IRelayCommand LoadCommand => _loadCommand ??= new RelayCommand(LoadData);
+
+	public ObservableCollection<ExtensionViewModel> Items { get; } = [];
+
+	public ImportCommand() {
+		Task.Run(ExtensionRegistry2.Instance.LoadAsync, CancellationToken.None).ContinueWith(OnLoadCompleted, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Current);
+	}
+
+	public static void LoadData() {
+		DialogHostService.CloseDialog();
+	}
+
+	void OnLoadCompleted(Task task) {
+		// The continuation may run off the UI thread, so Items and the bound properties are only
+		// touched through the dispatcher.
+		Dispatcher.UIThread.Post(() => OnLoaded(task));
+	}
+
+	void OnLoaded(Task task) {
+		IsLoading = true;
+		foreach (var item in ExtensionRegistry2.Instance.Entries.Where(item => item.Name != null || !string.IsNullOrEmpty(item.Label))) {
+			HasError = true;
+			Items.Add(item);
+		}
+		if (task.IsFaulted) {
+			HasError = true;
+			ErrorMessage = UnwrapAggregationExceptionMessage(task.Exception);
+		}
+		// The dialog closes by itself only when no entry was listed and the load did not fault.
+		if (!HasError) DialogHostService.CloseDialog();
+	}
+
+	/// <summary>
+	/// Nested aggregates are flattened recursively and their messages joined with single spaces; a
+	/// null exception gives null.
+	/// </summary>
+	static string UnwrapAggregationExceptionMessage(System.Exception ex) {
+		return ex switch {
+			null => null,
+			AggregateException ae => string.Join(' ', ae.InnerExceptions.Select(UnwrapAggregationExceptionMessage)),
+			_ => ex.Message,
+		};
+	}
+}

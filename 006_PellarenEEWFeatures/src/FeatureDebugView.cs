@@ -1,0 +1,25 @@
+using System.Collections.Generic;
+
+namespace Pellaren.EEW.Features {
+	/// <summary>
+	/// Debugger view of a feature, exposing its content and a snapshot of its tags.
+	/// </summary>
+	internal sealed class FeatureDebugView {
+		private Feature d;
+
+		public FeatureDebugView(Feature feature) {
+			d = feature;
+		}
+
+		public object Representation => d.Representation;
+		public KeyValuePair<TagTypeKey, object>[] Tags {
+			get {
+				// Copies the tags into a fresh array so the debugger shows a fixed list; the array
+				// is sized from Count before CopyTo fills it.
+				var items = new KeyValuePair<TagTypeKey, object>[d.Count];
+				d.CopyTo(items, 0);
+				return items;
+			}
+		}
+	}
+}
