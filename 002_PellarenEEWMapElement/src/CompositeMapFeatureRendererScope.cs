@@ -41,8 +41,7 @@ namespace Pellaren.EEW.MapElement {
 			_hasEntered = true;
 			// The base scope enters first so its state lies beneath this scope's, and its own
 			// change check runs first.
-			_baseScope?.EnterScope(canvas, renderer);
-			var dynamic = false;
+			var dynamic = _baseScope?.EnterScope(canvas, renderer) ?? false;
 			for (int i = 0; i < _extraRendererScopes.Count; ++i) {
 				var scope = _extraRendererScopes[i];
 				// Assignment inside the condition records each filter result while testing it.

@@ -61,6 +61,10 @@ public abstract class MapFeatureElement(Feature feature) : IDisposable
 	/// </summary>
 	public virtual IReadOnlyList<IMapFeatureRendererScope> RendererScopes { get; } = [];
 	internal Collection<IMapFeatureRendererScope> ExtraRendererScopes { get; } = [];
+	/// <summary>
+	/// Gets the scopes added to this element from outside, applied after <see cref="RendererScopes"/>.
+	/// </summary>
+	public Collection<IMapFeatureRendererScope> Scopes => ExtraRendererScopes;
 	internal CompositeMapFeatureRendererScope? CompositeScope {
 		get {
 			// Computed once on first access and cached, so later changes to ExtraRendererScopes or

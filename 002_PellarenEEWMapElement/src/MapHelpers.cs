@@ -14,7 +14,7 @@ namespace Pellaren.EEW.MapElement {
 			// is -0.1 to 0.1.
 			if (MathF.Abs(a.MidX - b.MidX) >= 0.5f) {
 				// Loop around
-				if (a.Left >= 0.5f) a.Offset(-1f, 0f);
+				if (a.MidX > b.MidX) a.Offset(-1f, 0f);
 				else b.Offset(-1f, 0f);
 			}
 			return SkiaSharp.SKRect.Union(a, b);

@@ -178,7 +178,7 @@ public abstract class QuantityTaggedPropertyGenerator : TaggedPropertyGenerator 
 		// Determine whether uncertainty can be unified
 		double uncAsy = Math.Log(qUnc.LowerUncertainty / qUnc.UpperUncertainty);
 		string q;
-		if (UncertaintyStyle == UncertaintyStyle.None || double.IsNaN(uncAsy)) {
+		if (UncertaintyStyle == UncertaintyStyle.Hidden || double.IsNaN(uncAsy)) {
 			// With no uncertainty shown, precision still follows the wider side; for example an
 			// uncertainty of 0.3 gives a width of 0.6, so one fractional digit.
 			q = GetQuantityValueString(qUnc.Value, new RoundingDigits(LeastSignificantDigit(2.0 * uncBase), RoundingDigitsMode.Fractional), MidpointRounding, culture);
@@ -204,7 +204,7 @@ public abstract class QuantityTaggedPropertyGenerator : TaggedPropertyGenerator 
 			// Asymmetric uncertainties take their precision from the smaller side, so that side
 			// keeps its significant digit.
 			var uncMin = Math.Min(qUnc.LowerUncertainty, qUnc.UpperUncertainty);
-			int uncDigits = GetUncertaintyFractionalDigits(uncMin);
+			int uncDigits = GetUncertaintyFractionalDigits(uncMin > 0 ? uncMin : uncBase);
 			q = string.Format(culture,
 				res.GetStringSetRequired(nameof(TaggedPropertiesResources.UncertaintyLU)).GetStringRequiredOfLength(Length),
 				GetQuantityValueString(
@@ -255,6 +255,8 @@ public abstract class QuantityTaggedPropertyGenerator : TaggedPropertyGenerator 
 
 		// Digits = min(target, max)
 		int digitsFinal = Math.Min(maxDigits, digitsTarget);
+		// Math.Round takes at most 15 digits; an exact zero needs none
+		if (digitsFinal > 15) digitsFinal = value == 0.0 ? 0 : 15;
 
 		// Round and convert to string
 		return GetRoundedValueString(value, digitsFinal, midpointRounding, culture);
@@ -271,7 +273,7 @@ public abstract class QuantityTaggedPropertyGenerator : TaggedPropertyGenerator 
 	/// <returns></returns>
 	protected string GetUncertaintyValueString(double value, UncertaintyRounding uncertaintyRounding, int digits, MidpointRounding midpointRounding, CultureInfo culture) {
 		return uncertaintyRounding switch {
-			UncertaintyRounding.None => GetQuantityValueString(value, new RoundingDigits(digits, RoundingDigitsMode.Fractional), midpointRounding, culture),
+			UncertaintyRounding.MidpointRounding => GetQuantityValueString(value, new RoundingDigits(digits, RoundingDigitsMode.Fractional), midpointRounding, culture),
 			_ => GetRoundedUpValueString(value, digits, culture),
 		};
 	}
@@ -304,7 +306,7 @@ public abstract class QuantityTaggedPropertyGenerator : TaggedPropertyGenerator 
 		// 0.12 at one fractional digit becomes 0.2.
 		double exp = Math.Pow(10.0, -digits);
 		value /= exp;
-		value = Math.Ceiling(value);
+		value = Math.Ceiling(Math.Round(value, 9));
 		value *= exp;
 		return value.ToString("F" + Math.Max(0, digits), culture);
 	}

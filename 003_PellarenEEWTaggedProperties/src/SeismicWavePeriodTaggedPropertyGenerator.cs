@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Pellaren.EEW.Measure;
-using Pellaren.EEW.TagTypeKeys;
 using Pellaren.Measure;
 using Pellaren.Common.Compat;
 

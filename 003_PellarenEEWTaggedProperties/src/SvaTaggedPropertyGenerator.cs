@@ -1,6 +1,5 @@
 using System.Collections.Generic;
 using Pellaren.EEW.Measure;
-using Pellaren.EEW.TagTypeKeys;
 using Pellaren.Measure;
 
 namespace Pellaren.EEW.TaggedProperties {

@@ -12,6 +12,10 @@ namespace Pellaren.EEW.TaggedProperties {
 		/// </summary>
 		Narrow = 0x20,
 		/// <summary>
+		/// Same as <see cref="Narrow"/>.
+		/// </summary>
+		Short = Narrow,
+		/// <summary>
 		/// Medium length.
 		/// </summary>
 		Medium = 0x40,

@@ -13,7 +13,7 @@ namespace Pellaren.EEW.TaggedProperties {
 		}
 
 		/// <inheritdoc/>
-		public override TagTypeKey TypeKey => TagTypeKeys.TagTypeKeys.Time;
+		public override TagTypeKey TypeKey => TagTypeKeys.Time;
 
 		/// <summary>
 		/// The date and time format.
@@ -31,7 +31,7 @@ namespace Pellaren.EEW.TaggedProperties {
 		/// <inheritdoc/>
 		protected override TaggedProperty? GenerateCore(KeyValuePair<TagTypeKey, object?> e, string name, IMessageStringSet res, CultureInfo culture) {
 			// Only the Time key itself is rendered, and any other key yields no property.
-			if (e.Key != TagTypeKeys.TagTypeKeys.Time) return null;
+			if (e.Key != TagTypeKeys.Time) return null;
 
 			// A convertible value is read as a relative time whose sign picks past, present or
 			// future. NaN reaches the unknown text. Conversion failures fall through to the

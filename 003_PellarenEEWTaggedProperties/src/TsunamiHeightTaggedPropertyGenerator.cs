@@ -14,7 +14,7 @@ namespace Pellaren.EEW.TaggedProperties {
 			: base(NamedUnits.Metre, new(1, RoundingDigitsMode.Fractional)) { }
 
 		/// <inheritdoc/>
-		public override TagTypeKey TypeKey => TagTypeKeys.TagTypeKeys.TsunamiHeight;
+		public override TagTypeKey TypeKey => TagTypeKeys.TsunamiHeight;
 
 		/// <inheritdoc/>
 		protected override Unit CanonicalUnit => Units.Metre;
