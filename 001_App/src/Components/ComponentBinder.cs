@@ -143,7 +143,7 @@ namespace Components {
 				changed = true;
 			}
 			if (newType is null && !changed) return request;
-			return request.With(newType, changed ? props : null);
+			return request.WithTypeAndProperties(newType, changed ? props : null);
 		}
 		private bool TryBuild(IBuilder? def, BuildRequest request) {
 			if (def is null) {

@@ -58,7 +58,7 @@ namespace Components {
 		}
 
 		private void _collectExtensionsFromAppAssembly() {
-			_collectExtensionsFromAssembly(typeof(Program).Assembly);
+			_collectExtensionsFromAssembly(typeof(MainApplication).Assembly);
 		}
 
 		private void _collectExtensionsFromAssembly(Assembly assembly) {

@@ -10,7 +10,7 @@ namespace Components;
 /// Extension management.
 /// </summary>
 internal sealed class ExtensionRegistry2 {
-	private ExtensionRegistry2() { }
+	private ExtensionRegistry2() { Resolver = new(); }
 	private static ExtensionRegistry2? instance;
 	/// <summary>
 	/// The singleton instance.
@@ -45,7 +45,7 @@ internal sealed class ExtensionRegistry2 {
 	/// <param name="extension">The extension.</param>
 	/// <returns>The entry.</returns>
 	public ExtensionViewModel GetEntry(ExtensionSelection extension) {
-		return GetOrCreateEntry(extension.Info);
+		return GetOrCreateEntry(extension.Second);
 	}
 	/// <summary>
 	/// Gets an extension model by <see cref="ExtensionInfo"/>.
@@ -78,7 +78,7 @@ internal sealed class ExtensionRegistry2 {
 		var extensions = new List<ExtensionInfo>();
 		// Only entries with a requested extension are saved; entries pending removal are dropped.
 		extensions.AddRange(Entries.Select(x => x.RequestedExtension).OfType<ExtensionInfo>());
-		GeneratorContext.Instance.Extensions = new ListCollection<ExtensionInfo>(extensions);
+		GeneratorContext.Instance.Extensions = extensions.AsReadOnly();
 		GeneratorContext.Instance.SaveToFile();
 		Changed?.Invoke(this, EventArgs.Empty);
 	}

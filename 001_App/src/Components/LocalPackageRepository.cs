@@ -15,11 +15,11 @@ internal sealed class LocalPackageRepository : ILocalPackageRepository {
 	/// <summary>
 	/// Read on each access, so it follows changes to the program's paths.
 	/// </summary>
-	public string RootPath => Program.Instance.Paths.PackageRoot;
+	public string RootPath => AppUtils.AppGlobalPaths.Instance.PackageRoot;
 
 	public string GetTempFilePath(string name) {
 		// name is combined as given; a rooted name makes Path.Combine return name itself, ignoring
 		// the temp directory.
-		return Path.Combine(Program.Instance.Paths.TempDirectory, name);
+		return Path.Combine(AppUtils.AppGlobalPaths.Instance.TempDirectory, name);
 	}
 }

@@ -52,16 +52,24 @@ public partial class MainApplication : Application {
 	[System.Obsolete("Used in designer only. Use the parametered constructor instead.")]
 	public MainApplication() : this(new DefaultLocalizationInfo()) { }
 
+	public MainApplication(ILocalizationInfo services) {
+		_services = services;
+	}
+
 	public override void Initialize() {
 		// Set first so Instance works while the layout below loads.
 		_instance = this;
 		if (!Avalonia.Controls.Design.IsDesignMode) {
+			LogDirectory = Services.LogPath;
 			CrashReporter.InstallHandlers();
-			string appDataFolderPath = Services.Separator;
+			Directory.CreateDirectory(Services.DataPath);
+			Properties.Settings.Default.SettingsPath = Path.Combine(Services.DataPath, "Settings.json");
+			string appDataFolderPath = Services.LogPath;
 			// Without a folder path, no log file is written.
 			if (appDataFolderPath != null) {
 				Directory.CreateDirectory(appDataFolderPath);
 				// Passing false truncates Log.txt, so each start begins a fresh log.
+				Trace.AutoFlush = true;
 				Trace.Listeners.Add(new TextWriterTraceListener(new StreamWriter(Path.Combine(appDataFolderPath, "Log.txt"), false, Pellaren.EEW.SharedSettings.Encoding)));
 			}
 		}
@@ -70,10 +78,11 @@ public partial class MainApplication : Application {
 		// Design mode stops here, so the designer never starts report generation.
 		if (Avalonia.Controls.Design.IsDesignMode) return;
 		{
-			var reportHost = new ReportCore.ReportGenerator(Services.CreateContext());
+			var reportHost = new ReportCore.ReportGenerator(Services.CreateAudioOutput());
 			reportHost.SetReportGeneratorContext(GeneratorContext.Instance);
 			reportHost.SetTTSMessageGeneratorContext(GeneratorContext.Instance);
 			ReportHost = reportHost;
+			Registries.ComponentStore.Instance.Registry = new Registries.ComponentRegistry(reportHost);
 			// Started without awaiting and with no token, so it is never cancelled from here.
 			Task.Run(() => ReportHost.Run(CancellationToken.None));
 		}
@@ -88,6 +97,8 @@ public partial class MainApplication : Application {
 			};
 			desktop.MainWindow = window;
 			mainView = window;
+			// Settings changed on the pages are only kept in memory until then.
+			desktop.Exit += (_, _) => GeneratorContext.Instance.SaveToFile();
 		}
 		else if (ApplicationLifetime is ISingleViewApplicationLifetime singleViewPlatform) {
 			var view = new ShellView {
@@ -97,11 +108,22 @@ public partial class MainApplication : Application {
 			mainView = view;
 		}
 		base.OnFrameworkInitializationCompleted();
+		if (ReportHost != null) LoadExtensions();
 
 		TopLevel topLevel = TopLevel.GetTopLevel(mainView);
 		// With no top level found, StorageProvider stays null.
 		if (topLevel == null) return;
 		StorageProvider = topLevel.StorageProvider;
+	}
+
+	/// <summary>
+	/// Registers the extensions kept in the settings, then composes them with the app's own
+	/// collectors, which builds the saved components.
+	/// </summary>
+	private static void LoadExtensions() {
+		foreach (var extension in GeneratorContext.Instance.Extensions)
+			Components.ExtensionRegistry2.Instance.GetOrCreateEntry(extension);
+		Task.Run(Components.ExtensionRegistry2.Instance.LoadAsync).ContinueWith(t => Trace.TraceError("Loading extensions failed: {0}", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
 	}
 
 	private static void DisableAvaloniaDataAnnotationValidation() {

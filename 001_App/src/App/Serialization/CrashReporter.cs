@@ -41,7 +41,7 @@ namespace App.Serialization
 		}
 		private static void DumpException(object From, Exception Arg)
 		{
-			string dir = k.erx.ery.esq;
+			string dir = MainApplication.Instance.LogDirectory;
 			// With no report directory configured, nothing is written.
 			if (dir == null)
 			{

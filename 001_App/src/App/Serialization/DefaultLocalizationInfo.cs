@@ -4,16 +4,16 @@ namespace App.Serialization {
 	/// them are empty strings.
 	/// </summary>
 	internal sealed class DefaultLocalizationInfo : ILocalizationInfo {
-		public LocalizationContext CreateContext() => null;
+		public Framework.AudioOutput CreateAudioOutput() => null;
 
 		public string Label => "";
 		public string Description => "<unreadable>";
 		public string Comment => "";
 		public string Note => "";
 
-		string ILocalizationInfo.Key => Label;
-		string ILocalizationInfo.Culture => Description;
-		string ILocalizationInfo.Fallback => Comment;
-		string ILocalizationInfo.Prefix => Note;
+		string ILocalizationInfo.BasePath => Label;
+		string ILocalizationInfo.AssetsDirectory => Description;
+		string ILocalizationInfo.CachePath => Comment;
+		string ILocalizationInfo.TempPath => Note;
 	}
 }

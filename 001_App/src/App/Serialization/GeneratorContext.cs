@@ -151,6 +151,7 @@ namespace App.Serialization {
 		}
 
 		[JsonSerializable(typeof(GeneratorContext))]
+		[JsonSerializable(typeof(ExtensionInfo))]
 		private sealed partial class SettingsJsonContext : JsonSerializerContext { }
 	}
 }

@@ -1,15 +1,16 @@
 namespace App.Serialization {
 	public interface ILocalizationInfo {
-		string Key { get; }
-		string Culture { get; }
-		string Fallback { get; }
-		string Prefix { get; }
+		string BasePath { get; }
+		string AssetsDirectory { get; }
+		string CachePath { get; }
+		string TempPath { get; }
 
 		/// <summary>
 		/// Default members that implementers may leave as they are.
 		/// </summary>
-		public string Separator => null;
+		public string LogPath => null;
 		public string Suffix => "<unreadable>";
-		public string Placeholder => null;
+		public string DataPath => null;
+		Framework.AudioOutput CreateAudioOutput();
 	}
 }

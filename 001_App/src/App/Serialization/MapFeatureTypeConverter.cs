@@ -17,7 +17,7 @@ namespace App.Serialization {
 		public MapFeatureTypeConverter() {
 			GeneratorContext context = GeneratorContext.Instance;
 			IMapElementGenerator[] generators = [new PrimaryMapElementGenerator(), new SecondaryMapElementGenerator()];
-			Converter = new MapElementConverter(context, new ArrayCollection<IMapElementGenerator>(generators));
+			Converter = new MapElementConverter(context, Array.AsReadOnly(generators));
 		}
 	}
 }

@@ -36,7 +36,7 @@ namespace Pellaren.EEW.Avalonia.Extension {
 			ThrowHelper.ThrowIfNull(e, $"{nameof(e)} is null.");
 			// With no manager yet, the change is dropped entirely, including the base handler, so
 			// generators added before then are never registered here.
-			var manager = Program.Instance.ReportGeneratorManager;
+			var manager = MainApplication.Instance.ReportHost;
 			if (manager == null) return;
 			switch (e.Action) {
 				case NotifyCollectionChangedAction.Add:
@@ -56,12 +56,12 @@ namespace Pellaren.EEW.Avalonia.Extension {
 			}
 			base.OnComponentsChange(sender, e);
 		}
-		private static void NotifyCollectionChanged_Handler(NotifyCollectionChangedEventArgs e, ReportGeneratorManager manager) {
+		private static void NotifyCollectionChanged_Handler(NotifyCollectionChangedEventArgs e, ReportCore.ReportGenerator manager) {
 			// The registry is fetched per item and cast to the concrete type; a different registry
 			// type throws.
 			foreach (var i in e.NewItems) ((GeneratorRegistry<Type, IGenerator<ReportModel>, ReportModel>)manager.GetRegistry()).Register((IGenerator<ReportModel>)i);
 		}
-		private static void NotifyCollectionChanged_RemoveHandler(NotifyCollectionChangedEventArgs e, ReportGeneratorManager manager) {
+		private static void NotifyCollectionChanged_RemoveHandler(NotifyCollectionChangedEventArgs e, ReportCore.ReportGenerator manager) {
 			foreach (var i in e.OldItems) ((GeneratorRegistry<Type, IGenerator<ReportModel>, ReportModel>)manager.GetRegistry()).Unregister((IGenerator<ReportModel>)i);
 		}
 	}

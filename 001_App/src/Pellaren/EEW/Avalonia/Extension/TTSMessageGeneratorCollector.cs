@@ -9,6 +9,7 @@ using System.ComponentModel.Composition;
 using System.Diagnostics.CodeAnalysis;
 using System.Globalization;
 using Pellaren.Common.Compat;
+using Generators;
 
 namespace Pellaren.EEW.Avalonia.Extension;
 
