@@ -26,6 +26,10 @@ sealed partial class AssemblyCatalog : ViewModelBase {
 	];
 	readonly Collection<AssemblyEntry> _entries;
 	public Collection<AssemblyEntry> Entries => _entries;
+	public AssemblyCatalog() {
+		_entries = new();
+		foreach (var assembly in _assemblies) _AddAssembly(assembly);
+	}
 	void _AddAssembly(Assembly assembly) {
 		using var res = new LocalizedResource("", SharedCultures.CurrentUICulture);
 		string name = assembly.GetName().Name ?? "";

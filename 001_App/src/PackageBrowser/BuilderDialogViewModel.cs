@@ -34,6 +34,10 @@ namespace PackageBrowser {
 			_menuName = menuName;
 			_addDialogViewModel = new BuilderListViewModel(script.Collector.Builders);
 			_roots = new ObservableCollection<ComponentViewModel>();
+			foreach (var c in script.Changes) OnStructureChanged(null, c);
+			script.ComponentAdded += OnStructureChanged;
+			script.ComponentRemoved += OnStructureDeleted;
+			ExtensionRegistry2.Instance.Changed += OnReloaded;
 		}
 
 		[MemberNotNull(nameof(_addDialogViewModel))]
@@ -46,7 +50,7 @@ namespace PackageBrowser {
 		}
 
 		private void OnStructureChanged(object? sender, BuildContext e) {
-			ComponentViewModel eventNode = new(e, this);
+			ComponentViewModel eventNode = new(this, e, _script.IsAutomatic && e.Descriptor.BuilderProperties.Count == 0);
 			// Binary search only works if _roots stays sorted by EntryComparer; every insert goes
 			// through ~index, so order holds. A negative result is the bitwise complement of the
 			// insertion point.
@@ -57,7 +61,7 @@ namespace PackageBrowser {
 		}
 
 		private void OnStructureDeleted(object? sender, BuildContext e) {
-			ComponentViewModel eventNode = new(e, this);
+			ComponentViewModel eventNode = new(this, e, _script.IsAutomatic && e.Descriptor.BuilderProperties.Count == 0);
 			// Removal matches by comparer, not identity, so it removes whichever entry has the
 			// same priority and State type.
 			int index = _roots.BinarySearch(eventNode, _CompareDefault);

@@ -6,9 +6,9 @@ using System.IO;
 
 namespace PackageBrowser {
 	internal sealed partial class CacheEntryViewModel : ViewModelBase {
-		public ObservableCollection<ExtensionViewModel> Entries { get; } = new();
+		public ObservableCollection<Components.ExtensionViewModel> Entries { get; } = new();
 
-		public CacheEntryViewModel(ExtensionViewModel entry) {
+		public CacheEntryViewModel(Components.ExtensionViewModel entry) {
 			Entries = new() { entry };
 		}
 

@@ -23,8 +23,8 @@ namespace PackageBrowser {
 				// The first non-empty value wins: the descriptor's own name, then the state's or
 				// builder's localized name, then their type names, and last the descriptor type.
 				return NullIfEmpty(descriptor.Name)
-					?? (state as INamedComponent)?.GetName(culture)
-					?? ((INamedComponent)builder)?.GetName(culture)
+					?? (state as INamedComponent)?.GetName(ref culture)
+					?? ((INamedComponent)builder)?.GetName(ref culture)
 					?? state?.GetType().Name
 					?? builder?.GetType().Name
 					?? descriptor.Type;
@@ -49,7 +49,7 @@ namespace PackageBrowser {
 			_host = new WeakReference<BuilderDialogViewModel>(host);
 			_verbose = editable;
 			Name = Model.Descriptor.Name;
-			_Kind = null;
+			_Kind = new PropertyListViewModel(model.State, model.Descriptor.ObjectProperties);
 		}
 
 		[RelayCommand]

@@ -67,6 +67,18 @@ namespace PackageBrowser {
 		public CultureInfo LicenseCulture { get => _licenseCulture; }
 
 		/// <summary>
+		/// Id is the version's own string; texts come from its metadata in the UI culture.
+		/// </summary>
+		protected LocalizedPackageInfo(VersionInfo version) {
+			_version = version;
+			_id = version.Version;
+			var culture = SharedCultures.CurrentUICulture;
+			SelectLocalized(version.Metadata, "DisplayName", culture, out _displayName, out _displayNameCulture);
+			SelectLocalized(version.Metadata, "Description", culture, out _description, out _descriptionCulture);
+			SelectLocalized(version.Metadata, "License", culture, out _license, out _licenseCulture);
+		}
+
+		/// <summary>
 		/// A key that is absent from the metadata yields null value and culture instead of
 		/// throwing.
 		/// </summary>

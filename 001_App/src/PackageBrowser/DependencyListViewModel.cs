@@ -7,6 +7,9 @@ using System.Linq;
 namespace PackageBrowser {
 	sealed class DependencyListViewModel : LocalizedPackageInfo {
 		public ObservableCollection<string> Dependencies { get; } = [];
+		public DependencyListViewModel(VersionInfo version) : base(version) {
+			SetDependencies(version.Dependencies);
+		}
 		/// <summary>
 		/// Each entry is the dependency id followed by its version formatted in the current
 		/// culture; the collection is refilled from the given array.

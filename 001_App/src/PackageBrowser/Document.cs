@@ -17,6 +17,7 @@ namespace PackageBrowser {
 		string m_suffix = "";
 
 		public abstract string Header { get; }
+		public string Title => Header;
 
 		[ObservableProperty]
 		string m_value = "";
@@ -51,23 +52,23 @@ namespace PackageBrowser {
 		/// One shared table for all instances. Every generator except the description one uses the
 		/// short text form.
 		/// </summary>
-		static readonly ReportCore.TaggedPropertyGeneratorMap s_generators = new(new ArrayWrapper<ITaggedPropertyGenerator>(new ITaggedPropertyGenerator[] {
+		static readonly ReportCore.TaggedPropertyGeneratorMap s_generators = new(Array.AsReadOnly(new ITaggedPropertyGenerator[] {
 			new DescriptionPropertyGenerator(),
-			new HypocenterDepthTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new IntensityCSISTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new IntensityCWASISTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new IntensityJMATaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new IntensityJMALPGMTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new IntensityMMITaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new MagnitudeTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new PolarityTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new ReportTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new SeismicWavePeriodTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new SvaTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new TideTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new TimeTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new TsunamiArrivalTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
-			new TsunamiHeightTaggedPropertyGenerator { Length = TaggedPropertyLength.Short },
+			new HypocenterDepthTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new IntensityCSISTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new IntensityCWASISTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new IntensityJMATaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new IntensityJMALPGMTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new IntensityMMITaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new MagnitudeTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new PolarityTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new ReportTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new SeismicWavePeriodTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new SvaTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new TideTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new TimeTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new TsunamiArrivalTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
+			new TsunamiHeightTaggedPropertyGenerator { Length = TaggedPropertyLength.Narrow },
 		}));
 
 		static RichTextSpan ConvertProperty(ReportProperty p) {
@@ -95,6 +96,23 @@ namespace PackageBrowser {
 					break;
 			}
 		}
+		/// <summary>
+		/// The summary line: location, then the time in the report's time zone; the brush follows
+		/// the severity, the first property heads the line and the rest follow it.
+		/// </summary>
+		protected void SetItem(float severity, Localized<string>? location, Localized<string>? predicate, Localized<DateTimeOffset?>? time, TimeZoneInfo? timeZone, ReportProperty? first, IEnumerable<ReportProperty> rest) {
+			var color = App.Serialization.GeneratorContext.Instance.ColorScheme.GetColor(severity);
+			TextBrush = new SolidColorBrush(Color.FromArgb(color.A, color.R, color.G, color.B));
+			Culture = location?.Culture;
+			Tooltip = predicate?.Value;
+			TimeZone = timeZone;
+			DisplayCulture = time?.Culture;
+			Suffix = location?.Value ?? "";
+			Value = time?.Value is DateTimeOffset t ? (timeZone == null ? t : TimeZoneInfo.ConvertTime(t, timeZone)).ToString("g", time.Culture) : "";
+			TaggedProperty = first == null ? null : ConvertProperty(first);
+			Entries.FromEnumerable(rest.Select(ConvertProperty));
+		}
+
 		protected void RebuildInlines() {
 			// Clearing first keeps repeated Suffix or Value changes from piling up runs.
 			Inlines.Clear();

@@ -77,7 +77,7 @@ namespace PackageBrowser {
 			var storageProvider = MainApplication.Instance.StorageProvider;
 			// Without a storage provider nothing is imported and the downloads are kept.
 			if (storageProvider == null) return;
-			var files = await Task.WhenAll(DownloadTasks.Select(task => storageProvider.TryGetFileFromPathAsync(new Uri(task.DownloadFilePath)))).ConfigureAwait(false);
+			var files = await Task.WhenAll(DownloadTasks.Select(task => storageProvider.TryGetFileFromPathAsync(new Uri(task.DownloadFilePath)))).ConfigureAwait(true);
 			using var filter = new ExtensionFilter(EnsureNonNull(files), ExtensionRegistry2.Instance.Entries);
 			var result = await DialogHostService.ShowDialog(filter).ConfigureAwait(true);
 			// Files are deleted whether or not anything was selected, before the import opens.

@@ -1,4 +1,5 @@
 #pragma warning disable
+using Pellaren.EEW.Features;
 namespace PackageBrowser {
     internal sealed partial class ExtensionEntry : ViewModelBase {
         private readonly global::Pellaren.EEW.Features.Feature _feature;

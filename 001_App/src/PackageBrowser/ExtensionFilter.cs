@@ -19,7 +19,7 @@ namespace PackageBrowser
 {
 	internal sealed partial class ExtensionFilter : ViewModelBase, IDisposable
 	{
-		private readonly Dictionary<string, ExtensionViewModel> _extensions;
+		private readonly Dictionary<string, Components.ExtensionViewModel> _extensions;
 		private readonly HashSet<ExtensionInfo> _loadedInfos;
 
 		[ObservableProperty]
@@ -35,6 +35,22 @@ namespace PackageBrowser
 		private readonly Task _importTask;
 		private readonly CancellationTokenSource _cancellation;
 		private bool _disposed;
+
+		public ExtensionFilter(IEnumerable<IStorageItem> items, IEnumerable<Components.ExtensionViewModel> current)
+		{
+			_entries = [];
+			_errors = [];
+			_messages = [];
+			_loadedInfos = new(ExtensionInfoComparer.Default);
+			_cancellation = new();
+			_extensions = current.ToDictionary(e => e.EffectiveExtension.AssemblyName);
+			IsLoading = true;
+			var token = _cancellation.Token;
+			// Runs off the UI context and never faults (each failure is listed in Errors), so
+			// Cancel can wait for it.
+			_importTask = Task.Run(() => Task.WhenAll(items.Select(i => ImportItem(i, token))))
+				.ContinueWith(_ => Dispatcher.UIThread.Post(() => IsLoading = false), TaskScheduler.Default);
+		}
 
 		[RelayCommand]
 		public void Apply()

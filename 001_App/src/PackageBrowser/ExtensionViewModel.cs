@@ -7,6 +7,12 @@ using System.Threading.Tasks;
 
 namespace PackageBrowser {
 	internal sealed partial class ExtensionViewModel : LocalizedPackageInfo {
+		public ExtensionViewModel(string id, string name, Pellaren.Packages.VersionInfo latest) : base(latest) {
+			_id = id;
+			_name = name;
+			// Without a display name the id is shown once.
+			DisplayName ??= id;
+		}
 		public string Id2 {
 			get => _id;
 		}
@@ -20,9 +26,10 @@ namespace PackageBrowser {
 			get => _versions!;
 			private set => _versions = value;
 		}
-		public string DisplayText {
+		public string InstallActionText {
 			get => LocalizeExtension.Localize(IsUpToDate ? "" : "");
 		}
+		public bool CanInstall => IsFetchSucceeded;
 		public static ExtensionViewModel Create(Pellaren.Packages.PackageInfo info, Pellaren.Packages.PlatformPackageInfo package) {
 			var platform = info.Id;
 			var latest = package.LatestVersion;
@@ -107,7 +114,7 @@ namespace PackageBrowser {
 			var vft = FetchVersionInfoAsync(_fetcher, value, _fetcherToken);
 			vft.ContinueWith(t => {
 				return IsFetchSucceeded = t.IsCompletedSuccessfully;
-			}, _fetcherToken, TaskContinuationOptions.None, TaskScheduler.Current);
+			}, _fetcherToken, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
 			VersionFetchTask = new DeferredResult<DependencyListViewModel>(vft);
 		}
 		private async Task<DependencyListViewModel> FetchVersionInfoAsync(Pellaren.Packages.PackageInfoFetcher fetcher, string version, System.Threading.CancellationToken token) {
@@ -119,8 +126,8 @@ namespace PackageBrowser {
 				return;
 			// Waits for the dependency fetch of the current selection. A failed fetch throws here,
 			// and so does a cancelled token.
-			var resp = await fetchTask.Value.WaitAsync(_fetcherToken).ConfigureAwait(true);
-			using InstallSession info = new(_fetcher, Id2, resp.Version);
+			var resp = await fetchTask.Task.WaitAsync(_fetcherToken).ConfigureAwait(true);
+			using DownloadPanel info = new(_fetcher, Id2, resp.Version);
 			await DialogHostService.ShowDialog(info).ConfigureAwait(true);
 		}
 	}

@@ -31,10 +31,10 @@ namespace PackageBrowser {
 			Alerts = [];
 			_ReportCards = [];
 		}
-		public Host(ReportCore.ReportTrackerCollection trackers): this() {
+		public Host(Pellaren.EEW.App.ReportGroup trackers): this() {
 			LoadReports(trackers);
 		}
-		public void LoadReports(ReportCore.ReportTrackerCollection trackers) {
+		public void LoadReports(Pellaren.EEW.App.ReportGroup trackers) {
 			List<ReportModel> reports = [];
 			lock (trackers) {
 				Reports.Clear();
@@ -108,7 +108,7 @@ namespace PackageBrowser {
 			Localized<string>? predicate = primary != null ? new Localized<string>(primary.Predicate, primary.Culture) : null;
 			Localized<DateTimeOffset?>? time = timed != null ? new Localized<DateTimeOffset?>(timed.Time, timed.Culture) : null;
 			TimeZoneInfo? timeZone = timed?.TimeZone;
-			UpdateSummary(severity, location, predicate, time, timeZone, properties.FirstOrDefault(), properties.Skip(1));
+			SetItem(severity, location, predicate, time, timeZone, properties.FirstOrDefault(), properties.Skip(1));
 		}
 
 		public void ClearSelection() {
@@ -135,6 +135,11 @@ namespace PackageBrowser {
 			if (_resultSet != null)
 				FeatureIndexer.Instance.RemoveNode(_resultSet);
 		}
+
+		public void OnEnter() => Reset();
+		public void OnLeave() => Initialize();
+		public void OnBackEnter() => Shutdown();
+		public void OnBackLeave() => ClearSelection();
 
 		void UpdateResultSet() {
 			if (_resultSet == null) return;

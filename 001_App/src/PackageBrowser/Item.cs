@@ -12,6 +12,17 @@ namespace PackageBrowser {
 		public ReportCore.SourceStatus Model { get; }
 		public string SourceName { get; }
 		public System.Globalization.CultureInfo Culture { get; }
+		public int ErrorCount => Model.GetErrors().Count;
+
+		public Item(ISourceWorker sourceWorker, ReportCore.SourceStatus model) {
+			SourceWorker = sourceWorker;
+			Model = model;
+			var culture = SharedCultures.CurrentUICulture;
+			SourceName = (sourceWorker as Pellaren.EEW.ComponentModel.INamedComponent)?.GetName(ref culture) ?? sourceWorker.GetType().Name;
+			Culture = culture;
+			Model.PropertyChanged += OnClientPropertyChanged;
+			Source_UpdateText();
+		}
 
 		public string StatusMessage {
 			get {

@@ -13,6 +13,11 @@ namespace PackageBrowser {
 		[ObservableProperty]
 		private bool _IsExpanded;
 
+		public ItemListViewModel() {
+			if (SourceHost.Current.Workers is { } workers) workers.WorkersChanged += OnSourcesChanged;
+			Refresh();
+		}
+
 		private void OnSourcesChanged(object sender, NotifyCollectionChangedEventArgs e) {
 			Refresh();
 		}

@@ -23,6 +23,25 @@ namespace PackageBrowser
         private bool _hasError;
         private readonly ObservableCollection<Host> _features;
         private readonly ViewFactory _viewFactory;
+        private readonly Dictionary<ReportGroup, Host> hostMap = [];
+        private readonly ReportGrouper grouper = new();
+        private readonly FERegionLoader feLoader = new();
+        public MapElementContext MapElement { get; } = new();
+        public MainViewModel() : this(new ReportPageViewModel()) { }
+        private MainViewModel(ReportPageViewModel reports) : base(reports)
+        {
+            dataModel = reports;
+            _features = [];
+            dataModel.ReportGroups = _features;
+            _viewFactory = new ViewFactory();
+            _ = new FeatureIndexer(MapElement);
+            grouper.GroupAdded += OnGroupAdded;
+            grouper.ReportUpdated += OnReportUpdated;
+            if (App.Serialization.MainApplication.Instance.ReportHost is { } host)
+                host.ReportGenerated += _Receive;
+            IsLoading = true;
+            Load().ContinueWith(_ => Dispatcher.UIThread.Post(() => IsLoading = false), TaskScheduler.Default);
+        }
         public void Dispose()
         {
             MapElement.Dispose();
@@ -38,9 +57,9 @@ namespace PackageBrowser
             base.OnPropertyChanged(e);
             switch (e.PropertyName)
             {
-            case "AutoExpand":
-            case "AutoSelect":
-                // Recomputed only when AutoExpand or AutoSelect change; true only on the root page
+            case nameof(IsRootPage):
+            case nameof(IsLoading):
+                // Recomputed only when IsRootPage or IsLoading change; true only on the root page
                 // while nothing is loading.
                 HasError = IsRootPage && !IsLoading;
                 break;
@@ -100,11 +119,11 @@ namespace PackageBrowser
             // The report list is updated even when no group is found for the report.
             if (kind == ReportChangeKind.Added)
             {
-                dataModel.ReportList.Add(report);
+                dataModel.ReportList.AddReport(report);
             }
             else if (kind == ReportChangeKind.Removed)
             {
-                dataModel.ReportList.Remove(report);
+                dataModel.ReportList.RemoveReport(report);
             }
         }
         /// <summary>
@@ -140,7 +159,7 @@ namespace PackageBrowser
         {
             private static readonly Dictionary<string, Func<MainViewModel, IItemListView>> Creators = new Dictionary<string, Func<MainViewModel, IItemListView>>
             {
-                { "Reports", owner => new ReportPageViewModel { ReportGroups = owner._features } },
+                { "Reports", owner => owner.dataModel },
                 { "Earthquakes", owner => new ItemListViewModel() },
                 { "History", owner => new MainViewModel2() },
                 { "Map", owner => new RepositoryViewModel() },

@@ -4,7 +4,7 @@ using System.Collections.Generic;
 using System.ComponentModel;
 
 namespace PackageBrowser {
-	abstract class NavigationViewModel : ViewModelBase {
+	abstract partial class NavigationViewModel : ViewModelBase {
 		[ObservableProperty]
 		private bool m_canGoBack;
 		private readonly Stack<IItemListView> m_backStack;

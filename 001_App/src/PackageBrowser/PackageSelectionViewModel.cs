@@ -3,13 +3,14 @@ using System.Collections.ObjectModel;
 
 namespace PackageBrowser {
 	sealed partial class PackageSelectionViewModel : ViewModelBase, IItemListView {
-		public string DisplayName => InternalStrings.CommonUpgradeOptions_PrevVersion;
+		public string Title => InternalStrings.CommonUpgradeOptions_PrevVersion;
 		public ObservableCollection<Host> Packages {
 			get => packages;
 			set => packages = value;
 		}
 		[ObservableProperty]
 		Host selectedPackage;
+		public void OnBackEnter() => ClearSelectedPackage();
 		public void ClearSelectedPackage() {
 			SelectedPackage = null;
 		}
@@ -17,7 +18,7 @@ namespace PackageBrowser {
 		/// Runs before the new value is stored, so the previously selected package is notified
 		/// first; clearing to null still notifies it.
 		/// </summary>
-		partial void OnSelectedPackageChanging(Host oldValue, Host newValue) => oldValue?.CancelUnset();
+		partial void OnSelectedPackageChanging(Host oldValue, Host newValue) => oldValue?.ClearSelection();
 		ObservableCollection<Host> packages = [];
 	}
 }

@@ -34,7 +34,7 @@ sealed class ResultSet {
 		var oldItems = Items;
 		List<ReportItemViewModel> list = [];
 		list.AddRange(items);
-		Items = new ListWrapper<ReportItemViewModel>(list);
+		Items = list.AsReadOnly();
 		Changed?.Invoke(this, oldItems, items);
 	}
 	public SortedSet<int> SortedIndices { get; } = [];
@@ -43,6 +43,7 @@ sealed class ResultSet {
 
 sealed partial class ResultSetComparer : IComparer<ResultSet> {
 	public static readonly ResultSetComparer Instance = new();
+	public int Compare(ResultSet? x, ResultSet? y) => (x?.Order ?? 0).CompareTo(y?.Order ?? 0);
 }
 
 sealed partial class ReportListViewModel2 : ReportViewModelBase, IItemListView {
@@ -59,19 +60,19 @@ sealed partial class ReportListViewModel2 : ReportViewModelBase, IItemListView {
 	[ObservableProperty]
 	bool _isReady;
 	ResultSet _resultSet;
-	public override string DisplayName => LocalizeExtension.Localize("ReportList");
+	public override string Header => LocalizeExtension.Localize("ReportList");
 	public ObservableCollection<ReportItemViewModel> Items => _collection;
 	readonly ObservableCollection<ReportItemViewModel> _collection = [];
 	readonly Dictionary<ReportModel, ReportItemViewModel> _groups = [];
 	public ReportListViewModel2() { }
-	public ReportListViewModel2(ReportGroup pblist) {
+	public ReportListViewModel2(ReportCore.IReportTracker pblist) {
 		LoadReport(pblist);
 	}
 	/// <summary>
 	/// Locks the group so its contents cannot change between taking the latest report and copying
 	/// all reports into Items.
 	/// </summary>
-	public void LoadReport(ReportGroup pblist) {
+	public void LoadReport(ReportCore.IReportTracker pblist) {
 		lock (pblist) {
 			ReportModel latest = pblist.GetLatest();
 			// The latest report is shown alone only when its revision is displayable and the group
@@ -110,10 +111,12 @@ sealed partial class ReportListViewModel2 : ReportViewModelBase, IItemListView {
 		_UpdateResultSet();
 		FeatureIndexer.Instance.AddNode(_resultSet);
 	}
+	public void OnEnter() => Attach();
+	public void OnBackLeave() => Unload();
 	void _UpdateResultSet() {
 		if (_resultSet == null) return;
 		IEnumerable<ReportItemViewModel> items = SelectedItem != null
-			? new ReportItemCommand<ReportItemViewModel>(SelectedItem)
+			? [SelectedItem]
 			: Array.Empty<ReportItemViewModel>();
 		_resultSet.SetItems(items);
 	}
@@ -133,28 +136,33 @@ sealed partial class ReportItemViewModel : ReportViewModelBase, IItemListView {
 	bool _isSelected;
 	EventHandler _changed;
 	ResultSet _resultSet;
-	public override string DisplayName => LocalizeExtension.Localize("ReportItem");
+	public override string Header => LocalizeExtension.Localize("ReportItem");
 	public Task<ExtensionEntry> FeatureLoad => _LoadFeature();
 	Task<ExtensionEntry> _LoadFeature() {
 		if (feature == null) return null;
-		return ExtensionEntry.FromFeature(feature, _culture, null);
+		return ExtensionEntry.CreateFeatureAsync(feature, _culture, null);
 	}
 	public bool IsFeatureMissing => feature == null;
 	readonly CultureInfo _culture = CultureInfo.InvariantCulture;
 	public ReportItemViewModel() { }
+	public ReportItemViewModel(ReportModel model) {
+		var culture = SharedCultures.CurrentUICulture;
+		feature = FeatureTypeConverter.Instance.ConvertToFeature(model, ref culture);
+		UpdateFromReport(model);
+	}
 	/// <summary>
 	/// MemberwiseClone shares reference fields, so spans and inlines are copied or rebuilt to keep
 	/// the clone's text separate from the original.
 	/// </summary>
 	public ReportItemViewModel Clone() {
 		var clone = (ReportItemViewModel)MemberwiseClone();
-		if (TitleSpan != null) clone.TitleSpan = TitleSpan.CloneWithoutInlines();
+		if (TaggedProperty != null) clone.TaggedProperty = TaggedProperty.CloneWithoutInlines();
 		ObservableCollection<RichTextSpan> spans = [];
-		foreach (var span in Spans)
+		foreach (var span in Entries)
 			spans.Add(span.CloneWithoutInlines());
-		clone.Spans = spans;
+		clone.Entries = spans;
 		clone.Inlines = new InlineCollection();
-		clone.UpdateInlines();
+		clone.RebuildInlines();
 		return clone;
 	}
 	public event EventHandler Changed {
@@ -171,9 +179,11 @@ sealed partial class ReportItemViewModel : ReportViewModelBase, IItemListView {
 		FeatureIndexer.Instance.RemoveNode(_resultSet);
 		_resultSet = null;
 	}
+	public void OnEnter() => Attach();
+	public void OnBackLeave() => RaiseChanged();
 	public void Attach() {
 		_resultSet = new ResultSet(ItemResultSetOrder);
-		_resultSet.SetItems(new ReportItemCommand<ReportItemViewModel>(this));
+		_resultSet.SetItems([this]);
 		FeatureIndexer.Instance.AddNode(_resultSet);
 	}
 }

@@ -47,7 +47,7 @@ namespace PackageBrowser
 			var item = new ReportItemViewModel(model);
 			m_reports.Add(item);
 			var resultSet = new ResultSet(325545896 + ResourceValues.TableValue624);
-			resultSet.SetItems(new SingleItemCollection<ReportItemViewModel>(item));
+			resultSet.SetItems([item]);
 			FeatureIndexer.Instance.AddNode(resultSet);
 			// The entry keeps the result set so RemoveReport can unregister the same node it
 			// added.

@@ -11,10 +11,6 @@ namespace PackageBrowser {
 
 		[ObservableProperty]
 		string _heading;
-		[ObservableProperty]
-		string _caption;
-		[ObservableProperty]
-		CultureInfo _culture;
 
 		protected void UpdateFromReport(ReportModel model, bool noRevision = false) {
 			Model = model;

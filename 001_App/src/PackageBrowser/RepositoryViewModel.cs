@@ -35,7 +35,7 @@ namespace PackageBrowser {
 		void OnResourceNotifyEvent(object sender, EventArgs e) {
 			// Runs only after the current fetch has completed successfully, and is dropped once
 			// the token is cancelled on dispose.
-			FetchTask.Task.ContinueWith(UpdatePackages, m_cts.Token, TaskContinuationOptions.OnlyOnRanToCompletion, TaskScheduler.Current);
+			FetchTask.Task.ContinueWith(UpdatePackages, m_cts.Token, TaskContinuationOptions.OnlyOnRanToCompletion, m_ui);
 		}
 		void UpdatePackages(Task<PackageListViewModel> t) {
 			var list = t.Result;
@@ -53,12 +53,14 @@ namespace PackageBrowser {
 				t => ApplyFilter(t.Result),
 				m_cts.Token,
 				TaskContinuationOptions.OnlyOnRanToCompletion,
-				TaskScheduler.Current
+				m_ui
 			);
 		}
 		[ObservableProperty]
 		ObservableCollection<Uri> m_repositories;
 		readonly CancellationTokenSource m_cts = new();
+		// Continuations set bound properties, so they run on the context that made this page.
+		readonly TaskScheduler m_ui = TaskScheduler.FromCurrentSynchronizationContext();
 		PackageInfoFetcher m_fetcher;
 		[ObservableProperty]
 		Uri m_selectedRepository;
@@ -79,7 +81,7 @@ namespace PackageBrowser {
 				OnFetchCompleted,
 				m_cts.Token,
 				TaskContinuationOptions.None,
-				TaskScheduler.Current
+				m_ui
 			);
 		}
 		void OnFetchCompleted(Task<PackageListViewModel> t) {

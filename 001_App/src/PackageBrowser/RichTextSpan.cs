@@ -1,5 +1,8 @@
+using App.Serialization;
 using Avalonia.Controls.Documents;
 using Avalonia.Media;
+using Pellaren.EEW;
+using Pellaren.EEW.Report;
 using System.Globalization;
 
 namespace PackageBrowser {
@@ -8,6 +11,25 @@ namespace PackageBrowser {
 	/// later changes to Prefix, Suffix or Text do not show until a clone is taken.
 	/// </summary>
 	internal sealed class RichTextSpan {
+		/// <summary>
+		/// A formatted property shows its name and text; a raw one its key and value. The colours
+		/// follow the property's severity.
+		/// </summary>
+		public RichTextSpan(ReportProperty property) {
+			if (property is TaggedProperty tagged) {
+				_Prefix = tagged.Key;
+				_Text = tagged.Value;
+			}
+			else {
+				_Prefix = property.Tag.Key.ToString();
+				_Text = System.Convert.ToString(property.Tag.Value, property.Culture);
+			}
+			_Culture = property.Culture;
+			var (fill, text, _) = GeneratorContext.Instance.SubColorScheme.GetColors(property.Severity);
+			_AccentColor = Color.FromArgb(fill.A, fill.R, fill.G, fill.B);
+			_TextColor = Color.FromArgb(text.A, text.R, text.G, text.B);
+		}
+
 		private string _Prefix;
 		public string Prefix {
 			get {

@@ -20,11 +20,11 @@ namespace PackageBrowser {
 		private static readonly char[] s_pathSeparators;
 		static DevelopViewModel() {
 			var separators = new char[ResourceValues.TableValue736 ^ 569877532];
-			separators[StringLookup.__ne18a32f3465ffaee5ec94b1e.__nf2923f57d11d24d65dd67bf2(325545896, ResourceValues.TableValue624)] = (char)(555457373 * ResourceValues.TableValue800);
+			separators[StringLookup.ConstTable.Decrypt(325545896, ResourceValues.TableValue624)] = (char)(555457373 * ResourceValues.TableValue800);
 			separators[180339521 + ResourceValues.TableValue620] = (char)(2075427158 ^ ResourceValues.TableValue784);
 			s_pathSeparators = separators;
 		}
-		public static string HotReloadPaths {
+		public string HotReloadPaths {
 			// A null path list is shown as an empty string rather than throwing in string.Join.
 			get => string.Join(
 				(char)(2075427158 ^ ResourceValues.TableValue784),
@@ -42,7 +42,7 @@ namespace PackageBrowser {
 			// With a debugger already attached, only a notice is posted, so a second launch prompt
 			// is never opened.
 			if (Debugger.IsAttached)
-				Material.Styles.Controls.SnackbarHost.Post(LocalizeExtension.Localize(StringLookup.__n50fded39b0bea17991084f06<StringLookup.__n6e1db1a11edcad43cdf0d2b4>.__ncd58b6e57585bc770ad102ec(ChunkGroupA.GroupAChunk4, 1903, 31, 57, 1624336111)), StringLookup.__n50fded39b0bea17991084f06<StringLookup.__n6e1db1a11edcad43cdf0d2b4>.__ncd58b6e57585bc770ad102ec(ChunkGroupA.GroupAChunk4, 1934, 4, 241, 1827202244), Avalonia.Threading.DispatcherPriority.Normal);
+				Material.Styles.Controls.SnackbarHost.Post(LocalizeExtension.Localize(StringLookup.Decoder<StringLookup.DefaultKey>.GetString(ChunkGroupA.GroupAChunk4, 1903, 31, 57, 1624336111)), StringLookup.Decoder<StringLookup.DefaultKey>.GetString(ChunkGroupA.GroupAChunk4, 1934, 4, 241, 1827202244), Avalonia.Threading.DispatcherPriority.Normal);
 			else
 				Debugger.Launch();
 		}

@@ -8,7 +8,8 @@ using Components;
 
 namespace PackageBrowser {
 	internal sealed partial class MainViewModel2 : ViewModelBase, IItemListView {
-		public string PageTitle => LocalizeExtension.Localize(StringLookup.__n50fded39b0bea17991084f06<StringLookup.__n6e1db1a11edcad43cdf0d2b4>.__ncd58b6e57585bc770ad102ec(ChunkGroupA.GroupAChunk4, 1938, 8, 137, 2027240713));
+		public string PageTitle => LocalizeExtension.Localize(StringLookup.Decoder<StringLookup.DefaultKey>.GetString(ChunkGroupA.GroupAChunk4, 1938, 8, 137, 2027240713));
+		public string Title => PageTitle;
 		public ObservableCollection<BuilderDialogViewModel> PageItems => m_pageItems;
 		public GeneratorContext CurrentInstance => m_app;
 
@@ -33,8 +34,10 @@ namespace PackageBrowser {
 			PageItems.Clear();
 			// Non-automatic collectors come first (false sorts before true), then ordinal key
 			// order keeps ties deterministic.
-			foreach (var i in m_components.Entries.OrderBy(it => it.Value.Collector.IsAutomatic).ThenBy(it => it.Key, StringComparer.Ordinal))
-				PageItems.Add(new BuilderDialogViewModel(i.Value));
+			foreach (var i in m_components.Entries.OrderBy(it => it.Value.Collector.IsAutomatic).ThenBy(it => it.Key, StringComparer.Ordinal)) {
+				var culture = Pellaren.EEW.SharedCultures.CurrentUICulture;
+				PageItems.Add(new BuilderDialogViewModel(i.Value, ((Pellaren.EEW.ComponentModel.INamedComponent)i.Value.Collector).GetName(ref culture) ?? i.Key));
+			}
 		}
 
 		public MainViewModel2() {

@@ -6,7 +6,7 @@ using Components;
 namespace PackageBrowser {
 	internal sealed partial class ExtensionsViewModel : ViewModelBase {
 		[CommunityToolkit.Mvvm.ComponentModel.ObservableProperty]
-		private IReadOnlyCollection<ExtensionViewModel> m_extensions;
+		private IReadOnlyCollection<Components.ExtensionViewModel> m_extensions;
 
 		/// <summary>
 		/// Promises the compiler that m_extensions is set, which lets the constructor call this
@@ -14,11 +14,11 @@ namespace PackageBrowser {
 		/// </summary>
 		[MemberNotNull(nameof(m_extensions))]
 		private void UpdateExtensions() {
-			var extensions = new List<ExtensionViewModel>();
+			var extensions = new List<Components.ExtensionViewModel>();
 			// Sorting by assembly name keeps the list order stable across refreshes whatever order
 			// the registry holds.
 			extensions.AddRange(m_registry.Entries.OrderBy(it => it.EffectiveExtension.AssemblyName));
-			Extensions = new ListWrapper<ExtensionViewModel>(extensions);
+			Extensions = extensions.AsReadOnly();
 		}
 		private readonly ExtensionRegistry2 m_registry = ExtensionRegistry2.Instance;
 

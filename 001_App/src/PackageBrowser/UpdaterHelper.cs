@@ -23,6 +23,12 @@ interface IItemListView {
 	void Reset() { }
 	void Refresh() { }
 	void Shutdown() { }
+
+	// Navigation hooks: entered, left for a pushed page, entered again on back, left on back.
+	void OnEnter() { }
+	void OnLeave() { }
+	void OnBackEnter() { }
+	void OnBackLeave() { }
 }
 
 sealed partial class ImportCommand : ViewModelBase {
@@ -33,7 +39,7 @@ sealed partial class ImportCommand : ViewModelBase {
 	RelayCommand _loadCommand;
 	public IRelayCommand LoadCommand => _loadCommand ??= new RelayCommand(LoadData);
 
-	public ObservableCollection<ExtensionViewModel> Items { get; } = [];
+	public ObservableCollection<Components.ExtensionViewModel> Items { get; } = [];
 
 	public ImportCommand() {
 		Task.Run(ExtensionRegistry2.Instance.LoadAsync, CancellationToken.None).ContinueWith(OnLoadCompleted, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Current);

@@ -37,6 +37,8 @@ namespace PropertyBindings {
 		}
 
 		private sealed record ItemReference(ObservableCollection<object> Collection, int Index, Type ItemType) : IValueBinding {
+			public Type BindingType => ItemType;
+
 			public object GetValue() {
 				return Collection[Index];
 			}

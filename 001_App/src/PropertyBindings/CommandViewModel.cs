@@ -22,6 +22,8 @@ namespace PropertyBindings {
 		public ObservableCollection<ValueViewModel> Children {
 			get { return _Children; }
 		}
+		ObservableCollection<ValueViewModel> ICommandItems.Items => Children;
+		IRelayCommand ICommandItems.Command => Command2;
 		readonly ObservableCollection<ValueViewModel> _Children = new();
 
 		/// <summary>
@@ -61,14 +63,14 @@ namespace PropertyBindings {
 				elementType = setType.GetGenericArguments()[0];
 				collectionType ??= typeof(HashSet<>).MakeGenericType(elementType);
 				// Enum sets pick from the enum's constants; other element types get a list editor.
-				modelType = elementType.IsEnum ? typeof(StaticFieldCollection<>) : typeof(IListModel<>);
+				modelType = elementType.IsEnum ? typeof(StaticFieldCollection<>) : typeof(CollectionBinding<>);
 			}
 			else {
 				Type readOnlySetType = TypeGenericExtensions.ImplementsGenericType(bindingType, typeof(IReadOnlySet<>));
 				if (readOnlySetType != null) {
 					elementType = readOnlySetType.GetGenericArguments()[0];
 					collectionType ??= typeof(HashSet<>).MakeGenericType(elementType);
-					modelType = elementType.IsEnum ? typeof(StaticFieldCollection<>) : typeof(IListModel<>);
+					modelType = elementType.IsEnum ? typeof(StaticFieldCollection<>) : typeof(CollectionBinding<>);
 				}
 				else {
 					Type enumerableType = TypeGenericExtensions.ImplementsGenericType(bindingType, typeof(IEnumerable<>));
@@ -78,9 +80,9 @@ namespace PropertyBindings {
 					}
 					elementType = enumerableType.GetGenericArguments()[0];
 					// An IList<int> binding, for example, gets Collection<int> and an
-					// IListModel<int> editor.
+					// CollectionBinding<int> editor.
 					collectionType ??= typeof(Collection<>).MakeGenericType(elementType);
-					modelType = typeof(IListModel<>);
+					modelType = typeof(CollectionBinding<>);
 				}
 			}
 			// The chosen generic model must have a constructor taking the binding and the

@@ -17,6 +17,12 @@ namespace PropertyBindings {
 		}
 		readonly Collection<FieldOption> _Options;
 
+		public FieldSelector(IValueBinding binding) : base(binding) {
+			_Options = new(ValueType.GetFields(BindingFlags.Static | BindingFlags.Public).Where(f => f.IsBrowsable()).Select(f => new FieldOption(f)).ToList());
+			// Set through the field, so opening the editor writes nothing back.
+			selectedOption = _Options.FirstOrDefault(o => Equals(o.Value, Value));
+		}
+
 		/// <summary>
 		/// The selected option.
 		/// </summary>
@@ -72,6 +78,10 @@ namespace PropertyBindings {
 			get { return _DescriptionCulture; }
 		}
 		readonly CultureInfo _DescriptionCulture;
+		string ILocalizedText.PrimaryName => Name;
+		CultureInfo ILocalizedText.PrimaryCulture => NameCulture;
+		string ILocalizedText.FallbackName => Description;
+		CultureInfo ILocalizedText.FallbackCulture => DescriptionCulture;
 
 		public FieldOption(FieldInfo field) {
 			// Only static fields work, since no instance is passed.

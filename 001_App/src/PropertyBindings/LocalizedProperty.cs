@@ -18,6 +18,11 @@ namespace PropertyBindings {
 
         public ValueViewModel Value { get; }
 
+        string ILocalizedText.PrimaryName => DisplayName;
+        CultureInfo ILocalizedText.PrimaryCulture => DisplayNameCulture;
+        string ILocalizedText.FallbackName => Description;
+        CultureInfo ILocalizedText.FallbackCulture => DescriptionCulture;
+
         public LocalizedProperty(PropertyDescriptor descriptor, object owner, Dictionary<string, byte[]> values) {
             // The editor is built before the localization scope opens, so its creation does not
             // run inside that scope.

@@ -4,11 +4,11 @@ using System.Linq;
 using System.Reflection;
 
 namespace PropertyBindings {
-    internal sealed class StaticFieldCollection<T> : IListModel<T>, IEntryCollectionHost, ICommandItems {
-        public ObservableCollection<SelectableItem> Entries2 { get; }
+    internal sealed class StaticFieldCollection<T> : CollectionBinding<T>, IEntryCollectionHost, ICommandItems {
+        public ObservableCollection<SelectableItem> Entries { get; }
 
         public StaticFieldCollection(IValueBinding binding, Type rawType) : base(binding, rawType) {
-            Entries2 = new ObservableCollection<SelectableItem>();
+            Entries = new ObservableCollection<SelectableItem>();
 
             var fields = typeof(T).GetFields(BindingFlags.Static | BindingFlags.Public);
             foreach (var field in fields) {
@@ -23,11 +23,11 @@ namespace PropertyBindings {
                     // A matched child with no selected option falls through and is listed as a
                     // fresh unticked field.
                     if (option != null) {
-                        Entries2.Add(new SelectableItem(option, true));
+                        Entries.Add(new SelectableItem(option, true));
                         continue;
                     }
                 }
-                Entries2.Add(new SelectableItem(new FieldOption(field), false));
+                Entries.Add(new SelectableItem(new FieldOption(field), false));
             }
         }
 
@@ -35,12 +35,12 @@ namespace PropertyBindings {
         /// Children are rebuilt from the ticked entries, in declaration order, before the base
         /// class pushes them to the source.
         /// </summary>
-        public override void SyncToSource() {
+        public override void Execute() {
             Children.Clear();
-            foreach (var item in Entries2) {
+            foreach (var item in Entries) {
                 if (item.IsSelected) Children.Add(new FieldSelector(item.Accessor));
             }
-            base.SyncToSource();
+            base.Execute();
         }
     }
 }
