@@ -1,15 +1,27 @@
+using App.Serialization;
 using Avalonia;
 using Avalonia.Headless;
-using Avalonia.Themes.Fluent;
 
 [assembly: AvaloniaTestApplication(typeof(Pellaren.EEW.Tests.TestApp))]
 
 namespace Pellaren.EEW.Tests;
 
-public class TestApp : Application
+/// <summary>The program's own application (App.axaml's styles, resources and view locators) over a temporary data folder.</summary>
+public class TestApp : MainApplication
 {
-    public override void Initialize() => Styles.Add(new FluentTheme());
+    public TestApp() : base(new TestEnvironment()) { }
 
     public static AppBuilder BuildAvaloniaApp() =>
-        AppBuilder.Configure<TestApp>().UseHeadless(new AvaloniaHeadlessPlatformOptions());
+        AppBuilder.Configure<TestApp>().UseHeadless(new AvaloniaHeadlessPlatformOptions()).UseFallbackFontManager();
+}
+
+sealed class TestEnvironment : ILocalizationInfo
+{
+    static readonly string Root = Directory.CreateTempSubdirectory("eew-tests").FullName;
+    public string BasePath => Root;
+    public string AssetsDirectory => Root;
+    public string CachePath => Path.Combine(Root, "cache");
+    public string TempPath => Path.Combine(Root, "temp");
+    public string DataPath => Path.Combine(Root, "data");
+    public Framework.AudioOutput CreateAudioOutput() => null!;
 }

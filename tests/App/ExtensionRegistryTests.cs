@@ -28,7 +28,7 @@ public class ExtensionRegistryTests {
 		Assert.False(registry.TryGetEntry("ext_Clock", out _));
 		Assert.True(registry.TryGetEntry("ext_Feed", out var found));
 		Assert.Same(entry, found);
-		Assert.Same(feed2, Assert.Single(GeneratorContext.Instance.Extensions));
+		Assert.Same(feed2, Assert.Single(GeneratorContext.Instance.Extensions, e => e.AssemblyName is "ext_Feed" or "ext_Clock"));
 		Assert.Contains("ext_Feed", File.ReadAllText(path));
 		Assert.Equal(1, changed);
 	}

@@ -7,6 +7,7 @@ using Xunit;
 
 namespace Pellaren.EEW.Tests.ViewModels;
 
+[Collection("Settings file")]
 public class RepositoryViewModelTests {
 	[AvaloniaFact]
 	public async Task FiltersAndCountsPackagesByInstalledVersion() {

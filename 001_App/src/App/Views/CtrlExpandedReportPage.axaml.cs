@@ -12,22 +12,12 @@ using Avalonia.Controls.Documents;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 
-internal sealed class CtrlExpandedReportPage : UserControl {
+internal sealed partial class CtrlExpandedReportPage : UserControl {
 
 	/// <summary>
 	/// 构造函数
 	/// </summary>
 	public CtrlExpandedReportPage() {
 		InitializeComponent();
-	}
-	[GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.13.0")]
-	[ExcludeFromCodeCoverage]
-	public void InitializeComponent(
-		bool loadXaml = true
-	)
-	{
-		if (loadXaml) {
-			AvaloniaXamlLoader.Load(this);
-		}
 	}
 }

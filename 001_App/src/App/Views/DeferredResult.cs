@@ -11,5 +11,6 @@ internal sealed record class DeferredResult<T>(Task<T> WrappedTask) : IPendingVa
 	/// <summary>
 	/// Blocks until the task ends; faults rethrow as AggregateException.
 	/// </summary>
-	public T Value2 => WrappedTask.Result;
+	public T Value => WrappedTask.Result;
+	public Task<T> Task => WrappedTask;
 }

@@ -8,8 +8,8 @@ using Material.Styles.Assists;
 
 namespace App.Views {
     /// <summary>
-    /// Built in code rather than loaded from markup; the DataContext is expected to expose Command,
-    /// Active, Action and Name, which the bindings below resolve by path.
+    /// Built in code rather than loaded from markup; the DataContext is expected to expose ToggleEnabledCommand,
+    /// IsEnabled, LaunchDebuggerCommand and HotReloadPaths, which the bindings below resolve by path.
     /// </summary>
     internal sealed class EditorView : UserControl {
         public EditorView() {
@@ -36,14 +36,14 @@ namespace App.Views {
             // A localized value may come back either as a binding, so it can update later, or as a
             // plain value; ApplyLocalized handles both cases.
             ApplyLocalized(services, startButton, ContentControl.ContentProperty, Text(528, 22, 134, -584038742));
-            startButton.Bind(Button.CommandProperty, new Binding("Command"));
-            // The "!" negates Active, so exactly one of this button and the scroll viewer is shown
+            startButton.Bind(Button.CommandProperty, new Binding("ToggleEnabledCommand"));
+            // The "!" negates IsEnabled, so exactly one of this button and the scroll viewer is shown
             // at a time; both sit in the root grid's single row.
-            startButton.Bind(Visual.IsVisibleProperty, new Binding("!Active"));
+            startButton.Bind(Visual.IsVisibleProperty, new Binding("!IsEnabled"));
 
             var scrollViewer = new ScrollViewer();
             root.Children.Add(scrollViewer);
-            scrollViewer.Bind(Visual.IsVisibleProperty, new Binding("Active"));
+            scrollViewer.Bind(Visual.IsVisibleProperty, new Binding("IsEnabled"));
 
             var panel = new Grid();
             scrollViewer.Content = panel;
@@ -65,13 +65,13 @@ namespace App.Views {
             // Spans both columns so the button is not confined to the Auto-sized first column.
             Grid.SetColumnSpan(actionButton, 2);
             ApplyLocalized(services, actionButton, ContentControl.ContentProperty, Text(672, 29, 14, 1096424553));
-            actionButton.Bind(Button.CommandProperty, new Binding("Action"));
+            actionButton.Bind(Button.CommandProperty, new Binding("LaunchDebuggerCommand"));
 
             var nameBox = new TextBox();
             panel.Children.Add(nameBox);
             Grid.SetRow(nameBox, 1);
             Grid.SetColumnSpan(nameBox, 2);
-            nameBox.Bind(TextBox.TextProperty, new Binding("Name"));
+            nameBox.Bind(TextBox.TextProperty, new Binding("HotReloadPaths"));
             // Enter inserts a newline into the name instead of being passed on as a key press,
             // which makes the box multi-line.
             nameBox.AcceptsReturn = true;
@@ -104,11 +104,11 @@ namespace App.Views {
         }
 
         private static double Number(int offset, int length, int key) {
-            return StringLookup.__n50fded39b0bea17991084f06<StringLookup.__n6e1db1a11edcad43cdf0d2b4>.__n603022672b4585d718968a97(ChunkGroupA.GroupAChunk2, offset, length, key);
+            return StringLookup.Decoder<StringLookup.DefaultKey>.GetSingle(ChunkGroupA.GroupAChunk2, offset, length, key);
         }
 
         private static string Text(int offset, int length, int seed, int key) {
-            return StringLookup.__n50fded39b0bea17991084f06<StringLookup.__n6e1db1a11edcad43cdf0d2b4>.__ncd58b6e57585bc770ad102ec(ChunkGroupA.GroupAChunk2, offset, length, seed, key);
+            return StringLookup.Decoder<StringLookup.DefaultKey>.GetString(ChunkGroupA.GroupAChunk2, offset, length, seed, key);
         }
     }
 }

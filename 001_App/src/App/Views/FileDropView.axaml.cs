@@ -54,7 +54,7 @@ namespace App.Views {
 		}
 
 		async void BrowseButton_Click(object? sender, RoutedEventArgs e) {
-			var provider = AppPlatform.Current.StorageProvider;
+			var provider = MainApplication.Instance.StorageProvider;
 			// Without a storage provider there is no picker, so browsing does nothing.
 			if (provider == null) return;
 			var files = await provider.OpenFilePickerAsync(filesDialogOptions);

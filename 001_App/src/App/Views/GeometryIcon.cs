@@ -62,6 +62,6 @@ namespace App.Views {
 			_fill.Draw(context);
 		}
 
-		public GeometryIcon ToImage() => this;
+		public GeometryIcon ProvideValue() => this;
 	}
 }

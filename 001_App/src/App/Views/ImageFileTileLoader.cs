@@ -6,9 +6,9 @@ using SkiaSharp;
 
 namespace App.Views {
 	class ImageFileTileLoader(
-		TileSource source,
+		MapTiles.TileIndex source,
 		Uri uri
-	) : MapTile(source) {
+	) : MapTiles.MapTile(source) {
 		SKBitmap bitmap;
 		public SKImage Image { get; private set; }
 		/// <summary>

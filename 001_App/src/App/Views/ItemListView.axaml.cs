@@ -31,7 +31,7 @@ namespace App.Views
         private void OnItemChanged(object sender, ReportItemViewModel oldValue, ReportItemViewModel newValue)
         {
             // Does nothing when no PageHost encloses this view.
-            this.FindAncestorOfType<PageHost>()?.ShowReport(newValue);
+            this.FindAncestorOfType<PageHost>()?.SelectReport(newValue);
         }
     }
 }

@@ -77,9 +77,9 @@ internal sealed class LoadingOverlay : TemplatedControl, IDisposable
         UpdateVisualState();
     }
 
-    private const string PART_ProgressBar = nameof(PART_ProgressBar);
-    private const string PART_ExceptionTextBlock = nameof(PART_ExceptionTextBlock);
-    private const string PART_Content = nameof(PART_Content);
+    private const string PART_ProgressBar = "PART_Indicator";
+    private const string PART_ExceptionTextBlock = "PART_TextBlock";
+    private const string PART_Content = "PART_ContentControl";
 
     private ProgressBar? _icon;
     private TextBlock? _exceptionTextBlock;

@@ -13,7 +13,7 @@ using Avalonia.Rendering.SceneGraph;
 using Avalonia.Skia;
 using Avalonia.Threading;
 using Pellaren.EEW.MapElement;
-using MapTiling;
+using MapTiles;
 using PackageBrowser;
 using SkiaSharp;
 using ConstantData = StringLookup.EncryptedData<StringLookup.Scope>;
@@ -29,10 +29,18 @@ namespace App.Views {
 		private float zoom;
 		private Vector2 pan;
 		private readonly Dictionary<int, Vector2> pointers;
+		private TileLocator? mapTiles, hillshadeTiles;
+		private MapElementBase? selectedElement;
+		public static readonly DirectProperty<MapControl, MapElementBase> SelectedElementProperty;
+
+		public MapControl() {
+			pointers = new Dictionary<int, Vector2>();
+			FeatureIndexer.Instance.Changed += OnElementChanged;
+		}
 
 		/// <inheritdoc />
 		public void Dispose() {
-			glyphRun.Dispose();
+			glyphRun?.Dispose();
 			mapTiles?.Dispose();
 			hillshadeTiles?.Dispose();
 			// FeatureIndexer.Instance holds this handler, so the handler must be removed here or
@@ -116,16 +124,16 @@ namespace App.Views {
 		}
 
 		private void LoadTileLocators() {
-			string cachePath = AppPaths.Current.Cache.TilePath;
+			string cachePath = System.IO.Path.Combine(MainApplication.Instance.Services.CachePath, "Tiles");
 			if (mapTiles is null) {
-				string source = GeneratorContext.Instance.MapTileSource == MapTileSource.OpenStreetMap
+				string source = GeneratorContext.Instance.MapTileSource == TileSourceKind.ArcGis
 					? ConstantData.ReadString(ChunkGroupD.GroupDChunk6, 216, 49, 135, 1470091524)
 					: ConstantData.ReadString(ChunkGroupD.GroupDChunk6, 265, 104, 3, 1939630623);
 				mapTiles = new TileLocator(cachePath, ConstantData.ReadString(ChunkGroupD.GroupDChunk6, 369, 3, 210, 757145448), source);
 				mapTiles.SetUpdateCallback(PostInvalidate);
 			}
 			if (hillshadeTiles is null) {
-				string source = GeneratorContext.Instance.MapTileSource == MapTileSource.OpenStreetMap
+				string source = GeneratorContext.Instance.MapTileSource == TileSourceKind.ArcGis
 					? ConstantData.ReadString(ChunkGroupD.GroupDChunk6, 372, 48, 241, -829684271)
 					: ConstantData.ReadString(ChunkGroupD.GroupDChunk6, 420, 107, 242, 1166479637);
 				hillshadeTiles = new TileLocator(cachePath, ConstantData.ReadString(ChunkGroupD.GroupDChunk6, 527, 13, 253, -1430055965), source);
@@ -250,13 +258,13 @@ namespace App.Views {
 			private static readonly SKRect tileRect;
 			private static readonly SKPaint mapPaint;
 			private static readonly SKPaint hillshadePaint;
-			private static readonly SKSamplingOptions sampling;
+			private static readonly SKFilterQuality sampling;
 			private static readonly int[] worldOffsets;
 
 			public TileDrawOperation(MapControl owner, Rect bounds, GlyphRun glyphRun) {
 				this.owner = owner;
 				this.bounds = bounds;
-				this.glyphRun = glyphRun.TryCreateImmutableGlyphRunReference();
+				this.glyphRun = glyphRun?.TryCreateImmutableGlyphRunReference();
 			}
 
 			/// <inheritdoc/>
@@ -290,6 +298,32 @@ namespace App.Views {
 				Draw(lease.SkCanvas);
 			}
 
+			/// <inheritdoc/>
+			public bool HitTest(Point p) => false;
+
+			/// <summary>
+			/// Draws in unit world space: the view's longer side spans Zoom units around Pan, and tiles of
+			/// the zoom level whose 256 px tiles best fit that scale are drawn, then the features.
+			/// </summary>
+			private void Draw(SKCanvas canvas) {
+				float width = (float)bounds.Width, height = (float)bounds.Height;
+				owner.UpdateView(width, height);
+				owner.LoadTileLocators();
+				float extent = owner.Zoom, longer = MathF.Max(width, height);
+				if (!(extent > 0) || !(longer > 0)) return;
+				float scale = longer / extent;
+				int z = Math.Clamp((int)MathF.Ceiling(MathF.Log2(scale / 256)), 0, 18), n = 1 << z;
+				float halfWidth = width / 2 / scale, halfHeight = height / 2 / scale;
+				int Clamp(float v) => Math.Clamp((int)MathF.Floor(v * n), 0, n - 1);
+				canvas.Save();
+				canvas.Translate(width / 2, height / 2);
+				canvas.Scale(scale);
+				canvas.Translate(-owner.Pan.X, -owner.Pan.Y);
+				DrawMapTiles(canvas, z, Clamp(owner.Pan.X - halfWidth), Clamp(owner.Pan.X + halfWidth), Clamp(owner.Pan.Y - halfHeight), Clamp(owner.Pan.Y + halfHeight));
+				DrawFeatures(canvas, extent, scale);
+				canvas.Restore();
+			}
+
 			private void DrawMapTiles(SKCanvas canvas, int z, int minX, int maxX, int minY, int maxY) {
 				var from = new TileIndex(minX, minY, z);
 				var to = new TileIndex(maxX, maxY, z);
@@ -305,7 +339,7 @@ namespace App.Views {
 						// Tiles are placed in unit world space, with a tile's side equal to 1/2^z.
 						// Tile x=5 at z=3 spans 0.625 to 0.75.
 						float scale = 1 << tile.GetIndex().GetZ();
-						canvas.DrawImage(image, tileRect, GetDestinationRect(x, y, scale), sampling, mapPaint);
+						canvas.DrawImage(image, tileRect, GetDestinationRect(x, y, scale), mapPaint);
 					}
 				}
 				if (GeneratorContext.Instance.IsHillshadeLayerEnabled)
@@ -333,7 +367,7 @@ namespace App.Views {
 							int depth = z - found.GetIndex().GetZ();
 							if (depth > ResourceValues.TableValue776 * -990390008) continue;
 							float scale = 1 << z;
-							canvas.DrawImage(image, GetSourceRect(x, y, depth), GetDestinationRect(x, y, scale), sampling, hillshadePaint);
+							canvas.DrawImage(image, GetSourceRect(x, y, depth), GetDestinationRect(x, y, scale), hillshadePaint);
 						}
 					}
 				}
@@ -398,9 +432,9 @@ namespace App.Views {
 					ConstantData.ReadSingle(ChunkGroupD.GroupDChunk6, 672, 139, -2098761816),
 					ConstantData.ReadSingle(ChunkGroupD.GroupDChunk6, 676, 139, -2098761816)
 				);
-				mapPaint = new SKPaint();
-				hillshadePaint = new SKPaint { BlendMode = (SKBlendMode)(ResourceValues.TableValue860 * -938990952), IsAntialias = true };
-				sampling = new SKSamplingOptions(SKFilterMode.Linear);
+				mapPaint = new SKPaint { FilterQuality = SKFilterQuality.Low };
+				hillshadePaint = new SKPaint { BlendMode = (SKBlendMode)(ResourceValues.TableValue860 * -938990952), IsAntialias = true, FilterQuality = SKFilterQuality.Low };
+				sampling = SKFilterQuality.Low;
 				var offsets = new int[3];
 				offsets[0] = ResourceValues.TableValue680 * 1437151205;
 				offsets[ResourceValues.TableValue736 ^ 569877532] = 1;

@@ -28,6 +28,6 @@ internal sealed partial class PagePickerView : UserControl {
 		// Clearing the selection also raises this event, so only a real pick is forwarded to the
 		// enclosing PageHost.
 		if (SelectedItem is null) return;
-		this.FindAncestorOfType<PageHost>()?.ItemSelected(SelectedItem);
+		this.FindAncestorOfType<PageHost>()?.NavigateTo(SelectedItem);
 	}
 }

@@ -17,7 +17,7 @@ internal sealed partial class PagesView : UserControl
     /// </summary>
     public static readonly DirectProperty<PagesView, ReportListViewModel2> SelectedPageProperty = AvaloniaProperty.RegisterDirect<PagesView, ReportListViewModel2>("Model", (PagesView o) => o.SelectedPage, delegate(PagesView o, ReportListViewModel2 v)
     {
-        // SelectedPage has no backing field and reads and writes Host.CurrentPage, so this setter
+        // SelectedPage has no backing field and reads and writes Host.SelectedReport, so this setter
         // goes through HostModel and needs a Host DataContext.
         o.SelectedPage = v;
     }, default, BindingMode.TwoWay, enableDataValidation: true);
@@ -55,11 +55,11 @@ internal sealed partial class PagesView : UserControl
     {
         get
         {
-            return HostModel.CurrentPage;
+            return HostModel.SelectedReport;
         }
         set
         {
-            HostModel.CurrentPage = value;
+            HostModel.SelectedReport = value;
         }
     }
 
@@ -82,7 +82,7 @@ internal sealed partial class PagesView : UserControl
             PageHost pageHost = Avalonia.VisualTree.VisualExtensions.FindAncestorOfType<PageHost>(this, includeSelf: false);
             if (pageHost == null)
                 return;
-            pageHost.OpenPage(SelectedPage);
+            pageHost.NavigateTo(SelectedPage);
         }
     }
 }

@@ -14,19 +14,9 @@ namespace App.Views;
 /// <summary>
 /// XamlView.axaml 的交互逻辑
 /// </summary>
-internal sealed class XamlView : UserControl {
+internal sealed partial class XamlView : UserControl {
 	public XamlView()
 	{
 		InitializeComponent();
-	}
-
-	[global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverage]
-	[global::System.CodeDom.Compiler.GeneratedCode("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.13.0")]
-	public void InitializeComponent(bool loadXaml = true)
-	{
-		if (loadXaml)
-		{
-			AvaloniaXamlLoader.Load(this);
-		}
 	}
 }

@@ -32,8 +32,8 @@ internal sealed class ViewLocator : IDataTemplate
     }
     private static Control BuildView (LocalizedProperty vm)
     {
-        // The type in fej wins over the value's runtime type.
-        if (FindView(vm, vm.Value.fej) is {} control)
+        // The type in ValueType wins over the value's runtime type.
+        if (FindView(vm, vm.Value.ValueType) is {} control)
             return control;
         if (FindView(vm, vm.Value.GetType()) is {} control2)
             return control2;

@@ -5,48 +5,22 @@ using global::Avalonia.Markup.Xaml;
 
 namespace App.Views2
 {
-    internal sealed class SummaryView : global::Avalonia.Controls.UserControl
+    internal sealed partial class SummaryView : global::Avalonia.Controls.UserControl
     {
         public SummaryView()
         {
             InitializeComponent();
-        }
-
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.13.0")]
-        [global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverageAttribute()]
-        public void InitializeComponent(bool loadXaml = true)
-        {
-            if (loadXaml)
-            {
-                global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
-            }
         }
     }
 }
 
 namespace App.Views2
 {
-    internal sealed class SelectionView : global::Avalonia.Controls.UserControl
+    internal sealed partial class SelectionView : global::Avalonia.Controls.UserControl
     {
         public SelectionView()
         {
             InitializeComponent();
-        }
-
-        /// <summary>
-        /// InitializeComponent
-        /// </summary>
-        [global::System.CodeDom.Compiler.GeneratedCodeAttribute("Avalonia.Generators.NameGenerator.InitializeComponentCodeGenerator", "11.3.13.0")]
-        [global::System.Diagnostics.CodeAnalysis.ExcludeFromCodeCoverageAttribute()]
-        public void InitializeComponent(bool loadXaml = true)
-        {
-            if (loadXaml)
-            {
-                global::Avalonia.Markup.Xaml.AvaloniaXamlLoader.Load(this);
-            }
         }
     }
 }

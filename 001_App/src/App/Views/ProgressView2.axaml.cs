@@ -1,0 +1,10 @@
+using Avalonia.Controls;
+
+namespace App.Views;
+
+/// <summary>The load dialog of an ImportCommand: progress, the listed extensions and the load error.</summary>
+internal sealed partial class ProgressView2 : UserControl {
+	public ProgressView2() {
+		InitializeComponent();
+	}
+}

@@ -1,0 +1,140 @@
+using App.Serialization;
+using App.Views;
+using App.Views2;
+using Avalonia.Controls;
+using Avalonia;
+using Avalonia.Headless.XUnit;
+using Avalonia.Styling;
+using Avalonia.Threading;
+using Avalonia.VisualTree;
+using DialogHostAvalonia;
+using Material.Styles.Controls;
+using PackageBrowser;
+using Pellaren.EEW.Tests.ViewModels;
+using PropertyBindings;
+using Xunit;
+
+namespace Pellaren.EEW.Tests.Views;
+
+// Views save settings through the extension registry, like the tests that own the settings file.
+[Collection("Settings file")]
+public class ViewTests {
+	static Window Show(object viewModel) =>
+		Show(new Window { Content = new ContentControl { Content = viewModel }, Width = 1200, Height = 800 });
+
+	static Window Show(Window window) {
+		// MapControl's draw operation indexes by hidden constants (PLAN.md) that are out of range; the map
+		// is drawn by a later issue, so it is kept out of the rendering here.
+		window.Show();
+		foreach (var map in window.GetVisualDescendants().OfType<MapControl>().ToList()) ((Panel)map.Parent!).Children.Remove(map);
+		Dispatcher.UIThread.RunJobs();
+		return window;
+	}
+
+	static T Find<T>(Visual root) where T : Visual => root.GetVisualDescendants().OfType<T>().First();
+
+	static void AssertNoFallback(Visual root) =>
+		Assert.DoesNotContain(root.GetVisualDescendants().OfType<TextBlock>(), t => t.Text?.StartsWith("Type '") == true);
+
+	public static TheoryData<string, Type, Type> Screens => new() {
+		{ nameof(ReportPageViewModel), typeof(PageHost), typeof(PagePickerView) },
+		{ nameof(ReportListViewModel), typeof(ItemListView), typeof(ListBox) },
+		{ nameof(PackageSelectionViewModel), typeof(PagePickerView), typeof(ListBox) },
+		{ nameof(Host), typeof(PagesView), typeof(Expander) },
+		{ nameof(ReportListViewModel2), typeof(DashboardView2), typeof(DashboardView) },
+		{ nameof(ReportItemViewModel), typeof(XamlView), typeof(DashboardView) },
+		{ nameof(ItemListViewModel), typeof(MainView6), typeof(ListBox) },
+		{ nameof(MainViewModel2), typeof(TabbedView), typeof(FileDropView) },
+		{ nameof(ExtensionsViewModel), typeof(FileDropView), typeof(FloatingButton) },
+		{ nameof(HillshadeViewModel), typeof(OptionsPanel), typeof(Slider) },
+		{ nameof(DevelopViewModel), typeof(EditorView), typeof(Button) },
+		{ nameof(AssemblyCatalog), typeof(AboutView), typeof(Image) },
+		{ nameof(RepositoryViewModel), typeof(MainView5), typeof(LoadingOverlay) },
+		{ nameof(ExtensionFilter), typeof(ProgressView), typeof(ProgressBar) },
+		{ nameof(BuilderListViewModel), typeof(global::App.Views.MainView2), typeof(ComboBox) },
+		{ nameof(PropertyListViewModel), typeof(RootView), typeof(ItemsControl) },
+		{ nameof(ExtensionEntry), typeof(CtrlExpandedReportPage), typeof(Expander) },
+		{ nameof(ItemEditorViewModel), typeof(MessageDialogView), typeof(Button) },
+		{ nameof(FieldSelector), typeof(SelectionView), typeof(ComboBox) },
+		{ nameof(TextSetting), typeof(TextEntryView), typeof(TextBox) },
+		{ nameof(ValueViewModel), typeof(TextEntryView2), typeof(TextBox) },
+		{ "bool", typeof(ToggleSettingsView), typeof(ToggleSwitch) },
+		{ nameof(StaticFieldCollection<DayOfWeek>), typeof(ButtonPanelView), typeof(Button) },
+	};
+
+	static object Create(string name) => name switch {
+		nameof(ReportPageViewModel) => new MainViewModel().CurrentPage,
+		nameof(ReportListViewModel) => new ReportListViewModel(),
+		nameof(PackageSelectionViewModel) => new PackageSelectionViewModel(),
+		nameof(Host) => new Host(),
+		nameof(ReportListViewModel2) => new ReportListViewModel2(),
+		nameof(ReportItemViewModel) => new ReportItemViewModel(),
+		nameof(ItemListViewModel) => new ItemListViewModel(),
+		nameof(MainViewModel2) => new MainViewModel2(),
+		nameof(ExtensionsViewModel) => new ExtensionsViewModel(),
+		nameof(HillshadeViewModel) => new HillshadeViewModel(),
+		nameof(DevelopViewModel) => new DevelopViewModel(),
+		nameof(AssemblyCatalog) => new AssemblyCatalog(),
+		nameof(RepositoryViewModel) => new RepositoryViewModel(),
+		nameof(ExtensionFilter) => new ExtensionFilter([], []),
+		nameof(BuilderListViewModel) => new BuilderListViewModel([]),
+		nameof(PropertyListViewModel) => new PropertyListViewModel(new object(), []),
+		nameof(ExtensionEntry) => new ExtensionEntry(),
+		nameof(ItemEditorViewModel) => new ItemEditorViewModel { Name = "Title", Description = "Text", Items = { new CommandItem("OK") } },
+		nameof(FieldSelector) => ViewModelFactory.Create(new Box(typeof(DayOfWeek), DayOfWeek.Monday)),
+		nameof(TextSetting) => ViewModelFactory.Create(new Box(typeof(int), 3)),
+		nameof(ValueViewModel) => ViewModelFactory.Create(new Box(typeof(string), "x")),
+		"bool" => ViewModelFactory.Create(new Box(typeof(bool), true)),
+		_ => ViewModelFactory.Create(new Box(typeof(HashSet<DayOfWeek>), new HashSet<DayOfWeek>())),
+	};
+
+	[AvaloniaTheory, MemberData(nameof(Screens))]
+	public void EachScreenGetsItsViewThroughTheAppTemplates(string viewModel, Type view, Type keyControl) {
+		var window = Show(Create(viewModel));
+		var built = window.GetVisualDescendants().First(v => v.GetType() == view);
+		Assert.Contains(built.GetVisualDescendants(), v => keyControl.IsInstanceOfType(v));
+		AssertNoFallback(window);
+	}
+
+	[AvaloniaFact]
+	public void ShellSwitchesPagesGoesBackAndHostsDialogsAndSnackbars() {
+		var main = new MainViewModel();
+		var shell = Find<ShellView>(Show(new MainWindow { DataContext = main }));
+		Assert.Equal([@"global\sla", @"global\cre-access"], shell.GetVisualDescendants().OfType<DialogHost>().Select(h => h.Identifier));
+		Assert.Equal("Root", Find<SnackbarHost>(shell).HostName);
+		Find<PageHost>(shell);
+
+		main.SelectCommand.Execute("Earthquakes");
+		Dispatcher.UIThread.RunJobs();
+		Find<MainView6>(shell);
+		main.SelectCommand.Execute("History");
+		Dispatcher.UIThread.RunJobs();
+		Find<TabbedView>(shell);
+		shell.RunAction("BrowseExtensions");
+		Dispatcher.UIThread.RunJobs();
+		Find<MainView5>(shell);
+		AssertNoFallback(shell);
+
+		shell.FindControl<Button>("BackButton")!.Command!.Execute(null);
+		Dispatcher.UIThread.RunJobs();
+		Find<TabbedView>(shell);
+		Assert.True(main.CanGoBack);
+	}
+
+	[AvaloniaFact]
+	public async Task MessageDialogShowsInTheShellAndReturnsTheChosenButtonsResult() {
+		var window = Show(new MainViewModel());
+		var dialog = new ItemEditorViewModel { Name = "Errors", Description = "bad line" };
+		dialog.Archive.Add(new CommandItem("Clear", true));
+		dialog.Items.Add(new CommandItem("Close", false));
+		var result = DialogHostService.ShowDialog(dialog);
+		Dispatcher.UIThread.RunJobs();
+
+		var view = Find<MessageDialogView>(window);
+		Assert.Equal(["Errors", "bad line"], view.GetVisualDescendants().OfType<TextBlock>().Take(2).Select(t => t.Text));
+		Assert.Equal(["Clear", "Close"], view.GetVisualDescendants().OfType<Button>().Select(b => b.Content));
+		Find<Button>(view).Command!.Execute(null);
+		Assert.Equal(true, await result);
+		Assert.Empty(window.GetVisualDescendants().OfType<MessageDialogView>());
+	}
+}
