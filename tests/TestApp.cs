@@ -23,5 +23,7 @@ sealed class TestEnvironment : ILocalizationInfo
     public string CachePath => Path.Combine(Root, "cache");
     public string TempPath => Path.Combine(Root, "temp");
     public string DataPath => Path.Combine(Root, "data");
-    public Framework.AudioOutput CreateAudioOutput() => null!;
+    public Framework.AudioOutput CreateAudioOutput() => Voice;
+    /// <summary>What the app's report host speaks.</summary>
+    public static readonly Flows.RecordingVoice Voice = new();
 }

@@ -42,7 +42,10 @@ namespace PackageBrowser {
 				OnPropertyChanged(nameof(StatusMessage));
 			// Any property change rebuilds StatusText and StatusIcon. Post runs the rebuild on the
 			// UI thread, whichever thread raised the event.
-			Avalonia.Threading.Dispatcher.UIThread.Post(Source_UpdateText);
+			Avalonia.Threading.Dispatcher.UIThread.Post(() => {
+				OnPropertyChanged(nameof(ErrorCount));
+				Source_UpdateText();
+			});
 		}
 
 		/// <summary>
@@ -86,8 +89,10 @@ namespace PackageBrowser {
 			var result = await DialogHostService.ShowDialog(dialog).ConfigureAwait(true);
 			// Only the clear button returns true. Close, or any other way of dismissing the
 			// dialog, keeps the errors.
-			if (result is bool confirmed && confirmed)
+			if (result is bool confirmed && confirmed) {
 				Model.GetErrors().Clear();
+				OnPropertyChanged(nameof(ErrorCount));
+			}
 		}
 
 		[RelayCommand] public async Task ShowStatusAsync() {

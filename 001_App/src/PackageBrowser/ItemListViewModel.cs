@@ -19,7 +19,8 @@ namespace PackageBrowser {
 		}
 
 		private void OnSourcesChanged(object sender, NotifyCollectionChangedEventArgs e) {
-			Refresh();
+			// Workers are added from whichever thread builds them; Items is bound on the UI thread.
+			Avalonia.Threading.Dispatcher.UIThread.Post(Refresh);
 		}
 		private void Refresh() {
 			// Old items are disposed before the list is cleared, since clearing drops the only
