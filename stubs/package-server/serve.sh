@@ -11,7 +11,7 @@ dotnet build "$here/../ext_LocalFeed/ext_LocalFeed.csproj"
 rm -rf "$www"
 mkdir -p "$www"
 cp -R "$here/repository/." "$www/"
-version="$www/ext_LocalFeed/ext_LocalFeed/1.0.0"
+version="$www/ext_LocalFeed/ext_LocalFeed/1.0.0.0"
 (cd "$here/../ext_LocalFeed/bin/Debug/net10.0" && python3 -m zipfile -c "$version/ext_LocalFeed.zip" ext_LocalFeed.dll)
 sha=$(sha256sum "$version/ext_LocalFeed.zip" | cut -d ' ' -f 1)
 sed -i "s/@SHA256@/$sha/" "$version/VersionInfo.json"

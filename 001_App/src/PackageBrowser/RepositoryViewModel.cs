@@ -65,6 +65,7 @@ namespace PackageBrowser {
 		[ObservableProperty]
 		Uri m_selectedRepository;
 		partial void OnSelectedRepositoryChanged(Uri value) {
+			m_fetcher?.Dispose();
 			// PELLAREN_PACKAGE_REPOSITORY points every repository at another server (e.g. the local stand-in).
 			m_fetcher = new PackageInfoFetcher(Environment.GetEnvironmentVariable("PELLAREN_PACKAGE_REPOSITORY") is { Length: > 0 } repo ? new Uri(repo) : value, LocalPackageRepository.Instance) {
 				UserAgent = Core.MainCodedata.AppPackageName

@@ -54,6 +54,7 @@ public sealed class DownloadTask {
 		long? total = response.Content.Headers.ContentLength;
 		long received = 0;
 		using var hash = IncrementalHash.CreateHash(HashAlgorithmName.SHA256);
+		Directory.CreateDirectory(Path.GetDirectoryName(DownloadFilePath)!);
 		await using (var input = await response.Content.ReadAsStreamAsync(ct).ConfigureAwait(false))
 		await using (var output = File.Create(DownloadFilePath)) {
 			var buffer = new byte[81920];
