@@ -160,7 +160,8 @@ namespace Components {
 			return true;
 		}
 		private IBuilder? GetBuilder(BuildRequest request) {
-			var type = Type.GetType(request.Type);
+			// An extension's builders live in its own load context, which Type.GetType does not see.
+			var type = Type.GetType(request.Type, n => Collector.Builders.Select(b => b.GetType().Assembly).FirstOrDefault(a => a.GetName().Name == n.Name), null);
 			if (type is null) return null;
 			return Collector.Builders.SingleOrDefault(b => b.GetType() == type);
 		}

@@ -71,7 +71,7 @@ namespace PackageBrowser {
 
 		[RelayCommand]
 		private async Task Run() {
-			var result = await DialogHostService.ShowDialog(_addDialogViewModel).ConfigureAwait(false);
+			var result = await DialogHostService.ShowDialog(_addDialogViewModel).ConfigureAwait(true);
 			if (result == null) return;
 			// A non-null dialog result is expected to be an (IBuilder, BuildRequest) tuple;
 			// anything else throws here.
@@ -100,6 +100,7 @@ namespace PackageBrowser {
 				).ConfigureAwait(false);
 				return;
 			}
+			GeneratorContext.Instance.SaveToFile();
 			// Single throws unless exactly one root carries this request, so the structure-changed
 			// handler must already have inserted it when TryAddKey returns.
 			SelectedEntry = _roots.Single(entry => entry.Change.Descriptor == request);
@@ -107,10 +108,12 @@ namespace PackageBrowser {
 
 		public void EnableEntry(ComponentViewModel nodeViewModel) {
 			_script.RemoveComponent(nodeViewModel.Change);
+			GeneratorContext.Instance.SaveToFile();
 		}
 
 		public void DisableEntry(ComponentViewModel nodeViewModel) {
 			_script.ProcessChange(nodeViewModel.Change);
+			GeneratorContext.Instance.SaveToFile();
 		}
 
 		partial void OnSelectedEntryChanged(ComponentViewModel? value) {
@@ -120,6 +123,8 @@ namespace PackageBrowser {
 			// and reopen the view.
 			DialogHostService.ShowDialogWithClosing(view, (sender, e) => {
 				SelectedEntry = null;
+				// Keeps a rename made in the edit view.
+				GeneratorContext.Instance.SaveToFile();
 			});
 		}
 

@@ -82,7 +82,7 @@ namespace PackageBrowser {
 		/// </summary>
 		partial void OnNameChanged(string value) {
 			Model.Descriptor.Name = value;
-			OnPropertyChanged(nameof(Model));
+			OnPropertyChanged(nameof(DisplayName));
 		}
 
 		[ObservableProperty]

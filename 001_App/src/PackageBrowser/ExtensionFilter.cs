@@ -46,10 +46,10 @@ namespace PackageBrowser
 			_extensions = current.ToDictionary(e => e.EffectiveExtension.AssemblyName);
 			IsLoading = true;
 			var token = _cancellation.Token;
-			// Runs off the UI context and never faults (each failure is listed in Errors), so
-			// Cancel can wait for it.
+			// Runs off the UI context and never faults (each failure is listed in Errors and
+			// observed here), so Cancel can wait for it.
 			_importTask = Task.Run(() => Task.WhenAll(items.Select(i => ImportItem(i, token))))
-				.ContinueWith(_ => Dispatcher.UIThread.Post(() => IsLoading = false), TaskScheduler.Default);
+				.ContinueWith(t => { _ = t.Exception; Dispatcher.UIThread.Post(() => IsLoading = false); }, TaskScheduler.Default);
 		}
 
 		[RelayCommand]
@@ -114,7 +114,9 @@ namespace PackageBrowser
 		{
 			if (query.TryGetLocalPath() is string path)
 			{
-				if (File.Exists(path))
+				// A file picker returns no folders, so a picked .dll stands for the folder holding it.
+				if (path.EndsWith(".dll", StringComparison.OrdinalIgnoreCase) && File.Exists(path)) await ProcessFolder(Path.GetDirectoryName(path)!, false, ct).ConfigureAwait(true);
+				else if (File.Exists(path))
 				{
 					using var archive = ZipFile.OpenRead(path);
 					if (!archive.Entries.Any(e => e.Name.EndsWith(".dll", StringComparison.OrdinalIgnoreCase)))

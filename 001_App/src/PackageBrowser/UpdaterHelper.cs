@@ -56,6 +56,8 @@ sealed partial class ImportCommand : ViewModelBase {
 	}
 
 	void OnLoaded(Task task) {
+		// Pages that list builders rebuild from the newly loaded extensions.
+		ExtensionRegistry2.Instance.NotifyChanged();
 		IsLoading = true;
 		foreach (var item in ExtensionRegistry2.Instance.Entries.Where(item => item.Name != null || !string.IsNullOrEmpty(item.Label))) {
 			HasError = true;

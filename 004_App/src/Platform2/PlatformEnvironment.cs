@@ -12,10 +12,10 @@ namespace Platform2
 		private const string AppFolder = "PellarenEEW";
 
 		protected string RootPath { get; } = AppContext.BaseDirectory;
-		protected string DefaultBasePath { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData), AppFolder);
+		protected string DefaultBasePath { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.LocalApplicationData, Environment.SpecialFolderOption.Create), AppFolder);
 		protected string DefaultCachePath { get { return Path.Combine(DefaultBasePath, "Cache"); } }
 		protected string DefaultLogPath { get { return Path.Combine(DefaultBasePath, "Logs"); } }
 		protected string DefaultTempPath { get; } = Path.Combine(Path.GetTempPath(), AppFolder);
-		protected string DefaultDataPath { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), AppFolder);
+		protected string DefaultDataPath { get; } = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), AppFolder);
 	}
 }
