@@ -11,6 +11,13 @@ public class TestApp : MainApplication
 {
     public TestApp() : base(new TestEnvironment()) { }
 
+    // The app's resource manager finds nothing (its paths are hidden) but asks Avalonia's asset loader, which the
+    // headless session swaps per test; tests that localize off the UI thread would race that, so it is left out.
+    public override void Initialize() {
+        base.Initialize();
+        LocalizedResource.Provider = null;
+    }
+
     public static AppBuilder BuildAvaloniaApp() =>
         AppBuilder.Configure<TestApp>().UseHeadless(new AvaloniaHeadlessPlatformOptions()).UseFallbackFontManager();
 }

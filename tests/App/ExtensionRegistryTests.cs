@@ -1,3 +1,4 @@
+using Avalonia.Headless.XUnit;
 using App.Serialization;
 using Components;
 using Pellaren.EEW.Extensions;
@@ -7,7 +8,7 @@ namespace Pellaren.EEW.Tests.App;
 
 [Collection("Settings file")]
 public class ExtensionRegistryTests {
-	[Fact]
+	[AvaloniaFact] // the test app must be up first: its start sets the settings path too
 	public void Entries_follow_requests_and_NotifyChanged_saves_the_requested_ones() {
 		var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Settings.json");
 		global::App.Serialization.Properties.Settings.Default.SettingsPath = path;

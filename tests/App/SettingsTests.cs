@@ -1,3 +1,4 @@
+using Avalonia.Headless.XUnit;
 using System.Reflection;
 using App.Serialization;
 using Components;
@@ -8,7 +9,7 @@ namespace Pellaren.EEW.Tests.App;
 
 [Collection("Settings file")]
 public class SettingsTests {
-	[Fact]
+	[AvaloniaFact] // the test app must be up first: its start sets the settings path too
 	public void Every_saved_setting_survives_a_save_and_a_load() {
 		var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Settings.json");
 		global::App.Serialization.Properties.Settings.Default.SettingsPath = path;
