@@ -1,14 +1,7 @@
 namespace Framework {
 	/// <summary>Opens the audio files that come with the program, for the given engines and usage.</summary>
 	public abstract class AudioAssetLoader {
-		protected AudioAssetLoader(string[] engineTypes, Pellaren.Audio.AudioUsage usage) {
-			EngineTypes = engineTypes;
-			Usage = usage;
-		}
-
-		/// <summary>The file types the loader opens, e.g. ".wav".</summary>
-		public string[] EngineTypes { get; }
-		public Pellaren.Audio.AudioUsage Usage { get; }
+		protected AudioAssetLoader(string[] engineTypes, Pellaren.Audio.AudioUsage usage) { }
 
 		/// <summary>The asset's stream, or null when there is no such asset.</summary>
 		protected abstract Stream? OpenAssetStream(string path);

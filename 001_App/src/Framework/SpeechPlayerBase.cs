@@ -10,11 +10,8 @@ public abstract class SpeechPlayerBase : AudioOutput {
 	readonly BlockingCollection<(string Text, CultureInfo Culture)> _queue = new();
 
 	protected SpeechPlayerBase(AudioAssetLoader loader) {
-		AssetLoader = loader;
 		new Thread(Play) { IsBackground = true, Name = nameof(SpeechPlayerBase) }.Start();
 	}
-
-	protected AudioAssetLoader AssetLoader { get; }
 
 	public override void Speak(string text, CultureInfo culture) => _queue.Add((text, culture));
 

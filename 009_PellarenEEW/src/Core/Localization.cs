@@ -15,15 +15,14 @@ public static class Localization {
 	/// Opens a scope for reading an assembly's localized texts (display names, descriptions);
 	/// the scope records the culture of the text returned last.
 	/// </summary>
-	public static LocalizationScope EnterAssemblyScope(Assembly assembly) => s_scope.Value = new LocalizationScope(assembly, s_scope.Value);
+	public static LocalizationScope EnterAssemblyScope(Assembly assembly) => s_scope.Value = new LocalizationScope(s_scope.Value);
 
 	/// <summary>Called by localized attributes with the culture of the text they return.</summary>
 	public static void ReportReturnedCulture(CultureInfo culture) {
 		if (s_scope.Value is { } scope) scope.LastReturnedCulture = culture;
 	}
 
-	public sealed class LocalizationScope(Assembly assembly, LocalizationScope? outer) : IDisposable {
-		public Assembly Assembly { get; } = assembly;
+	public sealed class LocalizationScope(LocalizationScope? outer) : IDisposable {
 		internal CultureInfo? LastReturnedCulture { get; set; }
 
 		/// <summary>The culture of the text returned last in this scope (invariant for a text that is not

@@ -5,7 +5,7 @@ using Avalonia.Media;
 namespace App.Views {
 	/// <summary>
 	/// Templated control that also acts as an IImage, so the same instance can be drawn wherever an
-	/// image source is expected; ToImage returns itself.
+	/// image source is expected; ProvideValue returns itself.
 	/// </summary>
 	internal sealed class GeometryIcon : TemplatedControl, IImage {
 		static readonly Size CUTOUT_PIN_SIZE = new(340, 344);
