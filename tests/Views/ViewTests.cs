@@ -23,10 +23,7 @@ public class ViewTests {
 		Show(new Window { Content = new ContentControl { Content = viewModel }, Width = 1200, Height = 800 });
 
 	static Window Show(Window window) {
-		// MapControl's draw operation indexes by hidden constants (PLAN.md) that are out of range, so the map
-		// is kept out of the rendering here.
 		window.Show();
-		foreach (var map in window.GetVisualDescendants().OfType<MapControl>().ToList()) ((Panel)map.Parent!).Children.Remove(map);
 		Dispatcher.UIThread.RunJobs();
 		return window;
 	}

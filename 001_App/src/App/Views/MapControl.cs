@@ -417,7 +417,7 @@ namespace App.Views {
 				// whether the view crosses the map's left or right edge.
 				int first = owner.Pan.X - extent / ConstantData.ReadSingle(ChunkGroupD.GroupDChunk6, 648, 63, -748195928) < ConstantData.ReadSingle(ChunkGroupD.GroupDChunk6, 652, 127, 325545896) ? 0 : 1;
 				int last = owner.Pan.X + extent / ConstantData.ReadSingle(ChunkGroupD.GroupDChunk6, 656, 63, -748195928) <= ConstantData.ReadSingle(ChunkGroupD.GroupDChunk6, 660, 183, 1726443432)
-					? ResourceValues.TableValue736 ^ 569877532
+					? Lookups.Numbers.Resolve(ResourceValues.TableValue736, 569877532)
 					: 3;
 				// Draw returning true means the element needs another frame, so a redraw is
 				// posted.
@@ -437,7 +437,7 @@ namespace App.Views {
 				sampling = SKFilterQuality.Low;
 				var offsets = new int[3];
 				offsets[0] = ResourceValues.TableValue680 * 1437151205;
-				offsets[ResourceValues.TableValue736 ^ 569877532] = 1;
+				offsets[Lookups.Numbers.Resolve(ResourceValues.TableValue736, 569877532)] = 1;
 				worldOffsets = offsets;
 			}
 
