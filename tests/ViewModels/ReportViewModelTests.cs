@@ -1,3 +1,5 @@
+using System.Globalization;
+using Avalonia.Controls.Documents;
 using Avalonia.Headless.XUnit;
 using PackageBrowser;
 using Pellaren.EEW.Report;
@@ -48,6 +50,14 @@ public class ReportViewModelTests {
 	public void RevisionCaptions(int? serial, bool final, bool cancel, string? caption) {
 		var key = serial == null && !cancel ? null : new Revision(serial, final, cancel);
 		Assert.Equal(caption, new ReportItemViewModel(Report("a", key)).Caption);
+	}
+
+	[AvaloniaTheory]
+	[InlineData("", "M7.4")]
+	[InlineData("x", "M (x)7.4")]
+	public void PropertyLineClosesOnlyAnOpenedBracket(string suffix, string line) {
+		var span = new RichTextSpan(new TaggedProperty(new(TagTypeKeys.Magnitude, 7.4), "M", "7.4", CultureInfo.InvariantCulture, false)) { Suffix = suffix };
+		Assert.Equal(line, string.Concat(span.Inlines.OfType<Run>().Select(r => r.Text)));
 	}
 
 	[AvaloniaFact]

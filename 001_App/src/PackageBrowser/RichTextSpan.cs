@@ -100,9 +100,8 @@ namespace PackageBrowser {
 				inlines.Add(new Run(Suffix));
 			}
 			if (string.IsNullOrEmpty(Text)) return inlines;
-			// Only closes a bracket when one was opened; with a prefix and no suffix, a stray ")"
-			// still appears before the text.
-			if (inlines.Count > 0) inlines.Add(new Run(")"));
+			// Only closes a bracket when one was opened (prefix, " (" and suffix came before).
+			if (inlines.Count > 2) inlines.Add(new Run(")"));
 			inlines.Add(new Run(Text));
 			return inlines;
 		}
