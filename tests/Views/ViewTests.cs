@@ -3,7 +3,9 @@ using App.Views;
 using App.Views2;
 using Avalonia.Controls;
 using Avalonia;
+using Avalonia.Headless;
 using Avalonia.Headless.XUnit;
+using Avalonia.Input;
 using Avalonia.Styling;
 using Avalonia.Threading;
 using Avalonia.VisualTree;
@@ -91,6 +93,22 @@ public class ViewTests {
 		var built = window.GetVisualDescendants().First(v => v.GetType() == view);
 		Assert.Contains(built.GetVisualDescendants(), v => keyControl.IsInstanceOfType(v));
 		AssertNoFallback(window);
+	}
+
+	[AvaloniaFact]
+	public void ReportPageMapRendersAndPansWithADrag() {
+		var window = Show(new MainWindow { DataContext = new MainViewModel() });
+		var map = Find<MapControl>(window);
+		map.Zoom = 2;
+		AvaloniaHeadlessPlatform.ForceRenderTimerTick();
+		var start = map.TranslatePoint(new Point(map.Bounds.Width / 2, map.Bounds.Height / 2), window)!.Value;
+		var pan = map.Pan;
+		window.MouseDown(start, MouseButton.Left);
+		window.MouseMove(start + new Point(40, 20));
+		window.MouseUp(start + new Point(40, 20), MouseButton.Left);
+		// Zoom map units span the longer side, so the drag pans by the opposite of its share of it.
+		var side = (float)Math.Max(map.Bounds.Width, map.Bounds.Height);
+		Assert.Equal(pan - 2 / side * new System.Numerics.Vector2(40, 20), map.Pan);
 	}
 
 	[AvaloniaFact]

@@ -299,7 +299,7 @@ namespace App.Views {
 			}
 
 			/// <inheritdoc/>
-			public bool HitTest(Point p) => false;
+			public bool HitTest(Point p) => bounds.Contains(p);
 
 			/// <summary>
 			/// Draws in unit world space: the view's longer side spans Zoom units around Pan, and tiles of
