@@ -33,6 +33,10 @@ namespace PackageBrowser {
 		public bool IsFixed { get { return _verbose; } }
 		public bool IsRemoval { get { return Model.Descriptor.IsRemoval; } }
 		/// <summary>
+		/// Removal rows show their title dimmed.
+		/// </summary>
+		public double TitleOpacity { get { return IsRemoval ? 0.5 : 1; } }
+		/// <summary>
 		/// Removal rows are drawn taller than other rows.
 		/// </summary>
 		public float RowHeight { get { return IsRemoval ? Material.Styles.Themes.MaterialThemeBase.Unit4 : Material.Styles.Themes.MaterialThemeBase.Unit2; } }
