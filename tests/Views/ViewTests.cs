@@ -137,6 +137,37 @@ public class ViewTests {
 	}
 
 	[AvaloniaFact]
+	public void CardPageHeaderShowsItsTitleAndThePageMenuNotTheRevisions() {
+		var main = new MainViewModel();
+		var host = Find<PageHost>(Show(new MainWindow { DataContext = main }));
+		var page = (ReportPageViewModel)main.CurrentPage;
+		page.NavigateTo(new Host());
+		var card = new ReportListViewModel2();
+		card.Items.Add(new ReportItemViewModel());
+		page.NavigateTo(card);
+		Dispatcher.UIThread.RunJobs();
+		Assert.Contains(host.GetVisualDescendants().OfType<TextBlock>(), t => t.Text == card.Title);
+		Assert.Null(Find<Menu>(host).ItemsSource);
+	}
+
+	[AvaloniaFact]
+	public void LeavingTheSettingsPageWritesTheSettingsFile() {
+		global::App.Serialization.Properties.Settings.Default.SettingsPath = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Settings.json");
+		byte Saved() => System.Text.Json.JsonDocument.Parse(File.ReadAllText(global::App.Serialization.Properties.Settings.Default.SettingsPath))
+			.RootElement.GetProperty("HillshadeLayerOpacity").GetByte();
+		var main = new MainViewModel();
+		main.Select("History");
+		var settings = (MainViewModel2)main.CurrentPage;
+		settings.HillshadePage.HillshadeOpacity = 90;
+		main.Select("Reports");
+		Assert.Equal(90, Saved());
+		main.Select("History");
+		settings.HillshadePage.HillshadeOpacity = 91;
+		main.GoBack();
+		Assert.Equal(91, Saved());
+	}
+
+	[AvaloniaFact]
 	public async Task MessageDialogShowsInTheShellAndReturnsTheChosenButtonsResult() {
 		var window = Show(new MainViewModel());
 		var dialog = new ItemEditorViewModel { Name = "Errors", Description = "bad line" };

@@ -63,5 +63,7 @@ namespace PackageBrowser {
 			// Saves the shared context, so changes made on every page are written together here.
 			GeneratorContext.Instance.SaveToFile();
 		}
+		public void OnLeave() => RefreshInstance();
+		public void OnBackLeave() => RefreshInstance();
 	}
 }
