@@ -152,8 +152,9 @@ public class ViewTests {
 
 	[AvaloniaFact]
 	public void LeavingTheSettingsPageWritesTheSettingsFile() {
-		global::App.Serialization.Properties.Settings.Default.SettingsPath = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Settings.json");
-		byte Saved() => System.Text.Json.JsonDocument.Parse(File.ReadAllText(global::App.Serialization.Properties.Settings.Default.SettingsPath))
+		var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Settings.json");
+		global::App.Serialization.Properties.Settings.Default.SettingsPath = path;
+		byte Saved() => System.Text.Json.JsonDocument.Parse(File.ReadAllText(path))
 			.RootElement.GetProperty("HillshadeLayerOpacity").GetByte();
 		var main = new MainViewModel();
 		main.Select("History");
