@@ -46,15 +46,20 @@ public class IntensityMMITaggedPropertyGenerator : QuantityTaggedPropertyGenerat
 			return GenerateFromIntegerValue(e, culture, name, ((IConvertible)e.Value).ToInt32(CultureInfo.InvariantCulture));
 		}
 		var instrumental = GenerateWrappedValueString(e, res, culture, out var valueUnc, out _);
-		// If no quantity can be extracted, any convertible value is still rounded to a level
-		// instead of being dropped.
+		// If no quantity can be extracted, a convertible value is still rounded to a level
+		// instead of being dropped; one that does not convert to a number yields no property.
 		if (instrumental == null) {
 			var doubleValue = e.Value as IConvertible;
 			if (doubleValue == null) return null;
-			// The value is narrowed to single precision before rounding, so it may round
-			// differently from the double path at exact midpoints.
-			var i = (int)MathF.Round(doubleValue.ToSingle(CultureInfo.InvariantCulture), MidpointRounding);
-			return GenerateFromIntegerValue(e, culture, name, i);
+			try {
+				// The value is narrowed to single precision before rounding, so it may round
+				// differently from the double path at exact midpoints.
+				var i = (int)MathF.Round(doubleValue.ToSingle(CultureInfo.InvariantCulture), MidpointRounding);
+				return GenerateFromIntegerValue(e, culture, name, i);
+			}
+			catch (FormatException) { }
+			catch (InvalidCastException) { }
+			return null;
 		}
 		double value = valueUnc.Value;
 		// With no display length available, only the rounded level is shown, without the decimal

@@ -70,7 +70,13 @@ public class ExtensionsFlowTests {
 		Assert.True(Directory.Exists(dir));
 		Assert.Contains(GeneratorContext.Instance.Extensions, e => e.AssemblyName == "ext_LocalFeed");
 
-		await registry.LoadAsync();
+		// The import dialog loads what was applied and shows its progress until then.
+		var import = new ImportCommand();
+		var shown = DialogHostService.ShowDialog(import);
+		Assert.True(import.IsLoading);
+		await LocalFeedSource.Until(() => !import.IsLoading);
+		// It closes by itself unless an extension failed or left a note; then its OK closes it.
+		if (!shown.IsCompleted) import.LoadCommand.Execute(null);
 		Assert.True(registry.TryGetEntry("ext_LocalFeed", out var entry));
 		Assert.Null(entry.Name);
 		Assert.NotSame(AssemblyLoadContext.Default, AssemblyLoadContext.GetLoadContext(entry.LoadedAssembly));

@@ -109,6 +109,7 @@ public class TaggedPropertyTests {
 		{ new IntensityMMITaggedPropertyGenerator(), 7.5, "VIII", "(7.5)" },
 		{ new IntensityMMITaggedPropertyGenerator { Length = TaggedPropertyLength.Tiny }, 7.5, "VIII", null },
 		{ new IntensityMMITaggedPropertyGenerator(), "6.5", "VII", null },
+		{ new IntensityMMITaggedPropertyGenerator(), "strong", null, null },
 		{ new IntensityCSISTaggedPropertyGenerator(), 8.2, "VIII", "(8.2)" },
 		{ new IntensityCWASISTaggedPropertyGenerator(), "5+", "5+", null },
 		{ new IntensityCWASISTaggedPropertyGenerator(), "4", "4", null },

@@ -61,12 +61,17 @@ public class ReportViewModelTests {
 	}
 
 	[AvaloniaFact]
-	public void CardShowsRevisionsNewestFirstAndCaptionsOnlySeveral() {
+	public void CardShowsRevisionsNewestFirstAndCaptionsDisplayableOnes() {
 		var grouper = new ReportGrouper();
 		var first = Report("a", new Revision(1));
 		grouper.OnReport(first);
 		var card = new ReportListViewModel2(grouper.GetGroup(first)!.Single());
-		Assert.Null(card.Caption);
+		Assert.Equal("#1", card.Caption);
+		// A lone revision with no serial has no caption to show.
+		var other = new ReportGrouper();
+		var unnumbered = Report("b", new Revision(null));
+		other.OnReport(unnumbered);
+		Assert.Null(new ReportListViewModel2(other.GetGroup(unnumbered)!.Single()).Caption);
 
 		grouper.OnReport(Report("a", new Revision(2)));
 		card.LoadReport(grouper.GetGroup(first)!.Single());

@@ -22,8 +22,10 @@ public class RepositoryViewModelTests {
 		ExtensionRegistry2.Instance.GetOrCreateEntry(new ExtensionInfo { AssemblyName = "ext_RepoB", Version = new(1, 0, 0) });
 
 		using var vm = new RepositoryViewModel { SelectedRepository = repo.ListUri };
+		Assert.True(vm.IsLoading);
 		var list = await vm.FetchTask.Task;
 		for (int i = 0; i < 500 && vm.VisiblePackageCount == 0; i++) await Task.Delay(10);
+		Assert.False(vm.IsLoading);
 		string[] Shown() => list.FilteredPackages.Select(p => p.Id2).ToArray();
 
 		Assert.Equal(["ext_RepoA", "ext_RepoB", "ext_RepoC"], list.AllPackages.Select(p => p.Id2));

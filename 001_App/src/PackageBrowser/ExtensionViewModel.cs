@@ -109,11 +109,11 @@ namespace PackageBrowser {
 				return;
 			}
 			UpdateIsUpToDate();
-			// Each new selection starts its own fetch. The earlier fetch is not cancelled, so its
-			// continuation can still set IsFetchSucceeded after a later one.
+			// Each new selection starts its own fetch. The earlier fetch is not cancelled, but only
+			// the fetch of the version still selected sets IsFetchSucceeded.
 			var vft = FetchVersionInfoAsync(_fetcher, value, _fetcherToken);
 			vft.ContinueWith(t => {
-				return IsFetchSucceeded = t.IsCompletedSuccessfully;
+				if (SelectedVersion == value) IsFetchSucceeded = t.IsCompletedSuccessfully;
 			}, _fetcherToken, TaskContinuationOptions.None, TaskScheduler.FromCurrentSynchronizationContext());
 			VersionFetchTask = new DeferredResult<DependencyListViewModel>(vft);
 		}

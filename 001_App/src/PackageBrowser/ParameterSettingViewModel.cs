@@ -75,9 +75,9 @@ sealed partial class ReportListViewModel2 : ReportViewModelBase, IItemListView {
 	public void LoadReport(ReportCore.IReportTracker pblist) {
 		lock (pblist) {
 			ReportModel latest = pblist.GetLatest();
-			// The latest report is shown alone only when its revision is displayable and the group
-			// holds no more than one report.
-			UpdateFromReport(latest, IsRevisionDisplayable(latest.RevisionKey) && pblist.Count <= 1);
+			// The revision caption is left out only when the latest report's revision can't be
+			// displayed and the group holds no more than one report.
+			UpdateFromReport(latest, !IsRevisionDisplayable(latest.RevisionKey) && pblist.Count <= 1);
 
 			Items.Clear();
 			foreach (ReportModel pb in pblist) {

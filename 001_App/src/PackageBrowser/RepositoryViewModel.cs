@@ -74,7 +74,7 @@ namespace PackageBrowser {
 		}
 		[RelayCommand]
 		public void Refresh() {
-			IsLoading = false;
+			IsLoading = true;
 			VisiblePackageCount = 0;
 			// The cache is cleared first so the new fetch gets the list from the repository.
 			m_fetcher?.ClearCache();
@@ -89,7 +89,7 @@ namespace PackageBrowser {
 		void OnFetchCompleted(Task<PackageListViewModel> t) {
 			// The continuation uses no options, so this runs whatever the fetch outcome, before
 			// the list is refreshed.
-			IsLoading = true;
+			IsLoading = false;
 			UpdatePackages(t);
 		}
 		async Task<PackageListViewModel> FetchPackagesAsync() {

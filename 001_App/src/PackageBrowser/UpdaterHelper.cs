@@ -42,6 +42,7 @@ sealed partial class ImportCommand : ViewModelBase {
 	public ObservableCollection<Components.ExtensionViewModel> Items { get; } = [];
 
 	public ImportCommand() {
+		IsLoading = true;
 		Task.Run(ExtensionRegistry2.Instance.LoadAsync, CancellationToken.None).ContinueWith(OnLoadCompleted, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Current);
 	}
 
@@ -58,7 +59,7 @@ sealed partial class ImportCommand : ViewModelBase {
 	void OnLoaded(Task task) {
 		// Pages that list builders rebuild from the newly loaded extensions.
 		ExtensionRegistry2.Instance.NotifyChanged();
-		IsLoading = true;
+		IsLoading = false;
 		foreach (var item in ExtensionRegistry2.Instance.Entries.Where(item => item.Name != null || !string.IsNullOrEmpty(item.Label))) {
 			HasError = true;
 			Items.Add(item);

@@ -15,10 +15,10 @@ namespace XamlNamespaces {
                     },
                 });
                 global::Avalonia.Styling.Style closingStyle = new global::Avalonia.Styling.Style();
-                // Matches a ProgressBar named ProgressBarRing inside the themed control's
+                // Matches a ProgressBar named PART_Indicator inside the themed control's
                 // template, and only while it carries the Closing class; the Nesting(null) root
                 // ties the selector to whatever control this theme is applied to.
-                closingStyle.Selector = global::Avalonia.Styling.Selectors.Class(global::Avalonia.Styling.Selectors.Name(global::Avalonia.Styling.Selectors.OfType(global::Avalonia.Styling.Selectors.Template(global::Avalonia.Styling.Selectors.Nesting(null)), typeof(global::Avalonia.Controls.ProgressBar)), "ProgressBarRing"), "Closing");
+                closingStyle.Selector = global::Avalonia.Styling.Selectors.Class(global::Avalonia.Styling.Selectors.Name(global::Avalonia.Styling.Selectors.OfType(global::Avalonia.Styling.Selectors.Template(global::Avalonia.Styling.Selectors.Nesting(null)), typeof(global::Avalonia.Controls.ProgressBar)), "PART_Indicator"), "Closing");
                 closingStyle.Add(new global::Avalonia.Styling.Setter() {
                     Property = global::Avalonia.Layout.Layoutable.VerticalAlignmentProperty,
                     Value = global::Avalonia.Layout.VerticalAlignment.Top,

@@ -79,7 +79,7 @@ namespace App.Serialization {
 			public Type ViewType;
 			internal Control CreateFallbackView() {
 				return new TextBlock {
-					Text = "Type '" + Data.GetType().FullName,
+					Text = "No view for type '" + Data.GetType().FullName + "'",
 				};
 			}
 			internal Control CreateViewFromType() {

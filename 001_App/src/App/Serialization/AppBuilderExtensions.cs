@@ -16,7 +16,7 @@ namespace App.Serialization
 			ArgumentNullException.ThrowIfNull(source, nameof(source));
 			// Captured before replacing it; it may be null if no subsystem was chosen yet.
 			state.originalInitializer = source.RenderingSubsystemInitializer;
-			return source.UseRenderingSubsystem(new Action(state.RegisterFontManager), "win32");
+			return source.UseRenderingSubsystem(new Action(state.RegisterFontManager), source.RenderingSubsystemName);
 		}
 
 		private sealed class FontManagerState

@@ -35,10 +35,7 @@ namespace App.Serialization {
 			var builder = new StringBuilder();
 			builder.Append(nameof(FontKey));
 			builder.Append('(');
-			if (PrintMembers(builder)) {
-				builder.Append(',');
-				builder.Append(' ');
-			}
+			PrintMembers(builder);
 			builder.Append(')');
 			return builder.ToString();
 		}

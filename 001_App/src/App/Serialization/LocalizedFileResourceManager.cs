@@ -21,9 +21,9 @@ namespace App.Serialization {
 		}
 
 		protected override Stream Open(string path) {
-			// Splits at the first path separator: the part before it is the type and the rest is
+			// Splits at the first directory separator: the part before it is the type and the rest is
 			// the name. With no separator the whole string is the name.
-			int index = path.IndexOf(Path.PathSeparator, StringComparison.Ordinal);
+			int index = path.IndexOf(Path.DirectorySeparatorChar, StringComparison.Ordinal);
 			if (index < 0) return Open("", path);
 			return Open(path.Substring(0, index), path.Substring(index + 1));
 		}

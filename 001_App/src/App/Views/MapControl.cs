@@ -43,9 +43,10 @@ namespace App.Views {
 			glyphRun?.Dispose();
 			mapTiles?.Dispose();
 			hillshadeTiles?.Dispose();
-			// FeatureIndexer.Instance holds this handler, so the handler must be removed here or
-			// the control stays reachable.
+			// FeatureIndexer.Instance and the selected element hold this handler, so the handler
+			// must be removed here or the control stays reachable.
 			FeatureIndexer.Instance.Changed -= OnElementChanged;
+			selectedElement?.RemoveChangedHandler(OnElementChanged);
 		}
 
 		/// <summary>
@@ -351,7 +352,7 @@ namespace App.Views {
 				// The multiply part grows with opacity and the add part shrinks by the same
 				// amount, so a higher opacity keeps more of the hillshade image and applies a
 				// smaller uniform lift.
-				var filter = SKColorFilter.CreateLighting(ToColor(opacity), ToColor((byte)(ResourceValues.TableValue812 + ResourceValues.TableValue816 - opacity)));
+				using var filter = SKColorFilter.CreateLighting(ToColor(opacity), ToColor((byte)(ResourceValues.TableValue812 + ResourceValues.TableValue816 - opacity)));
 				hillshadePaint.ColorFilter = filter;
 				owner.hillshadeTiles.Request(from, to);
 				var tiles = owner.hillshadeTiles.GetTiles();

@@ -37,7 +37,7 @@ internal static class OverlayConverters
     });
     public static readonly IValueConverter StringToCornerRadiusConverter = new FuncValueConverter<string?, CornerRadius>(x =>
     {
-        // An empty or null string rounds the two left corners; any other string rounds only the
+        // An empty or null string rounds the two top corners; any other string rounds only the
         // top-left corner.
         if (string.IsNullOrEmpty(x)) return new(999999, 999999, 0, 0);
         else return new(999999, 0, 0, 0);

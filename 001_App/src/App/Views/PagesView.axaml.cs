@@ -15,7 +15,7 @@ internal sealed partial class PagesView : UserControl
     /// <summary>
     /// Defines the <see cref = "SelectedPage" /> property.
     /// </summary>
-    public static readonly DirectProperty<PagesView, ReportListViewModel2> SelectedPageProperty = AvaloniaProperty.RegisterDirect<PagesView, ReportListViewModel2>("Model", (PagesView o) => o.SelectedPage, delegate(PagesView o, ReportListViewModel2 v)
+    public static readonly DirectProperty<PagesView, ReportListViewModel2> SelectedPageProperty = AvaloniaProperty.RegisterDirect<PagesView, ReportListViewModel2>(nameof(SelectedPage), (PagesView o) => o.SelectedPage, delegate(PagesView o, ReportListViewModel2 v)
     {
         // SelectedPage has no backing field and reads and writes Host.SelectedReport, so this setter
         // goes through HostModel and needs a Host DataContext.
