@@ -39,7 +39,7 @@ public abstract class MapFeatureElement(Feature feature) : IDisposable
 	/// <summary>
 	/// Gets the geometry feature.
 	/// </summary>
-	public virtual Feature GeometryFeature { get { Geometry? g; return m_feature.GetFeatureOfRepresentation(out g); } }
+	public virtual Feature GeometryFeature { get { return m_feature.GetFeatureOfRepresentation(out Geometry? _); } }
 
 	/// <summary>
 	/// Tests whether the specified point is inside the bounding box.

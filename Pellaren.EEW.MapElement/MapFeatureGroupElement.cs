@@ -42,9 +42,7 @@ namespace Pellaren.EEW.MapElement {
 				SkiaSharp.SKRect? ans = default;
 				foreach (var child in Children) {
 					if (child == null) continue;
-					var tmp = child.AABB;
-					if (tmp == null) continue;
-					var value = (SkiaSharp.SKRect)tmp;
+					if (child.AABB is not SkiaSharp.SKRect value) continue;
 					ans = ans == null ? value : MapHelpers.UnionAABBs((SkiaSharp.SKRect)ans, value);
 				}
 				return ans;
