@@ -10,6 +10,6 @@ internal static class DerivedMeasures {
 	/// The unit stays paired with its named form so conversions and display text agree; 0.01 m per
 	/// second is one centimetre per second.
 	/// </summary>
-	public static Unit CentimetrePreSecond = Units.Metre.WithPrefix(0.01) / Units.Second;
-	public static NamedUnit NamedCentimetrePreSecond = NamedUnits.Metre.WithPrefix(NamedMetricPrefixes.Centi) / NamedUnits.Second;
+	public static Unit CentimetrePerSecond = Units.Metre.WithPrefix(0.01) / Units.Second;
+	public static NamedUnit NamedCentimetrePerSecond = NamedUnits.Metre.WithPrefix(NamedMetricPrefixes.Centi) / NamedUnits.Second;
 }

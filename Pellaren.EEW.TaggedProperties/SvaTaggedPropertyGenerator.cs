@@ -11,13 +11,13 @@ namespace Pellaren.EEW.TaggedProperties {
 		/// Constructs the <see cref="SvaTaggedPropertyGenerator"/>.
 		/// </summary>
 		public SvaTaggedPropertyGenerator()
-			: base(DerivedMeasures.NamedCentimetrePreSecond, new(1, RoundingDigitsMode.Fractional)) { }
+			: base(DerivedMeasures.NamedCentimetrePerSecond, new(1, RoundingDigitsMode.Fractional)) { }
 
 		/// <inheritdoc/>
 		public override TagTypeKey TypeKey => "Sva";
 
 		/// <inheritdoc/>
-		protected override Unit CanonicalUnit => DerivedMeasures.CentimetrePreSecond;
+		protected override Unit CanonicalUnit => DerivedMeasures.CentimetrePerSecond;
 		/// <inheritdoc/>
 		protected override QuantityModel QuantityModel => QuantityModels.LinearZeroInfinity;
 
