@@ -49,12 +49,12 @@ public class IntensityMMITaggedPropertyGenerator : QuantityTaggedPropertyGenerat
 		// If no quantity can be extracted, a convertible value is still rounded to a level
 		// instead of being dropped; one that does not convert to a number yields no property.
 		if (instrumental == null) {
-			var doubleValue = e.Value as IConvertible;
-			if (doubleValue == null) return null;
+			var convertible = e.Value as IConvertible;
+			if (convertible == null) return null;
 			try {
 				// The value is narrowed to single precision before rounding, so it may round
 				// differently from the double path at exact midpoints.
-				var i = (int)MathF.Round(doubleValue.ToSingle(CultureInfo.InvariantCulture), MidpointRounding);
+				var i = (int)MathF.Round(convertible.ToSingle(CultureInfo.InvariantCulture), MidpointRounding);
 				return GenerateFromIntegerValue(e, culture, name, i);
 			}
 			catch (FormatException) { }

@@ -66,7 +66,7 @@ public abstract class QuantityTaggedPropertyGenerator : TaggedPropertyGenerator 
 	protected override TaggedProperty GenerateCore(KeyValuePair<TagTypeKey, object> e, string name, IMessageStringSet res, CultureInfo culture) {
 		// Returns null, and therefore no property, when the value cannot be read as a quantity of
 		// the canonical unit.
-		var s = GenerateWrappedValueString(e, res, culture, out var q, out _);
+		var s = GenerateWrappedValueString(e, res, culture, out _, out _);
 		if (s == null) return null;
 		return new TaggedProperty(e, name, s, culture, IsUncomparable);
 	}

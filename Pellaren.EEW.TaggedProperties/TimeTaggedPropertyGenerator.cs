@@ -50,15 +50,15 @@ namespace Pellaren.EEW.TaggedProperties {
 				catch (FormatException) { }
 				catch (InvalidCastException) { }
 			}
-			if (!(e.Value is DateTimeOffset value2)) return null;
+			if (!(e.Value is DateTimeOffset time)) return null;
 
 			// A null TimeZone keeps the value's own offset, and that offset is then always
 			// appended, e.g. "(+09:00)".
 			if (TimeZone != null)
-				value2 = TimeZoneInfo.ConvertTime(value2, TimeZone);
-			var str = value2.ToString(Format, culture);
+				time = TimeZoneInfo.ConvertTime(time, TimeZone);
+			var str = time.ToString(Format, culture);
 			if (TimeZone == null || DoDisplayTimeZone)
-				str = string.Format(culture, "{0} ({1})", str, value2.Offset.ToOffsetString());
+				str = string.Format(culture, "{0} ({1})", str, time.Offset.ToOffsetString());
 			return new(e, name, str, culture, true);
 		}
 	}
