@@ -5,7 +5,7 @@ namespace App
 	/// <summary>
 	/// Supplies Windows folder locations and the audio output to the shared app.
 	/// </summary>
-	sealed class AppEnvironment : Platform2.PlatformEnvironment, App.Serialization.ILocalizationInfo
+	sealed class AppEnvironment : Platform.PlatformEnvironment, App.Serialization.ILocalizationInfo
 	{
 		/// <summary>
 		/// Each call returns a new SpeechPlayer, so each caller owns its own voice instance.

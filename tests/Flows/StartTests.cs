@@ -11,7 +11,7 @@ using Xunit;
 namespace Pellaren.EEW.Tests.Flows;
 
 // Avalonia sets up one application per process and the headless test app holds it, so the program starts here in
-// a fresh copy of the assemblies (own load context, own statics), built as 004's Program builds it, on a new HOME.
+// a fresh copy of the assemblies (own load context, own statics), built as the program builds it, on a new HOME.
 public class StartTests {
 	sealed class FreshCopy(string path) : AssemblyLoadContext {
 		readonly AssemblyDependencyResolver _resolver = new(path);

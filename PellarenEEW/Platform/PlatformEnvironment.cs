@@ -1,7 +1,7 @@
 using System;
 using System.IO;
 
-namespace Platform2
+namespace Platform
 {
 	/// <summary>
 	/// Folders in this user's profile, as the OS names them: data in the (roaming) application data folder,
