@@ -5,19 +5,19 @@ namespace Pellaren.EEW.Features {
 	/// Debugger view of a feature, exposing its content and a snapshot of its tags.
 	/// </summary>
 	internal sealed class FeatureDebugView {
-		private Feature d;
+		private Feature _feature;
 
 		public FeatureDebugView(Feature feature) {
-			d = feature;
+			_feature = feature;
 		}
 
-		public object Representation => d.Representation;
+		public object Representation => _feature.Representation;
 		public KeyValuePair<TagTypeKey, object>[] Tags {
 			get {
 				// Copies the tags into a fresh array so the debugger shows a fixed list; the array
 				// is sized from Count before CopyTo fills it.
-				var items = new KeyValuePair<TagTypeKey, object>[d.Count];
-				d.CopyTo(items, 0);
+				var items = new KeyValuePair<TagTypeKey, object>[_feature.Count];
+				_feature.CopyTo(items, 0);
 				return items;
 			}
 		}

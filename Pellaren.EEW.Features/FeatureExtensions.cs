@@ -9,8 +9,7 @@ namespace Pellaren.EEW.Features {
 		[return: NotNullIfNotNull("representation")]
 		public static Feature? GetFeatureOfRepresentation<T>(this Feature f, out T representation) {
 			ThrowHelper.ThrowIfNull(f);
-			object? obj = f.Representation;
-			if (obj is T t1) { representation = t1; return f; }
+			if (f.Representation is T t1) { representation = t1; return f; }
 			// Falls back to the feature stored under the At tag, and returns that feature rather
 			// than f when its content matches.
 			if (f.TryGetValue(SpecialTagTypeKeys.At, out Feature? superFeature) && superFeature.Representation is T t2) { representation = t2; return superFeature; }
