@@ -60,22 +60,21 @@ public abstract class MapFeatureElement(Feature feature) : IDisposable
 	/// Gets the renderer scopes affecting this element and its child elements.
 	/// </summary>
 	public virtual IReadOnlyList<IMapFeatureRendererScope> RendererScopes { get; } = [];
-	internal Collection<IMapFeatureRendererScope> ExtraRendererScopes { get; } = [];
 	/// <summary>
 	/// Gets the scopes added to this element from outside, applied after <see cref="RendererScopes"/>.
 	/// </summary>
-	public Collection<IMapFeatureRendererScope> Scopes => ExtraRendererScopes;
+	public Collection<IMapFeatureRendererScope> Scopes { get; } = [];
 	internal CompositeMapFeatureRendererScope? CompositeScope {
 		get {
-			// Computed once on first access and cached, so later changes to ExtraRendererScopes or
+			// Computed once on first access and cached, so later changes to Scopes or
 			// Parent are not reflected. The result is null when neither this element nor any
 			// ancestor has scopes.
 			if (!_compositeScopeCreated) {
 				var parentScope = Parent?.CompositeScope;
 				// With no scopes of its own, the element reuses its parent's composite instead of
 				// adding an empty layer.
-				if (RendererScopes.Count == 0 && ExtraRendererScopes.Count == 0) m_compositeScope = parentScope;
-				else m_compositeScope = new(RendererScopes, ExtraRendererScopes, parentScope);
+				if (RendererScopes.Count == 0 && Scopes.Count == 0) m_compositeScope = parentScope;
+				else m_compositeScope = new(RendererScopes, Scopes, parentScope);
 				_compositeScopeCreated = true;
 			}
 			return m_compositeScope;
