@@ -1,4 +1,4 @@
-// Hidden strings and constants read by the views (PLAN.md): decoded by nothing; each returns the empty value.
+// Hidden strings and constants read by the views: decoded by nothing; each returns the empty value.
 #pragma warning disable CS0649
 static partial class StringLookup {
 	public readonly struct Scope;

@@ -19,7 +19,7 @@ namespace XamlNamespaces
             /// </summary>
             public static object CreateLoadingPanel(IServiceProvider serviceProvider)
             {
-                Markup2.XamlContext<ResourceDictionary> context = CreateContext(serviceProvider);
+                CompiledXaml.XamlContext<ResourceDictionary> context = CreateContext(serviceProvider);
                 Panel panel = new Panel();
                 context.RootObject = panel;
                 ((ISupportInitialize)panel).BeginInit();

@@ -2,7 +2,7 @@ using System;
 using Avalonia.Controls;
 using Avalonia.Markup.Xaml;
 
-namespace Markup2 {
+namespace CompiledXaml {
 	/// <summary>The state a compiled XAML builder fills: its root object and the name scope of the tree.</summary>
 	internal sealed class XamlContext<TOwner>(INameScope nameScope) {
 		public object? RootObject { get; set; }
@@ -15,7 +15,7 @@ namespace XamlNamespaces {
 		internal static object BuildLoadingOverlayTheme(IServiceProvider serviceProvider) => LoadingPanelBuilder.BuildControlTheme(serviceProvider);
 
 		private partial class LoadingPanelBuilder {
-			static Markup2.XamlContext<ResourceDictionary> CreateContext(IServiceProvider serviceProvider) =>
+			static CompiledXaml.XamlContext<ResourceDictionary> CreateContext(IServiceProvider serviceProvider) =>
 				new((INameScope?)serviceProvider.GetService(typeof(INameScope)) ?? new NameScope());
 		}
 	}
