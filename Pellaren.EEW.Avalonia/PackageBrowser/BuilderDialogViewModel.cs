@@ -118,7 +118,7 @@ namespace PackageBrowser {
 
 		partial void OnSelectedEntryChanged(ComponentViewModel? value) {
 			if (value == null) return;
-			MainView3 view = new() { DataContext = value };
+			ComponentView view = new() { DataContext = value };
 			// Clearing the selection on close lets picking the same entry again raise the change
 			// and reopen the view.
 			DialogHostService.ShowDialogWithClosing(view, (sender, e) => {

@@ -63,7 +63,7 @@ public class ComponentsFlowTests {
 		list.ConfirmCommand.Execute(null);
 		await add;
 		Assert.Equal("quakes.txt", Assert.IsType<FileInfo>(collector.Items[1]).Name);
-		var row = Assert.IsType<ComponentViewModel>(Assert.IsType<MainView3>(Shown()).DataContext);
+		var row = Assert.IsType<ComponentViewModel>(Assert.IsType<ComponentView>(Shown()).DataContext);
 		Assert.Equal(2, page.Entries.Count);
 
 		// The edit view renames it; closing it writes the name.

@@ -42,15 +42,15 @@ public class ViewTests {
 		{ nameof(Host), typeof(PagesView), typeof(Expander) },
 		{ nameof(ReportListViewModel2), typeof(DashboardView2), typeof(DashboardView) },
 		{ nameof(ReportItemViewModel), typeof(XamlView), typeof(DashboardView) },
-		{ nameof(ItemListViewModel), typeof(MainView6), typeof(ListBox) },
+		{ nameof(ItemListViewModel), typeof(ItemCollectionView), typeof(ListBox) },
 		{ nameof(MainViewModel2), typeof(TabbedView), typeof(FileDropView) },
 		{ nameof(ExtensionsViewModel), typeof(FileDropView), typeof(FloatingButton) },
 		{ nameof(HillshadeViewModel), typeof(OptionsPanel), typeof(Slider) },
 		{ nameof(DevelopViewModel), typeof(EditorView), typeof(Button) },
 		{ nameof(AssemblyCatalog), typeof(AboutView), typeof(Image) },
-		{ nameof(RepositoryViewModel), typeof(MainView5), typeof(LoadingOverlay) },
+		{ nameof(RepositoryViewModel), typeof(RepositoryView), typeof(LoadingOverlay) },
 		{ nameof(ExtensionFilter), typeof(ProgressView), typeof(ProgressBar) },
-		{ nameof(BuilderListViewModel), typeof(global::App.Views.MainView2), typeof(ComboBox) },
+		{ nameof(BuilderListViewModel), typeof(BuilderListView), typeof(ComboBox) },
 		{ nameof(PropertyListViewModel), typeof(RootView), typeof(ItemsControl) },
 		{ nameof(ExtensionEntry), typeof(CtrlExpandedReportPage), typeof(Expander) },
 		{ nameof(ItemEditorViewModel), typeof(MessageDialogView), typeof(Button) },
@@ -121,13 +121,13 @@ public class ViewTests {
 
 		main.SelectCommand.Execute("Earthquakes");
 		Dispatcher.UIThread.RunJobs();
-		Find<MainView6>(shell);
+		Find<ItemCollectionView>(shell);
 		main.SelectCommand.Execute("History");
 		Dispatcher.UIThread.RunJobs();
 		Find<TabbedView>(shell);
 		shell.RunAction("BrowseExtensions");
 		Dispatcher.UIThread.RunJobs();
-		Find<MainView5>(shell);
+		Find<RepositoryView>(shell);
 		AssertNoFallback(shell);
 
 		shell.FindControl<Button>("BackButton")!.Command!.Execute(null);

@@ -47,10 +47,10 @@ namespace App.Serialization {
 		private static readonly IReadOnlyDictionary<Type, Type> ViewMap = new Dictionary<Type, Type>
 		{
 			{ typeof(ItemEditorViewModel), typeof(MessageDialogView) },
-			{ typeof(BuilderListViewModel), typeof(App.Views.MainView2) },
+			{ typeof(BuilderListViewModel), typeof(BuilderListView) },
 			{ typeof(PropertyListViewModel), typeof(RootView) },
-			{ typeof(BuilderDialogViewModel), typeof(MainView4) },
-			{ typeof(ItemListViewModel), typeof(MainView6) },
+			{ typeof(BuilderDialogViewModel), typeof(BuilderDialogView) },
+			{ typeof(ItemListViewModel), typeof(ItemCollectionView) },
 			{ typeof(CacheEntryViewModel), typeof(ItemsView) },
 			{ typeof(ExtensionEntry), typeof(CtrlExpandedReportPage) },
 			{ typeof(ExtensionFilter), typeof(ProgressView) },
@@ -63,7 +63,7 @@ namespace App.Serialization {
 			{ typeof(FieldSelector), typeof(SelectionView) },
 			{ typeof(LocalizedProperty), typeof(StackPageView) },
 			{ typeof(DownloadPanel), typeof(ProgressView3) },
-			{ typeof(RepositoryViewModel), typeof(MainView5) },
+			{ typeof(RepositoryViewModel), typeof(RepositoryView) },
 			{ typeof(PackageSelectionViewModel), typeof(PagePickerView) },
 			{ typeof(Host), typeof(PagesView) },
 			{ typeof(ReportListViewModel2), typeof(DashboardView2) },

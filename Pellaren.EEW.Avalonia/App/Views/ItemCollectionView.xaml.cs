@@ -2,9 +2,9 @@ using Avalonia.Controls;
 
 namespace App.Views;
 
-internal sealed partial class MainView6 : UserControl
+internal sealed partial class ItemCollectionView : UserControl
 {
-    public MainView6()
+    public ItemCollectionView()
     {
         // Loads the paired XAML markup; without it the control renders empty.
         InitializeComponent();

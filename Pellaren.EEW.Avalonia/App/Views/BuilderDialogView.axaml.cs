@@ -4,12 +4,12 @@ using Avalonia.Markup.Xaml;
 
 namespace App.Views;
 
-internal sealed partial class MainView4 : UserControl
+internal sealed partial class BuilderDialogView : UserControl
 {
     /// <summary>
     /// Code-behind for the resources list; its layout and bindings live in the paired XAML.
     /// </summary>
-    public MainView4()
+    public BuilderDialogView()
     {
         // Must run before any bindings or named controls are used.
         InitializeComponent();

@@ -5,9 +5,9 @@ using global::Avalonia.Metadata;
 
 namespace App.Views
 {
-    internal sealed partial class MainView3 : global::Avalonia.Controls.UserControl
+    internal sealed partial class ComponentView : global::Avalonia.Controls.UserControl
     {
-        public MainView3() {
+        public ComponentView() {
             InitializeComponent();
         }
     }

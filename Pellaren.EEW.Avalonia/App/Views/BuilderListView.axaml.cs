@@ -1,11 +1,11 @@
 using Avalonia.Controls;
 
 namespace App.Views {
-    internal sealed partial class MainView2 : UserControl {
+    internal sealed partial class BuilderListView : UserControl {
         /// <summary>
-        /// Initializes a new instance of the <see cref="App.Views.MainView2"/> class.
+        /// Initializes a new instance of the <see cref="App.Views.BuilderListView"/> class.
         /// </summary>
-        public MainView2() {
+        public BuilderListView() {
             // Loads the markup; its bindings resolve at runtime against the DataContext.
             InitializeComponent();
         }

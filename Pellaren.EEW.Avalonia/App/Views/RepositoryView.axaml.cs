@@ -1,12 +1,12 @@
 using Avalonia.Controls;
 
 namespace App.Views {
-	internal sealed partial class MainView5: UserControl {
+	internal sealed partial class RepositoryView: UserControl {
 		/// <summary>
 		/// Parameterless constructor lets the XAML loader and previewer create the view.
 		/// </summary>
-		public MainView5() {
-			// Loads the markup; its compiled bindings expect a PackageManagerViewModel
+		public RepositoryView() {
+			// Loads the markup; its compiled bindings expect a RepositoryViewModel
 			// DataContext.
 			InitializeComponent();
 		}
