@@ -40,10 +40,10 @@ public class ViewTests {
 		{ nameof(ReportListViewModel), typeof(ItemListView), typeof(ListBox) },
 		{ nameof(PackageSelectionViewModel), typeof(PagePickerView), typeof(ListBox) },
 		{ nameof(Host), typeof(PagesView), typeof(Expander) },
-		{ nameof(ReportListViewModel2), typeof(DashboardView2), typeof(DashboardView) },
-		{ nameof(ReportItemViewModel), typeof(XamlView), typeof(DashboardView) },
+		{ nameof(ReportListViewModel2), typeof(ReportGroupView), typeof(DashboardView) },
+		{ nameof(ReportItemViewModel), typeof(ReportItemView), typeof(DashboardView) },
 		{ nameof(ItemListViewModel), typeof(ItemCollectionView), typeof(ListBox) },
-		{ nameof(MainViewModel2), typeof(TabbedView), typeof(FileDropView) },
+		{ nameof(MainViewModel2), typeof(SettingsView), typeof(FileDropView) },
 		{ nameof(ExtensionsViewModel), typeof(FileDropView), typeof(FloatingButton) },
 		{ nameof(HillshadeViewModel), typeof(OptionsPanel), typeof(Slider) },
 		{ nameof(DevelopViewModel), typeof(EditorView), typeof(Button) },
@@ -51,8 +51,8 @@ public class ViewTests {
 		{ nameof(RepositoryViewModel), typeof(RepositoryView), typeof(LoadingOverlay) },
 		{ nameof(ExtensionFilter), typeof(ProgressView), typeof(ProgressBar) },
 		{ nameof(BuilderListViewModel), typeof(BuilderListView), typeof(ComboBox) },
-		{ nameof(PropertyListViewModel), typeof(RootView), typeof(ItemsControl) },
-		{ nameof(ExtensionEntry), typeof(CtrlExpandedReportPage), typeof(Expander) },
+		{ nameof(PropertyListViewModel), typeof(PropertyListView), typeof(ItemsControl) },
+		{ nameof(ExtensionEntry), typeof(ExtensionEntryView), typeof(Expander) },
 		{ nameof(ItemEditorViewModel), typeof(MessageDialogView), typeof(Button) },
 		{ nameof(FieldSelector), typeof(SelectionView), typeof(ComboBox) },
 		{ nameof(TextSetting), typeof(TextEntryView), typeof(TextBox) },
@@ -124,7 +124,7 @@ public class ViewTests {
 		Find<ItemCollectionView>(shell);
 		main.SelectCommand.Execute("History");
 		Dispatcher.UIThread.RunJobs();
-		Find<TabbedView>(shell);
+		Find<SettingsView>(shell);
 		shell.RunAction("BrowseExtensions");
 		Dispatcher.UIThread.RunJobs();
 		Find<RepositoryView>(shell);
@@ -132,7 +132,7 @@ public class ViewTests {
 
 		shell.FindControl<Button>("BackButton")!.Command!.Execute(null);
 		Dispatcher.UIThread.RunJobs();
-		Find<TabbedView>(shell);
+		Find<SettingsView>(shell);
 		Assert.True(main.CanGoBack);
 	}
 

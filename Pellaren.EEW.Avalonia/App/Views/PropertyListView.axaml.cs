@@ -2,11 +2,11 @@ using Avalonia.Controls;
 
 namespace App.Views;
 
-sealed partial class RootView : UserControl {
+sealed partial class PropertyListView : UserControl {
     /// <summary>
     /// Content and empty-list toggling come from the XAML, which InitializeComponent loads.
     /// </summary>
-    public RootView() {
+    public PropertyListView() {
         InitializeComponent();
     }
 }

@@ -12,10 +12,10 @@ using Avalonia.Styling;
 namespace App.Views;
 
 /// <summary>
-/// XamlView.axaml 的交互逻辑
+/// ReportItemView.axaml 的交互逻辑
 /// </summary>
-internal sealed partial class XamlView : UserControl {
-	public XamlView()
+internal sealed partial class ReportItemView : UserControl {
+	public ReportItemView()
 	{
 		InitializeComponent();
 	}

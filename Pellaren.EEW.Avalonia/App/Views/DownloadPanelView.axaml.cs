@@ -1,8 +1,8 @@
 using Avalonia.Controls;
 
 namespace App.Views {
-	internal sealed partial class ProgressView3 : UserControl {
-		public ProgressView3() {
+	internal sealed partial class DownloadPanelView : UserControl {
+		public DownloadPanelView() {
 			// Loads the XAML markup, building the layout and its bindings.
 			InitializeComponent(true);
 		}

@@ -3,8 +3,8 @@ using Avalonia.Controls;
 namespace App.Views;
 
 /// <summary>The load dialog of an ImportCommand: progress, the listed extensions and the load error.</summary>
-internal sealed partial class ProgressView2 : UserControl {
-	public ProgressView2() {
+internal sealed partial class ImportCommandView : UserControl {
+	public ImportCommandView() {
 		InitializeComponent();
 	}
 }

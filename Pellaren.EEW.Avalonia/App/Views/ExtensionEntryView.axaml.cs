@@ -12,12 +12,12 @@ using Avalonia.Controls.Documents;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 
-internal sealed partial class CtrlExpandedReportPage : UserControl {
+internal sealed partial class ExtensionEntryView : UserControl {
 
 	/// <summary>
 	/// 构造函数
 	/// </summary>
-	public CtrlExpandedReportPage() {
+	public ExtensionEntryView() {
 		InitializeComponent();
 	}
 }
