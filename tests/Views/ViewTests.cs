@@ -55,8 +55,8 @@ public class ViewTests {
 		{ nameof(ExtensionEntry), typeof(ExtensionEntryView), typeof(Expander) },
 		{ nameof(ItemEditorViewModel), typeof(MessageDialogView), typeof(Button) },
 		{ nameof(FieldSelector), typeof(SelectionView), typeof(ComboBox) },
-		{ nameof(TextSetting), typeof(TextEntryView), typeof(TextBox) },
-		{ nameof(ValueViewModel), typeof(TextEntryView2), typeof(TextBox) },
+		{ nameof(TextSetting), typeof(TextSettingView), typeof(TextBox) },
+		{ nameof(ValueViewModel), typeof(StringValueView), typeof(TextBox) },
 		{ "bool", typeof(ToggleSettingsView), typeof(ToggleSwitch) },
 		{ nameof(StaticFieldCollection<DayOfWeek>), typeof(ButtonPanelView), typeof(Button) },
 	};

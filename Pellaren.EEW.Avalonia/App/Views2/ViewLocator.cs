@@ -38,7 +38,7 @@ internal sealed class ViewLocator : IDataTemplate
         if (FindView(vm, vm.Value.GetType()) is {} control2)
             return control2;
         // Used when no type on either chain is mapped.
-        var fallbackControl = new StackPageView();
+        var fallbackControl = new LocalizedPropertyView();
         fallbackControl.DataContext = vm;
         return fallbackControl;
     }

@@ -2,8 +2,8 @@ using Avalonia.Controls;
 using Avalonia.Styling;
 
 namespace App.Views2 {
-    internal sealed partial class MainView : UserControl {
-        public MainView() {
+    internal sealed partial class LocalizedTextView : UserControl {
+        public LocalizedTextView() {
             InitializeComponent();
             // Runs after InitializeComponent, which sets the named SubtitleLabel field; a failed
             // lookup or non-theme resource yields null.

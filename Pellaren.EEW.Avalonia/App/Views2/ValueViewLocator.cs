@@ -16,7 +16,7 @@ namespace App.Views2 {
 		}
 
 		private async void OnTestClick(object? sender, RoutedEventArgs e) {
-			var view = new MainView2() {
+			var view = new EntryCollectionView() {
 				DataContext = this.DataContext
 			};
 			// The dialog shares this view's data context, so it edits the same host.
@@ -24,17 +24,17 @@ namespace App.Views2 {
 		}
 	}
 
-	partial class TextEntryView2 : UserControl {
-		public TextEntryView2() {
+	partial class StringValueView : UserControl {
+		public StringValueView() {
 			this.InitializeComponent();
 		}
 	}
 
-	class ViewLocator2 : IDataTemplate {
+	class ValueViewLocator : IDataTemplate {
 		static readonly Dictionary<Type, Func<Control>> s_factories = new() {
 			{ typeof(bool), () => new ToggleSettingsView() },
 			{ typeof(Enum), () => new SelectionView() },
-			{ typeof(string), () => new TextEntryView2() },
+			{ typeof(string), () => new StringValueView() },
 		};
 
 		public Control? Build(object? param) {
@@ -48,7 +48,7 @@ namespace App.Views2 {
 			if (control != null) return control;
 			// After the lookup, because bool, string and enums are also IConvertible and get their
 			// own views.
-			if (type.IsAssignableTo(typeof(IConvertible))) return new TextEntryView();
+			if (type.IsAssignableTo(typeof(IConvertible))) return new TextSettingView();
 			if (type.IsAssignableTo(typeof(IEnumerable)) && viewModel is IEntryCollectionHost) return new ButtonPanelView();
 			return new EmptyStateView() {
 				DataContext = viewModel

@@ -9,11 +9,11 @@ namespace App.Views2
 		public ToggleSettingsView() => InitializeComponent(true);
 	}
 
-	internal sealed partial class TextEntryView : Avalonia.Controls.UserControl
+	internal sealed partial class TextSettingView : Avalonia.Controls.UserControl
 	{
 		/// <summary>
 		/// Loads its XAML the same way.
 		/// </summary>
-		public TextEntryView() => InitializeComponent(true);
+		public TextSettingView() => InitializeComponent(true);
 	}
 }

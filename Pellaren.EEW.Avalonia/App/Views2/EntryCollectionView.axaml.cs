@@ -5,12 +5,12 @@ using Avalonia.Controls;
 /// <summary>
 /// A user control listing entries, each with an on/off switch.
 /// </summary>
-internal sealed partial class MainView2 : UserControl
+internal sealed partial class EntryCollectionView : UserControl
 {
 	/// <summary>
-	/// Initializes a new instance of the <see cref="MainView2"/> class.
+	/// Initializes a new instance of the <see cref="EntryCollectionView"/> class.
 	/// </summary>
-	public MainView2()
+	public EntryCollectionView()
 	{
 		// Loads the markup, whose bindings resolve by name at runtime.
 		InitializeComponent();
