@@ -1,6 +1,6 @@
 using App.Serialization;
 using App.Views;
-using App.Views2;
+using App.PropertyViews;
 using Avalonia.Controls;
 using Avalonia;
 using Avalonia.Headless;

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using App.Views;
-using App.Views2;
+using App.PropertyViews;
 using PackageBrowser;
 using PropertyBindings;
 using Avalonia.Controls;

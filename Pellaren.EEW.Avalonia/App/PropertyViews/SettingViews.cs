@@ -1,5 +1,5 @@
 #pragma warning disable MA0016, MA0096, MA0104, MA0158, MA0162, MA0166, MA0169, MA0173
-namespace App.Views2
+namespace App.PropertyViews
 {
 	internal sealed partial class ToggleSettingsView : Avalonia.Controls.UserControl
 	{

@@ -1,7 +1,7 @@
 using Avalonia.Controls;
 using Avalonia.Styling;
 
-namespace App.Views2 {
+namespace App.PropertyViews {
     internal sealed partial class LocalizedTextView : UserControl {
         public LocalizedTextView() {
             InitializeComponent();

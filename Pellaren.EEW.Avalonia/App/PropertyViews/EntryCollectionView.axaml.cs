@@ -1,4 +1,4 @@
-namespace App.Views2;
+namespace App.PropertyViews;
 
 using Avalonia.Controls;
 

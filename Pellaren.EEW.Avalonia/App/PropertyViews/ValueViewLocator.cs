@@ -9,7 +9,7 @@ using System.Collections.Generic;
 
 #pragma warning disable IDE0060
 
-namespace App.Views2 {
+namespace App.PropertyViews {
 	partial class ButtonPanelView : UserControl {
 		public ButtonPanelView() {
 			this.InitializeComponent();

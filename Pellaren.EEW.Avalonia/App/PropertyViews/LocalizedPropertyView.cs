@@ -1,5 +1,5 @@
 using Avalonia.Controls;
-namespace App.Views2
+namespace App.PropertyViews
 {
     internal sealed partial class LocalizedPropertyView : UserControl
     {

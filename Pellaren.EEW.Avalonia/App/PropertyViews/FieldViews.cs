@@ -3,7 +3,7 @@ using global::System.Diagnostics.CodeAnalysis;
 using global::Avalonia.Controls;
 using global::Avalonia.Markup.Xaml;
 
-namespace App.Views2
+namespace App.PropertyViews
 {
     internal sealed partial class SummaryView : global::Avalonia.Controls.UserControl
     {
@@ -14,7 +14,7 @@ namespace App.Views2
     }
 }
 
-namespace App.Views2
+namespace App.PropertyViews
 {
     internal sealed partial class SelectionView : global::Avalonia.Controls.UserControl
     {
