@@ -35,8 +35,8 @@ internal sealed class ViewLocator : IDataTemplate
         // The type in ValueType wins over the value's runtime type.
         if (FindView(vm, vm.Value.ValueType) is {} control)
             return control;
-        if (FindView(vm, vm.Value.GetType()) is {} control2)
-            return control2;
+        if (FindView(vm, vm.Value.GetType()) is {} runtimeTypeControl)
+            return runtimeTypeControl;
         // Used when no type on either chain is mapped.
         var fallbackControl = new LocalizedPropertyView();
         fallbackControl.DataContext = vm;

@@ -16,11 +16,11 @@ namespace App.Views {
 		/// Cached on first use of InternalData; a later DataContext change is not picked up, and a
 		/// null DataContext throws.
 		/// </summary>
-		ExtensionsViewModel? _iinfo;
+		ExtensionsViewModel? _viewModel;
 		/// <summary>
 		/// Internal data
 		/// </summary>
-		ExtensionsViewModel InternalData => _iinfo ??= (ExtensionsViewModel)(DataContext ?? throw new InvalidOperationException());
+		ExtensionsViewModel InternalData => _viewModel ??= (ExtensionsViewModel)(DataContext ?? throw new InvalidOperationException());
 
 		public FileDropView() {
 			InitializeComponent();

@@ -69,7 +69,7 @@ internal sealed class LoadingOverlay : TemplatedControl, IDisposable
         base.OnApplyTemplate(e);
 
         ArgumentNullException.ThrowIfNull(e);
-        _icon = e.NameScope.Find<ProgressBar>(PART_ProgressBar);
+        _progressBar = e.NameScope.Find<ProgressBar>(PART_ProgressBar);
         _exceptionTextBlock = e.NameScope.Find<TextBlock>(PART_ExceptionTextBlock);
         _content = e.NameScope.Find<ContentControl>(PART_Content);
 
@@ -81,7 +81,7 @@ internal sealed class LoadingOverlay : TemplatedControl, IDisposable
     private const string PART_ExceptionTextBlock = "PART_TextBlock";
     private const string PART_Content = "PART_ContentControl";
 
-    private ProgressBar? _icon;
+    private ProgressBar? _progressBar;
     private TextBlock? _exceptionTextBlock;
     private ContentControl? _content;
     private CancellationTokenSource? _taskCompletionSource;
@@ -147,13 +147,13 @@ internal sealed class LoadingOverlay : TemplatedControl, IDisposable
         if (!task.IsCompleted)
         {
             // Without a progress bar nothing is hidden or shown while the load is still running.
-            if (_icon is null) return;
+            if (_progressBar is null) return;
             if (_content is not null) _content.IsVisible = false;
-            _icon.IsVisible = true;
+            _progressBar.IsVisible = true;
             return;
         }
 
-        if (_icon is not null) _icon.IsVisible = false;
+        if (_progressBar is not null) _progressBar.IsVisible = false;
 
         if (task.IsFaulted)
         {
