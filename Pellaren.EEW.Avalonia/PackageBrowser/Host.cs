@@ -13,16 +13,16 @@ namespace PackageBrowser {
 		public override string Header => LocalizeExtension.Localize(StringLookup.Decoder<StringLookup.DefaultKey>.GetString(ChunkGroupA.GroupAChunk4, 1598, 11, 170, 395324673));
 
 		[ObservableProperty]
-		ReportListViewModel2? selectedReport;
+		ReportCardViewModel? selectedReport;
 
 		[ObservableProperty]
 		bool isBusy;
 
-		public ObservableCollection<ReportListViewModel2> Reports { get; init; }
+		public ObservableCollection<ReportCardViewModel> Reports { get; init; }
 
-		public ObservableCollection<ReportListViewModel2> Alerts { get; init; }
+		public ObservableCollection<ReportCardViewModel> Alerts { get; init; }
 
-		readonly Dictionary<ReportCore.IReportTracker, ReportListViewModel2> _ReportCards;
+		readonly Dictionary<ReportCore.IReportTracker, ReportCardViewModel> _ReportCards;
 
 		ResultSet? _resultSet;
 
@@ -46,8 +46,8 @@ namespace PackageBrowser {
 					ReportModel rep = key.GetReport();
 					// Cards are kept per tracker across reloads, so the same tracker keeps the
 					// same card.
-					if (!_ReportCards.TryGetValue(key, out ReportListViewModel2? card))
-						_ReportCards.Add(key, card = new ReportListViewModel2());
+					if (!_ReportCards.TryGetValue(key, out ReportCardViewModel? card))
+						_ReportCards.Add(key, card = new ReportCardViewModel());
 					card.LoadReport(key);
 					bool hidden;
 					if (key.IsHidden()) {
@@ -147,7 +147,7 @@ namespace PackageBrowser {
 			_resultSet.SetItems(Reports.Select(r => r.Items[0]));
 		}
 
-		partial void OnSelectedReportChanged(ReportListViewModel2? oldValue, ReportListViewModel2? newValue) {
+		partial void OnSelectedReportChanged(ReportCardViewModel? oldValue, ReportCardViewModel? newValue) {
 			// The card being deselected releases what it loaded.
 			oldValue?.Unload();
 		}

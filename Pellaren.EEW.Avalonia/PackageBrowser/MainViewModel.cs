@@ -161,7 +161,7 @@ namespace PackageBrowser
             {
                 { "Reports", owner => owner.dataModel },
                 { "Earthquakes", owner => new ItemListViewModel() },
-                { "History", owner => new MainViewModel2() },
+                { "History", owner => new SettingsViewModel() },
                 { "Map", owner => new RepositoryViewModel() },
             };
             private readonly Dictionary<string, IItemListView> _views = new Dictionary<string, IItemListView>();

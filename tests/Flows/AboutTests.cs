@@ -27,7 +27,7 @@ public class AboutTests {
 	public void The_developer_tab_shows_only_when_the_setting_is_on(bool on) {
 		GeneratorContext.Instance.IsDeveloperOptionsVisible = on;
 		try {
-			var window = new Window { Content = new SettingsView { DataContext = new MainViewModel2() } };
+			var window = new Window { Content = new SettingsView { DataContext = new SettingsViewModel() } };
 			window.Show();
 			Dispatcher.UIThread.RunJobs();
 			var tab = window.GetVisualDescendants().OfType<TabItem>().Single(t => t.Content is ContentControl { Content: DevelopViewModel });

@@ -65,13 +65,13 @@ public class ReportViewModelTests {
 		var grouper = new ReportGrouper();
 		var first = Report("a", new Revision(1));
 		grouper.OnReport(first);
-		var card = new ReportListViewModel2(grouper.GetGroup(first)!.Single());
+		var card = new ReportCardViewModel(grouper.GetGroup(first)!.Single());
 		Assert.Equal("#1", card.Caption);
 		// A lone revision with no serial has no caption to show.
 		var other = new ReportGrouper();
 		var unnumbered = Report("b", new Revision(null));
 		other.OnReport(unnumbered);
-		Assert.Null(new ReportListViewModel2(other.GetGroup(unnumbered)!.Single()).Caption);
+		Assert.Null(new ReportCardViewModel(other.GetGroup(unnumbered)!.Single()).Caption);
 
 		grouper.OnReport(Report("a", new Revision(2)));
 		card.LoadReport(grouper.GetGroup(first)!.Single());

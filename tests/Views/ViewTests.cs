@@ -40,10 +40,10 @@ public class ViewTests {
 		{ nameof(ReportListViewModel), typeof(ItemListView), typeof(ListBox) },
 		{ nameof(PackageSelectionViewModel), typeof(PagePickerView), typeof(ListBox) },
 		{ nameof(Host), typeof(PagesView), typeof(Expander) },
-		{ nameof(ReportListViewModel2), typeof(ReportGroupView), typeof(DashboardView) },
+		{ nameof(ReportCardViewModel), typeof(ReportGroupView), typeof(DashboardView) },
 		{ nameof(ReportItemViewModel), typeof(ReportItemView), typeof(DashboardView) },
 		{ nameof(ItemListViewModel), typeof(ItemCollectionView), typeof(ListBox) },
-		{ nameof(MainViewModel2), typeof(SettingsView), typeof(FileDropView) },
+		{ nameof(SettingsViewModel), typeof(SettingsView), typeof(FileDropView) },
 		{ nameof(ExtensionsViewModel), typeof(FileDropView), typeof(FloatingButton) },
 		{ nameof(HillshadeViewModel), typeof(OptionsPanel), typeof(Slider) },
 		{ nameof(DevelopViewModel), typeof(EditorView), typeof(Button) },
@@ -66,10 +66,10 @@ public class ViewTests {
 		nameof(ReportListViewModel) => new ReportListViewModel(),
 		nameof(PackageSelectionViewModel) => new PackageSelectionViewModel(),
 		nameof(Host) => new Host(),
-		nameof(ReportListViewModel2) => new ReportListViewModel2(),
+		nameof(ReportCardViewModel) => new ReportCardViewModel(),
 		nameof(ReportItemViewModel) => new ReportItemViewModel(),
 		nameof(ItemListViewModel) => new ItemListViewModel(),
-		nameof(MainViewModel2) => new MainViewModel2(),
+		nameof(SettingsViewModel) => new SettingsViewModel(),
 		nameof(ExtensionsViewModel) => new ExtensionsViewModel(),
 		nameof(HillshadeViewModel) => new HillshadeViewModel(),
 		nameof(DevelopViewModel) => new DevelopViewModel(),
@@ -142,7 +142,7 @@ public class ViewTests {
 		var host = Find<PageHost>(Show(new MainWindow { DataContext = main }));
 		var page = (ReportPageViewModel)main.CurrentPage;
 		page.NavigateTo(new Host());
-		var card = new ReportListViewModel2();
+		var card = new ReportCardViewModel();
 		card.Items.Add(new ReportItemViewModel());
 		page.NavigateTo(card);
 		Dispatcher.UIThread.RunJobs();
@@ -158,7 +158,7 @@ public class ViewTests {
 			.RootElement.GetProperty("HillshadeLayerOpacity").GetByte();
 		var main = new MainViewModel();
 		main.Select("History");
-		var settings = (MainViewModel2)main.CurrentPage;
+		var settings = (SettingsViewModel)main.CurrentPage;
 		settings.HillshadePage.HillshadeOpacity = 90;
 		main.Select("Reports");
 		Assert.Equal(90, Saved());

@@ -66,13 +66,13 @@ namespace App.Serialization {
 			{ typeof(RepositoryViewModel), typeof(RepositoryView) },
 			{ typeof(PackageSelectionViewModel), typeof(PagePickerView) },
 			{ typeof(Host), typeof(PagesView) },
-			{ typeof(ReportListViewModel2), typeof(ReportGroupView) },
+			{ typeof(ReportCardViewModel), typeof(ReportGroupView) },
 			{ typeof(ReportItemViewModel), typeof(ReportItemView) },
 			{ typeof(AssemblyCatalog), typeof(AboutView) },
 			{ typeof(DevelopViewModel), typeof(EditorView) },
 			{ typeof(ExtensionsViewModel), typeof(FileDropView) },
 			{ typeof(HillshadeViewModel), typeof(OptionsPanel) },
-			{ typeof(MainViewModel2), typeof(SettingsView) },
+			{ typeof(SettingsViewModel), typeof(SettingsView) },
 		};
 		private sealed class BuildState {
 			public object Data;

@@ -15,7 +15,7 @@ internal sealed partial class PagesView : UserControl
     /// <summary>
     /// Defines the <see cref = "SelectedPage" /> property.
     /// </summary>
-    public static readonly DirectProperty<PagesView, ReportListViewModel2> SelectedPageProperty = AvaloniaProperty.RegisterDirect<PagesView, ReportListViewModel2>(nameof(SelectedPage), (PagesView o) => o.SelectedPage, delegate(PagesView o, ReportListViewModel2 v)
+    public static readonly DirectProperty<PagesView, ReportCardViewModel> SelectedPageProperty = AvaloniaProperty.RegisterDirect<PagesView, ReportCardViewModel>(nameof(SelectedPage), (PagesView o) => o.SelectedPage, delegate(PagesView o, ReportCardViewModel v)
     {
         // SelectedPage has no backing field and reads and writes Host.SelectedReport, so this setter
         // goes through HostModel and needs a Host DataContext.
@@ -51,7 +51,7 @@ internal sealed partial class PagesView : UserControl
     /// <summary>
     /// <see href = "https://docs.avaloniaui.net/docs/data-binding/#binding-to-view-models"/>
     /// </summary>
-    public ReportListViewModel2 SelectedPage
+    public ReportCardViewModel SelectedPage
     {
         get
         {

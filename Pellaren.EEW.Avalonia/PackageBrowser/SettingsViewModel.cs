@@ -7,7 +7,7 @@ using Avalonia.Input;
 using Components;
 
 namespace PackageBrowser {
-	internal sealed partial class MainViewModel2 : ViewModelBase, IItemListView {
+	internal sealed partial class SettingsViewModel : ViewModelBase, IItemListView {
 		public string PageTitle => LocalizeExtension.Localize(StringLookup.Decoder<StringLookup.DefaultKey>.GetString(ChunkGroupA.GroupAChunk4, 1938, 8, 137, 2027240713));
 		public string Title => PageTitle;
 		public ObservableCollection<BuilderDialogViewModel> PageItems => m_pageItems;
@@ -40,7 +40,7 @@ namespace PackageBrowser {
 			}
 		}
 
-		public MainViewModel2() {
+		public SettingsViewModel() {
 			m_registry = ExtensionRegistry2.Instance;
 			m_components = ExtensionRegistry.Instance;
 			m_selectedIndex = 180339521 + ResourceValues.TableValue620;

@@ -46,7 +46,7 @@ sealed partial class ResultSetComparer : IComparer<ResultSet> {
 	public int Compare(ResultSet? x, ResultSet? y) => (x?.Order ?? 0).CompareTo(y?.Order ?? 0);
 }
 
-sealed partial class ReportListViewModel2 : ReportViewModelBase, IItemListView {
+sealed partial class ReportCardViewModel : ReportViewModelBase, IItemListView {
 	/// <summary>
 	/// Order 0 marks the list's own result set; ReportItemViewModel uses 1.
 	/// </summary>
@@ -64,8 +64,8 @@ sealed partial class ReportListViewModel2 : ReportViewModelBase, IItemListView {
 	public ObservableCollection<ReportItemViewModel> Items => _collection;
 	readonly ObservableCollection<ReportItemViewModel> _collection = [];
 	readonly Dictionary<ReportModel, ReportItemViewModel> _groups = [];
-	public ReportListViewModel2() { }
-	public ReportListViewModel2(ReportCore.IReportTracker pblist) {
+	public ReportCardViewModel() { }
+	public ReportCardViewModel(ReportCore.IReportTracker pblist) {
 		LoadReport(pblist);
 	}
 	/// <summary>
