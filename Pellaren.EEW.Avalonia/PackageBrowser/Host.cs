@@ -42,15 +42,15 @@ namespace PackageBrowser {
 				HashSet<IReportUnitKey> coveredKeys = [];
 				// Walks newest-added trackers first, so a report counts as covered only by reports
 				// that come after it in the collection.
-				foreach (ReportCore.IReportTracker key in ((IEnumerable<ReportCore.IReportTracker>)trackers).Reverse()) {
-					ReportModel rep = key.GetReport();
+				foreach (ReportCore.IReportTracker tracker in ((IEnumerable<ReportCore.IReportTracker>)trackers).Reverse()) {
+					ReportModel rep = tracker.GetReport();
 					// Cards are kept per tracker across reloads, so the same tracker keeps the
 					// same card.
-					if (!_ReportCards.TryGetValue(key, out ReportCardViewModel? card))
-						_ReportCards.Add(key, card = new ReportCardViewModel());
-					card.LoadReport(key);
+					if (!_ReportCards.TryGetValue(tracker, out ReportCardViewModel? card))
+						_ReportCards.Add(tracker, card = new ReportCardViewModel());
+					card.LoadReport(tracker);
 					bool hidden;
-					if (key.IsHidden()) {
+					if (tracker.IsHidden()) {
 						hidden = true;
 					}
 					else {

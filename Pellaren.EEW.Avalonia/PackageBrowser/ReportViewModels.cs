@@ -63,32 +63,32 @@ sealed partial class ReportCardViewModel : ReportViewModelBase, IItemListView {
 	public override string Header => LocalizeExtension.Localize("ReportList");
 	public ObservableCollection<ReportItemViewModel> Items => _collection;
 	readonly ObservableCollection<ReportItemViewModel> _collection = [];
-	readonly Dictionary<ReportModel, ReportItemViewModel> _groups = [];
+	readonly Dictionary<ReportModel, ReportItemViewModel> _itemsByReport = [];
 	public ReportCardViewModel() { }
-	public ReportCardViewModel(ReportCore.IReportTracker pblist) {
-		LoadReport(pblist);
+	public ReportCardViewModel(ReportCore.IReportTracker tracker) {
+		LoadReport(tracker);
 	}
 	/// <summary>
 	/// Locks the group so its contents cannot change between taking the latest report and copying
 	/// all reports into Items.
 	/// </summary>
-	public void LoadReport(ReportCore.IReportTracker pblist) {
-		lock (pblist) {
-			ReportModel latest = pblist.GetLatest();
+	public void LoadReport(ReportCore.IReportTracker tracker) {
+		lock (tracker) {
+			ReportModel latest = tracker.GetLatest();
 			// The revision caption is left out only when the latest report's revision can't be
 			// displayed and the group holds no more than one report.
-			UpdateFromReport(latest, !IsRevisionDisplayable(latest.RevisionKey) && pblist.Count <= 1);
+			UpdateFromReport(latest, !IsRevisionDisplayable(latest.RevisionKey) && tracker.Count <= 1);
 
 			Items.Clear();
-			foreach (ReportModel pb in pblist) {
-				ReportItemViewModel g;
+			foreach (ReportModel report in tracker) {
+				ReportItemViewModel item;
 				// Reuses the view model already made for a report, so reloading keeps each
 				// report's state and does not create duplicates.
-				if (!_groups.TryGetValue(pb, out g))
-					_groups.Add(pb, g = new(pb));
+				if (!_itemsByReport.TryGetValue(report, out item))
+					_itemsByReport.Add(report, item = new(report));
 				// Inserting at index 0 reverses the group's order, so the last report enumerated
 				// ends up first and is selected.
-				Items.Insert(0, g);
+				Items.Insert(0, item);
 			}
 			// Throws if the group is empty, since Items then has no first element.
 			SelectedItem = Items[0];
