@@ -16,12 +16,12 @@ namespace PackageBrowser
 {
     internal sealed partial class MainViewModel : NavigationViewModel, IDisposable
     {
-        private readonly ReportPageViewModel dataModel;
+        private readonly ReportPageViewModel reportPage;
         [ObservableProperty]
         private bool _isLoading;
         [ObservableProperty]
         private bool _hasError;
-        private readonly ObservableCollection<Host> _features;
+        private readonly ObservableCollection<Host> _hosts;
         private readonly ViewFactory _viewFactory;
         private readonly Dictionary<ReportGroup, Host> hostMap = [];
         private readonly ReportGrouper grouper = new();
@@ -30,15 +30,15 @@ namespace PackageBrowser
         public MainViewModel() : this(new ReportPageViewModel()) { }
         private MainViewModel(ReportPageViewModel reports) : base(reports)
         {
-            dataModel = reports;
-            _features = [];
-            dataModel.ReportGroups = _features;
+            reportPage = reports;
+            _hosts = [];
+            reportPage.ReportGroups = _hosts;
             _viewFactory = new ViewFactory();
             _ = new FeatureIndexer(MapElement);
             grouper.GroupAdded += OnGroupAdded;
             grouper.ReportUpdated += OnReportUpdated;
             if (App.Serialization.MainApplication.Instance.ReportHost is { } host)
-                host.ReportGenerated += _Receive;
+                host.ReportGenerated += OnReportGenerated;
             IsLoading = true;
             Load().ContinueWith(_ => Dispatcher.UIThread.Post(() => IsLoading = false), TaskScheduler.Default);
         }
@@ -65,14 +65,14 @@ namespace PackageBrowser
                 break;
             }
         }
-        private void _Receive(object _, ReportModel report)
+        private void OnReportGenerated(object _, ReportModel report)
         {
             grouper.OnReport(report);
             feLoader.OnReport(report);
         }
         private void AddGroup(ReportGroup group)
         {
-            lock (_features)
+            lock (_hosts)
             {
                 PromoteGroup(group);
             }
@@ -80,29 +80,29 @@ namespace PackageBrowser
         /// <summary>
         /// Moves the group's host to index 0 so the most recently updated group is first. A group
         /// seen before reuses its cached Host instead of getting a new one. Callers hold the
-        /// _features lock.
+        /// _hosts lock.
         /// </summary>
         private Host PromoteGroup(ReportGroup group)
         {
             if (hostMap.TryGetValue(group, out Host host))
             {
-                _features.Remove(host);
+                _hosts.Remove(host);
             }
             else
             {
                 hostMap.Add(group, host = new Host());
             }
             host.LoadReports(group);
-            _features.Insert(0, host);
+            _hosts.Insert(0, host);
             return host;
         }
         private void RemoveGroup(ReportGroup group)
         {
-            lock (_features)
+            lock (_hosts)
             {
                 if (hostMap.TryGetValue(group, out Host host))
                 {
-                    _features.Remove(host);
+                    _hosts.Remove(host);
                 }
             }
         }
@@ -111,7 +111,7 @@ namespace PackageBrowser
             ReportGroup group = grouper.GetGroup(report);
             if (group != null)
             {
-                lock (_features)
+                lock (_hosts)
                 {
                     PromoteGroup(group);
                 }
@@ -119,11 +119,11 @@ namespace PackageBrowser
             // The report list is updated even when no group is found for the report.
             if (kind == ReportChangeKind.Added)
             {
-                dataModel.ReportList.AddReport(report);
+                reportPage.ReportList.AddReport(report);
             }
             else if (kind == ReportChangeKind.Removed)
             {
-                dataModel.ReportList.RemoveReport(report);
+                reportPage.ReportList.RemoveReport(report);
             }
         }
         /// <summary>
@@ -159,7 +159,7 @@ namespace PackageBrowser
         {
             private static readonly Dictionary<string, Func<MainViewModel, IItemListView>> Creators = new Dictionary<string, Func<MainViewModel, IItemListView>>
             {
-                { "Reports", owner => owner.dataModel },
+                { "Reports", owner => owner.reportPage },
                 { "Earthquakes", owner => new ItemListViewModel() },
                 { "History", owner => new SettingsViewModel() },
                 { "Map", owner => new RepositoryViewModel() },
