@@ -48,7 +48,7 @@ namespace PackageBrowser {
 		public void Reset() {
 			Pellaren.EEW.Extensions.ExtensionInfo? mostRelevant;
 			if (Components.ExtensionRegistry2.Instance.TryGetEntry(Id2, out var data) && (mostRelevant = data.RequestedExtension) != null) {
-				IsFetching = true;
+				IsInstalled = true;
 				InstalledVersion = mostRelevant.Version;
 				// Compares the selection's string with the installed version's string. When the
 				// installed version is null, any non-null selection counts as changed.
@@ -56,7 +56,7 @@ namespace PackageBrowser {
 				StatusMessage = LocalizeExtension.Localize(IsSelectionChanged ? "" : "");
 			}
 			else {
-				IsFetching = false;
+				IsInstalled = false;
 				InstalledVersion = null;
 				IsSelectionChanged = false;
 				StatusMessage = null;
@@ -71,7 +71,7 @@ namespace PackageBrowser {
 				IsUpToDate = false;
 		}
 		[ObservableProperty]
-		private bool _isFetching;
+		private bool _isInstalled;
 		[ObservableProperty]
 		private System.Version? _installedVersion;
 		[ObservableProperty]

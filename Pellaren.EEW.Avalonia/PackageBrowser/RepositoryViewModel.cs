@@ -110,9 +110,9 @@ namespace PackageBrowser {
 		void ApplyFilter(PackageListViewModel list) {
 			if (list == null) return;
 			Func<ExtensionViewModel, bool> filter;
-			// 1 shows packages being fetched, 2 shows changed packages, and any other value shows
+			// 1 shows installed packages, 2 shows changed packages, and any other value shows
 			// all.
-			if (SortOrder == 1) filter = p => p.IsFetching;
+			if (SortOrder == 1) filter = p => p.IsInstalled;
 			else if (SortOrder == 2) filter = p => p.IsSelectionChanged;
 			else filter = p => true;
 			list.Filter(filter);
