@@ -4,14 +4,14 @@ using Pellaren.EEW.Features;
 
 namespace PackageBrowser;
 
-partial class ExtensionEntry {
+partial class FeatureViewModel {
 	static readonly ReportCore.TaggedPropertyGeneratorManager s_propertyGenerator;
 
 	/// <summary>
 	/// Text is the feature's name, TagValue names what it is, Tags are its other tags; with
 	/// <paramref name="isLoading"/> its included features are loaded as children.
 	/// </summary>
-	ExtensionEntry(Feature feature, CultureInfo culture, ExtensionEntry parent, bool isLoading) {
+	FeatureViewModel(Feature feature, CultureInfo culture, FeatureViewModel parent, bool isLoading) {
 		_feature = feature;
 		_featureCulture = culture;
 		if (feature.TryGetValue(TagTypeKeys.Is, out TagTypeKey key)) {

@@ -1,7 +1,7 @@
 #pragma warning disable
 using Pellaren.EEW.Features;
 namespace PackageBrowser {
-    internal sealed partial class ExtensionEntry : ViewModelBase {
+    internal sealed partial class FeatureViewModel : ViewModelBase {
         private readonly global::Pellaren.EEW.Features.Feature _feature;
         private readonly global::System.Globalization.CultureInfo _featureCulture;
         private readonly global::Pellaren.EEW.TagTypeKey _key;
@@ -30,9 +30,9 @@ namespace PackageBrowser {
             get => _displayCulture;
             set => _displayCulture = value;
         }
-        public global::System.Collections.Generic.List<ExtensionEntry> Children { get; set; } = new();
+        public global::System.Collections.Generic.List<FeatureViewModel> Children { get; set; } = new();
         public global::System.Collections.Generic.List<RichTextSpan> Tags { get; } = new();
-        public global::System.Collections.Generic.List<ExtensionEntry> Related { get; set; } = new();
+        public global::System.Collections.Generic.List<FeatureViewModel> Related { get; set; } = new();
         private bool _isLoaded;
         public bool IsLoaded {
             get => _isLoaded;
@@ -42,9 +42,9 @@ namespace PackageBrowser {
         [global::CommunityToolkit.Mvvm.ComponentModel.ObservablePropertyAttribute]
         private bool _isLoading;
         private static readonly global::System.Collections.Generic.HashSet<global::Pellaren.EEW.TagTypeKey> s_ignoredKeys;
-        public ExtensionEntry() {
+        public FeatureViewModel() {
         }
-        public ExtensionEntry(global::Pellaren.EEW.Features.Feature feature, global::System.Globalization.CultureInfo culture, ExtensionEntry parent = null) : this(feature, culture, parent, false) {
+        public FeatureViewModel(global::Pellaren.EEW.Features.Feature feature, global::System.Globalization.CultureInfo culture, FeatureViewModel parent = null) : this(feature, culture, parent, false) {
         }
         private void ApplyTag(global::Pellaren.EEW.TagTypeKey key, global::System.Globalization.CultureInfo culture) {
             global::System.Globalization.CultureInfo tagCulture = culture;
@@ -65,9 +65,9 @@ namespace PackageBrowser {
             if (Items.Count != 0) return;
             global::System.Threading.Tasks.Task.Run(LoadChildrenAsync);
         }
-        internal static global::System.Threading.Tasks.Task<ExtensionEntry> CreateFeatureAsync(global::Pellaren.EEW.Features.Feature feature, global::System.Globalization.CultureInfo culture, ExtensionEntry parent = null) {
+        internal static global::System.Threading.Tasks.Task<FeatureViewModel> CreateFeatureAsync(global::Pellaren.EEW.Features.Feature feature, global::System.Globalization.CultureInfo culture, FeatureViewModel parent = null) {
             // This passes true where the public constructor passes false.
-            var entry = new ExtensionEntry(feature, culture, parent, true);
+            var entry = new FeatureViewModel(feature, culture, parent, true);
             var task = global::System.Threading.Tasks.Task.FromResult(entry);
             if (entry.IsLoading) {
                 // The task is already complete, so this continuation runs at once. The task it
@@ -99,7 +99,7 @@ namespace PackageBrowser {
         /// This is true for any tag whose key is not in s_ignoredKeys.
         /// </summary>
         private static bool MatchesTagKey(global::System.Collections.Generic.KeyValuePair<global::Pellaren.EEW.TagTypeKey, object> tag) => !s_ignoredKeys.Contains(tag.Key);
-        static ExtensionEntry() {
+        static FeatureViewModel() {
             s_propertyGenerator = new global::ReportCore.TaggedPropertyGeneratorManager(new global::Pellaren.EEW.ITaggedPropertyGenerator[] { new global::Pellaren.EEW.TaggedProperties.DescriptionPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.HypocenterDepthTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.IntensityCSISTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.IntensityCWASISTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.IntensityJMATaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.IntensityJMALPGMTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.IntensityMMITaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.MagnitudeTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.PolarityTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.ReportTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.SeismicWavePeriodTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.SvaTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.TideTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.TimeTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.TsunamiArrivalTaggedPropertyGenerator(), new global::Pellaren.EEW.TaggedProperties.TsunamiHeightTaggedPropertyGenerator() });
             // Includes is listed here because its values are loaded as child entries instead of
             // being shown as a tag.

@@ -2,15 +2,15 @@ using System.Threading.Tasks;
 
 namespace PackageBrowser {
 	/// <summary>
-	/// Holds a pending extension load; LoadTask stays null until assigned.
+	/// Holds a pending feature load; LoadTask stays null until assigned.
 	/// </summary>
 	internal sealed class LoadOperation {
-		public Task<ExtensionEntry> LoadTask { get; set; }
+		public Task<FeatureViewModel> LoadTask { get; set; }
 
 		public LoadOperation() {
 		}
 
-		public LoadOperation(Task<ExtensionEntry> loadTask) {
+		public LoadOperation(Task<FeatureViewModel> loadTask) {
 			LoadTask = loadTask;
 		}
 	}

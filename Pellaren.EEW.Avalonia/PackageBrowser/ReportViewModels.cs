@@ -137,10 +137,10 @@ sealed partial class ReportItemViewModel : ReportViewModelBase, IItemListView {
 	EventHandler _changed;
 	ResultSet _resultSet;
 	public override string Header => LocalizeExtension.Localize("ReportItem");
-	public Task<ExtensionEntry> FeatureLoad => _LoadFeature();
-	Task<ExtensionEntry> _LoadFeature() {
+	public Task<FeatureViewModel> FeatureLoad => _LoadFeature();
+	Task<FeatureViewModel> _LoadFeature() {
 		if (feature == null) return null;
-		return ExtensionEntry.CreateFeatureAsync(feature, _culture, null);
+		return FeatureViewModel.CreateFeatureAsync(feature, _culture, null);
 	}
 	public bool IsFeatureMissing => feature == null;
 	readonly CultureInfo _culture = CultureInfo.InvariantCulture;

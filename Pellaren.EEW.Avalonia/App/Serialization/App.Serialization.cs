@@ -52,7 +52,7 @@ namespace App.Serialization {
 			{ typeof(BuilderDialogViewModel), typeof(BuilderDialogView) },
 			{ typeof(ItemListViewModel), typeof(ItemCollectionView) },
 			{ typeof(CacheEntryViewModel), typeof(CacheEntryView) },
-			{ typeof(ExtensionEntry), typeof(ExtensionEntryView) },
+			{ typeof(FeatureViewModel), typeof(ExtensionEntryView) },
 			{ typeof(ExtensionFilter), typeof(ProgressView) },
 			{ typeof(ImportCommand), typeof(ImportCommandView) },
 			{ typeof(MainViewModel), typeof(ShellView) },
