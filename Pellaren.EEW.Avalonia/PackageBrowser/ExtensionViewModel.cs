@@ -13,14 +13,14 @@ namespace PackageBrowser {
 			// Without a display name the id is shown once.
 			DisplayName ??= id;
 		}
-		public string Id2 {
+		public string PackageId {
 			get => _id;
 		}
 		public string Name {
 			get => _name;
 		}
 		public bool IsIdChanged {
-			get => DisplayName != Id2;
+			get => DisplayName != PackageId;
 		}
 		public System.Collections.Generic.IList<string> Versions {
 			get => _versions!;
@@ -38,7 +38,7 @@ namespace PackageBrowser {
 		public async System.Threading.Tasks.Task<ExtensionViewModel> FetchDetailsAsync(Pellaren.Packages.PackageInfoFetcher fetcher, System.Threading.CancellationToken token) {
 			_fetcher = fetcher;
 			_fetcherToken = token;
-			var package = await fetcher.FetchPlatformPackageInfoAsync(Id2, Name, token).ConfigureAwait(true);
+			var package = await fetcher.FetchPlatformPackageInfoAsync(PackageId, Name, token).ConfigureAwait(true);
 			Versions = package.Versions;
 			// Setting the selection runs OnSelectedVersionChanged, which starts the version fetch.
 			// The fetcher and token are stored above so that this first fetch can use them.
@@ -47,7 +47,7 @@ namespace PackageBrowser {
 		}
 		public void Reset() {
 			Pellaren.EEW.Extensions.ExtensionInfo? mostRelevant;
-			if (Components.ExtensionRegistry2.Instance.TryGetEntry(Id2, out var data) && (mostRelevant = data.RequestedExtension) != null) {
+			if (Components.ExtensionRegistry2.Instance.TryGetEntry(PackageId, out var data) && (mostRelevant = data.RequestedExtension) != null) {
 				IsInstalled = true;
 				InstalledVersion = mostRelevant.Version;
 				// Compares the selection's string with the installed version's string. When the
@@ -118,7 +118,7 @@ namespace PackageBrowser {
 			VersionFetchTask = new DeferredResult<DependencyListViewModel>(vft);
 		}
 		private async Task<DependencyListViewModel> FetchVersionInfoAsync(Pellaren.Packages.PackageInfoFetcher fetcher, string version, System.Threading.CancellationToken token) {
-			return new DependencyListViewModel(await fetcher.FetchVersionInfoAsync(Id2, Name, version, token).ConfigureAwait(true));
+			return new DependencyListViewModel(await fetcher.FetchVersionInfoAsync(PackageId, Name, version, token).ConfigureAwait(true));
 		}
 		[RelayCommand]
 		public async Task InstallAsync() {
@@ -127,7 +127,7 @@ namespace PackageBrowser {
 			// Waits for the dependency fetch of the current selection. A failed fetch throws here,
 			// and so does a cancelled token.
 			var resp = await fetchTask.Task.WaitAsync(_fetcherToken).ConfigureAwait(true);
-			using DownloadPanel info = new(_fetcher, Id2, resp.Version);
+			using DownloadPanel info = new(_fetcher, PackageId, resp.Version);
 			await DialogHostService.ShowDialog(info).ConfigureAwait(true);
 		}
 	}

@@ -96,7 +96,7 @@ namespace PackageBrowser {
 			if (m_fetcher == null) return null;
 			var packageInfo = await m_fetcher.FetchPackageInfoCollectionAsync(m_cts.Token).ConfigureAwait(true);
 			// Ordinal comparison keeps the id order the same under every culture.
-			var packages = Convert(packageInfo).OrderBy(p => p.Id2, StringComparer.Ordinal);
+			var packages = Convert(packageInfo).OrderBy(p => p.PackageId, StringComparer.Ordinal);
 			return new PackageListViewModel(packages, m_fetcher, m_cts.Token);
 		}
 		static IEnumerable<ExtensionViewModel> Convert(PackageInfoCollection packageInfo) {

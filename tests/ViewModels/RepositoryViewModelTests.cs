@@ -26,9 +26,9 @@ public class RepositoryViewModelTests {
 		var list = await vm.FetchTask.Task;
 		for (int i = 0; i < 500 && vm.VisiblePackageCount == 0; i++) await Task.Delay(10);
 		Assert.False(vm.IsLoading);
-		string[] Shown() => list.FilteredPackages.Select(p => p.Id2).ToArray();
+		string[] Shown() => list.FilteredPackages.Select(p => p.PackageId).ToArray();
 
-		Assert.Equal(["ext_RepoA", "ext_RepoB", "ext_RepoC"], list.AllPackages.Select(p => p.Id2));
+		Assert.Equal(["ext_RepoA", "ext_RepoB", "ext_RepoC"], list.AllPackages.Select(p => p.PackageId));
 		Assert.Equal(1, vm.VisiblePackageCount);
 		vm.SortOrder = 1;
 		Dispatcher.UIThread.RunJobs();
