@@ -160,7 +160,7 @@ namespace PackageBrowser
             private static readonly Dictionary<string, Func<MainViewModel, IItemListView>> Creators = new Dictionary<string, Func<MainViewModel, IItemListView>>
             {
                 { "Reports", owner => owner.reportPage },
-                { "Earthquakes", owner => new ItemListViewModel() },
+                { "Earthquakes", owner => new SourceWorkerListViewModel() },
                 { "History", owner => new SettingsViewModel() },
                 { "Map", owner => new RepositoryViewModel() },
             };

@@ -5,15 +5,15 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using Pellaren.EEW;
 
 namespace PackageBrowser {
-	internal sealed partial class ItemListViewModel : ViewModelBase, IItemListView {
+	internal sealed partial class SourceWorkerListViewModel : ViewModelBase, IItemListView {
 		public string Title => LocalizeExtension.Localize("S.IWnd.Tools.Help.Tooltip");
-		private readonly ObservableCollection<Item> _items = [];
-		public ObservableCollection<Item> Items { get { return _items; } }
+		private readonly ObservableCollection<SourceWorkerViewModel> _items = [];
+		public ObservableCollection<SourceWorkerViewModel> Items { get { return _items; } }
 
 		[ObservableProperty]
 		private bool _IsExpanded;
 
-		public ItemListViewModel() {
+		public SourceWorkerListViewModel() {
 			if (SourceHost.Current.Workers is { } workers) workers.WorkersChanged += OnSourcesChanged;
 			Refresh();
 		}
@@ -33,7 +33,7 @@ namespace PackageBrowser {
 			// With no worker host, the list stays empty rather than keeping stale items.
 			if (workers == null) return;
 			foreach (var pair in workers.GetWorkers()) {
-				Items.Add(new Item(pair.Key, pair.Value));
+				Items.Add(new SourceWorkerViewModel(pair.Key, pair.Value));
 			}
 		}
 	}

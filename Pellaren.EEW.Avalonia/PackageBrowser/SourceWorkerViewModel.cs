@@ -7,14 +7,14 @@ using CommunityToolkit.Mvvm.Input;
 using Pellaren.EEW;
 
 namespace PackageBrowser {
-	internal sealed partial class Item : ViewModelBase, IDisposable {
+	internal sealed partial class SourceWorkerViewModel : ViewModelBase, IDisposable {
 		public ISourceWorker SourceWorker { get; }
 		public ReportCore.SourceStatus Model { get; }
 		public string SourceName { get; }
 		public System.Globalization.CultureInfo Culture { get; }
 		public int ErrorCount => Model.GetErrors().Count;
 
-		public Item(ISourceWorker sourceWorker, ReportCore.SourceStatus model) {
+		public SourceWorkerViewModel(ISourceWorker sourceWorker, ReportCore.SourceStatus model) {
 			SourceWorker = sourceWorker;
 			Model = model;
 			var culture = SharedCultures.CurrentUICulture;

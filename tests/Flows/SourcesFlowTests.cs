@@ -12,7 +12,7 @@ public class SourcesFlowTests {
 	[AvaloniaFact]
 	public async Task PageFollowsWorkersErrorsClearAndDismissStopsThenRemoves() {
 		using var feed = new LocalFeedSource("not a message");
-		var page = new ItemListViewModel();
+		var page = new SourceWorkerListViewModel();
 		MainApplication.Instance.ReportHost.Add(feed.Worker);
 		await LocalFeedSource.Until(() => page.Items.Any(i => i.SourceWorker == feed.Worker && i.ErrorCount == 1));
 		var row = page.Items.Single(i => i.SourceWorker == feed.Worker);

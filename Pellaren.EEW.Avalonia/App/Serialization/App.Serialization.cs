@@ -50,7 +50,7 @@ namespace App.Serialization {
 			{ typeof(BuilderListViewModel), typeof(BuilderListView) },
 			{ typeof(PropertyListViewModel), typeof(PropertyListView) },
 			{ typeof(BuilderDialogViewModel), typeof(BuilderDialogView) },
-			{ typeof(ItemListViewModel), typeof(ItemCollectionView) },
+			{ typeof(SourceWorkerListViewModel), typeof(ItemCollectionView) },
 			{ typeof(CacheEntryViewModel), typeof(CacheEntryView) },
 			{ typeof(FeatureViewModel), typeof(ExtensionEntryView) },
 			{ typeof(ExtensionFilter), typeof(ProgressView) },
