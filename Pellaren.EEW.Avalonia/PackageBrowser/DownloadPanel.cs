@@ -83,7 +83,7 @@ namespace PackageBrowser {
 			// Files are deleted whether or not anything was selected, before the import opens.
 			foreach (var task in DownloadTasks) task.DeleteDownloadedFile();
 			if (result is ICollection<ExtensionSelection>) {
-				await DialogHostService.ShowDialog(new ImportCommand()).ConfigureAwait(true);
+				await DialogHostService.ShowDialog(new ExtensionLoadViewModel()).ConfigureAwait(true);
 			}
 		}
 

@@ -71,7 +71,7 @@ public class ExtensionsFlowTests {
 		Assert.Contains(GeneratorContext.Instance.Extensions, e => e.AssemblyName == "ext_LocalFeed");
 
 		// The import dialog loads what was applied and shows its progress until then.
-		var import = new ImportCommand();
+		var import = new ExtensionLoadViewModel();
 		var shown = DialogHostService.ShowDialog(import);
 		Assert.True(import.IsLoading);
 		await LocalFeedSource.Until(() => !import.IsLoading);

@@ -54,7 +54,7 @@ namespace App.Serialization {
 			{ typeof(CacheEntryViewModel), typeof(CacheEntryView) },
 			{ typeof(FeatureViewModel), typeof(ExtensionEntryView) },
 			{ typeof(ExtensionFilter), typeof(ProgressView) },
-			{ typeof(ImportCommand), typeof(ImportCommandView) },
+			{ typeof(ExtensionLoadViewModel), typeof(ImportCommandView) },
 			{ typeof(MainViewModel), typeof(ShellView) },
 			{ typeof(ReportListViewModel), typeof(ItemListView) },
 			{ typeof(ReportPageViewModel), typeof(PageHost) },

@@ -49,7 +49,7 @@ namespace App.Views {
 				// Yields so the filter dialog finishes closing before the import dialog is shown
 				// on the same host.
 				await Task.Yield();
-				await DialogHostService.ShowDialog(new ImportCommand());
+				await DialogHostService.ShowDialog(new ExtensionLoadViewModel());
 			}
 		}
 

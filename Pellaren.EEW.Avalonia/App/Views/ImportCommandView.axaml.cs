@@ -2,7 +2,7 @@ using Avalonia.Controls;
 
 namespace App.Views;
 
-/// <summary>The load dialog of an ImportCommand: progress, the listed extensions and the load error.</summary>
+/// <summary>The load dialog of an ExtensionLoadViewModel: progress, the listed extensions and the load error.</summary>
 internal sealed partial class ImportCommandView : UserControl {
 	public ImportCommandView() {
 		InitializeComponent();

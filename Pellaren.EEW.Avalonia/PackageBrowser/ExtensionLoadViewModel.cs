@@ -1,5 +1,4 @@
 using System;
-using System.Collections;
 using System.Collections.ObjectModel;
 using System.Linq;
 using System.Threading;
@@ -12,26 +11,7 @@ using Components;
 
 namespace PackageBrowser;
 
-sealed record StringPair(string Key, string Value);
-
-interface IItemListView {
-	string Title { get; }
-
-	IEnumerable Items => null;
-
-	void Initialize() { }
-	void Reset() { }
-	void Refresh() { }
-	void Shutdown() { }
-
-	// Navigation hooks: entered, left for a pushed page, entered again on back, left on back.
-	void OnEnter() { }
-	void OnLeave() { }
-	void OnBackEnter() { }
-	void OnBackLeave() { }
-}
-
-sealed partial class ImportCommand : ViewModelBase {
+sealed partial class ExtensionLoadViewModel : ViewModelBase {
 	[ObservableProperty] string _errorMessage;
 	[ObservableProperty] bool _hasError;
 	[ObservableProperty] bool _isLoading;
@@ -41,7 +21,7 @@ sealed partial class ImportCommand : ViewModelBase {
 
 	public ObservableCollection<Components.ExtensionViewModel> Items { get; } = [];
 
-	public ImportCommand() {
+	public ExtensionLoadViewModel() {
 		IsLoading = true;
 		Task.Run(ExtensionRegistry2.Instance.LoadAsync, CancellationToken.None).ContinueWith(OnLoadCompleted, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Current);
 	}

@@ -1,0 +1,3 @@
+namespace PackageBrowser;
+
+sealed record StringPair(string Key, string Value);
