@@ -82,7 +82,7 @@ namespace PackageBrowser {
 			}
 			catch (BuildException ex) {
 				await DialogHostService.ShowDialog(
-					new ItemEditorViewModel {
+					new MessageDialogViewModel {
 						Name = LocalizeExtension.Localize("创建动作"),
 						Description = ex.GetFullMessage(),
 						Archive = { new CommandItem(LocalizeExtension.Localize("OK"), null) },
@@ -92,7 +92,7 @@ namespace PackageBrowser {
 			}
 			if (!added) {
 				await DialogHostService.ShowDialog(
-					new ItemEditorViewModel {
+					new MessageDialogViewModel {
 						Name = LocalizeExtension.Localize("创建动作"),
 						Description = LocalizeExtension.Localize("ActionNotAdded"),
 						Archive = { new CommandItem(LocalizeExtension.Localize("OK"), null) },

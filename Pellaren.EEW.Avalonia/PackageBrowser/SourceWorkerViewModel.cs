@@ -80,7 +80,7 @@ namespace PackageBrowser {
 		}
 
 		[RelayCommand] public async Task SendReportAsync() {
-			var dialog = new ItemEditorViewModel {
+			var dialog = new MessageDialogViewModel {
 				Name = LocalizeExtension.Localize("/Dialog/SourceWorker/Errors"),
 				Description = string.Join('\n', Model.GetErrors().Select(ExceptionMessageExtensions.GetFullMessage)),
 			};
@@ -103,7 +103,7 @@ namespace PackageBrowser {
 				else {
 					var ex = Model.GetConnectionException();
 					if (ex != null) {
-						var dialog = new ItemEditorViewModel {
+						var dialog = new MessageDialogViewModel {
 							Name = LocalizeExtension.Localize("/Dialog/SourceWorker/Error"),
 							Description = string.Format(SharedCultures.CurrentCulture, "{0}\n\n{1}", LocalizeExtension.Localize("/Message/SourceWorker/ReconnectFail"), ExceptionMessageExtensions.GetFullMessage(ex)),
 						};
@@ -118,7 +118,7 @@ namespace PackageBrowser {
 			else {
 				var ex = Model.GetTerminationException();
 				if (ex != null) {
-					var dialog = new ItemEditorViewModel {
+					var dialog = new MessageDialogViewModel {
 						Name = LocalizeExtension.Localize("/Dialog/SourceWorker/Error"),
 						Description = string.Format(SharedCultures.CurrentUICulture, "{0}\n\n{1}", LocalizeExtension.Localize(HandleReconnectException(ex) ? "/Message/SourceWorker/ClientFail" : "/Message/SourceWorker/OpFail"), ExceptionMessageExtensions.GetFullMessage(ex)),
 					};

@@ -50,7 +50,7 @@ public class ComponentsFlowTests {
 		var list = Assert.IsType<BuilderListViewModel>(Shown());
 		list.SelectedBuilder = list.Builders.Single(b => b.Name == "File");
 		list.ConfirmCommand.Execute(null);
-		Assert.Contains("No path.", Assert.IsType<ItemEditorViewModel>(Shown()).Description);
+		Assert.Contains("No path.", Assert.IsType<MessageDialogViewModel>(Shown()).Description);
 		DialogHostService.CloseDialog();
 		await add;
 		Assert.Single(page.Entries);

@@ -53,7 +53,7 @@ public class ViewTests {
 		{ nameof(BuilderListViewModel), typeof(BuilderListView), typeof(ComboBox) },
 		{ nameof(PropertyListViewModel), typeof(PropertyListView), typeof(ItemsControl) },
 		{ nameof(FeatureViewModel), typeof(ExtensionEntryView), typeof(Expander) },
-		{ nameof(ItemEditorViewModel), typeof(MessageDialogView), typeof(Button) },
+		{ nameof(MessageDialogViewModel), typeof(MessageDialogView), typeof(Button) },
 		{ nameof(FieldSelector), typeof(SelectionView), typeof(ComboBox) },
 		{ nameof(TextSetting), typeof(TextSettingView), typeof(TextBox) },
 		{ nameof(ValueViewModel), typeof(StringValueView), typeof(TextBox) },
@@ -79,7 +79,7 @@ public class ViewTests {
 		nameof(BuilderListViewModel) => new BuilderListViewModel([]),
 		nameof(PropertyListViewModel) => new PropertyListViewModel(new object(), []),
 		nameof(FeatureViewModel) => new FeatureViewModel(),
-		nameof(ItemEditorViewModel) => new ItemEditorViewModel { Name = "Title", Description = "Text", Items = { new CommandItem("OK") } },
+		nameof(MessageDialogViewModel) => new MessageDialogViewModel { Name = "Title", Description = "Text", Items = { new CommandItem("OK") } },
 		nameof(FieldSelector) => ViewModelFactory.Create(new Box(typeof(DayOfWeek), DayOfWeek.Monday)),
 		nameof(TextSetting) => ViewModelFactory.Create(new Box(typeof(int), 3)),
 		nameof(ValueViewModel) => ViewModelFactory.Create(new Box(typeof(string), "x")),
@@ -171,7 +171,7 @@ public class ViewTests {
 	[AvaloniaFact]
 	public async Task MessageDialogShowsInTheShellAndReturnsTheChosenButtonsResult() {
 		var window = Show(new MainViewModel());
-		var dialog = new ItemEditorViewModel { Name = "Errors", Description = "bad line" };
+		var dialog = new MessageDialogViewModel { Name = "Errors", Description = "bad line" };
 		dialog.Archive.Add(new CommandItem("Clear", true));
 		dialog.Items.Add(new CommandItem("Close", false));
 		var result = DialogHostService.ShowDialog(dialog);

@@ -46,7 +46,7 @@ namespace App.Serialization {
 		private readonly Dictionary<Type, Func<Control>> factoryCache = new Dictionary<Type, Func<Control>>();
 		private static readonly IReadOnlyDictionary<Type, Type> ViewMap = new Dictionary<Type, Type>
 		{
-			{ typeof(ItemEditorViewModel), typeof(MessageDialogView) },
+			{ typeof(MessageDialogViewModel), typeof(MessageDialogView) },
 			{ typeof(BuilderListViewModel), typeof(BuilderListView) },
 			{ typeof(PropertyListViewModel), typeof(PropertyListView) },
 			{ typeof(BuilderDialogViewModel), typeof(BuilderDialogView) },

@@ -2,7 +2,7 @@ using CommunityToolkit.Mvvm.ComponentModel;
 using System.Collections.ObjectModel;
 
 namespace PackageBrowser {
-	internal sealed partial class ItemEditorViewModel : ViewModelBase {
+	internal sealed partial class MessageDialogViewModel : ViewModelBase {
 		/// <summary>
 		/// The source generator makes Tag, Name and Description properties that raise change
 		/// notifications; class must stay partial.
