@@ -47,8 +47,8 @@ namespace PackageBrowser {
 		}
 
 		[ObservableProperty]
-		int m_sortOrder;
-		partial void OnSortOrderChanged(int value) {
+		int m_filterIndex;
+		partial void OnFilterIndexChanged(int value) {
 			FetchTask.Task.ContinueWith(
 				t => ApplyFilter(t.Result),
 				m_cts.Token,
@@ -112,8 +112,8 @@ namespace PackageBrowser {
 			Func<ExtensionViewModel, bool> filter;
 			// 1 shows installed packages, 2 shows changed packages, and any other value shows
 			// all.
-			if (SortOrder == 1) filter = p => p.IsInstalled;
-			else if (SortOrder == 2) filter = p => p.IsSelectionChanged;
+			if (FilterIndex == 1) filter = p => p.IsInstalled;
+			else if (FilterIndex == 2) filter = p => p.IsSelectionChanged;
 			else filter = p => true;
 			list.Filter(filter);
 		}

@@ -30,13 +30,13 @@ public class RepositoryViewModelTests {
 
 		Assert.Equal(["ext_RepoA", "ext_RepoB", "ext_RepoC"], list.AllPackages.Select(p => p.PackageId));
 		Assert.Equal(1, vm.VisiblePackageCount);
-		vm.SortOrder = 1;
+		vm.FilterIndex = 1;
 		Dispatcher.UIThread.RunJobs();
 		Assert.Equal(["ext_RepoA", "ext_RepoB"], Shown());
-		vm.SortOrder = 2;
+		vm.FilterIndex = 2;
 		Dispatcher.UIThread.RunJobs();
 		Assert.Equal(["ext_RepoA"], Shown());
-		vm.SortOrder = 0;
+		vm.FilterIndex = 0;
 		Dispatcher.UIThread.RunJobs();
 		Assert.Equal(3, Shown().Length);
 	}
