@@ -12,7 +12,7 @@ namespace PackageBrowser {
 	internal sealed partial class ComponentViewModel : ViewModelBase {
 		private readonly BuildContext Model;
 		private readonly WeakReference<BuilderDialogViewModel> _host;
-		private readonly bool _verbose;
+		private readonly bool _isFixed;
 		public BuildContext Change { get { return Model; } }
 		public string DisplayName {
 			get {
@@ -30,7 +30,7 @@ namespace PackageBrowser {
 					?? descriptor.Type;
 			}
 		}
-		public bool IsFixed { get { return _verbose; } }
+		public bool IsFixed { get { return _isFixed; } }
 		public bool IsRemoval { get { return Model.Descriptor.IsRemoval; } }
 		/// <summary>
 		/// Removal rows show their title dimmed.
@@ -51,9 +51,9 @@ namespace PackageBrowser {
 			Model = model;
 			// A weak reference, so a row never keeps the dialog alive by itself.
 			_host = new WeakReference<BuilderDialogViewModel>(host);
-			_verbose = editable;
+			_isFixed = editable;
 			Name = Model.Descriptor.Name;
-			_Kind = new PropertyListViewModel(model.State, model.Descriptor.ObjectProperties);
+			_propertyEditor = new PropertyListViewModel(model.State, model.Descriptor.ObjectProperties);
 		}
 
 		[RelayCommand]
@@ -90,7 +90,7 @@ namespace PackageBrowser {
 		}
 
 		[ObservableProperty]
-		private PropertyListViewModel _Kind;
+		private PropertyListViewModel _propertyEditor;
 
 		#endregion // Observable Properties
 	}
