@@ -42,7 +42,7 @@ namespace Components {
 
 		public void LoadExtensions() {
 			_collectExtensionsFromAppAssembly();
-			foreach (var ei in ExtensionRegistry2.Instance.Entries) {
+			foreach (var ei in ExtensionManager.Instance.Entries) {
 				var assembly = ei.LoadedAssembly;
 				if (assembly == null) continue;
 				try {

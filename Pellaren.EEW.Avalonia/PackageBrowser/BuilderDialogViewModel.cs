@@ -37,7 +37,7 @@ namespace PackageBrowser {
 			foreach (var c in script.Changes) OnStructureChanged(null, c);
 			script.ComponentAdded += OnStructureChanged;
 			script.ComponentRemoved += OnStructureDeleted;
-			ExtensionRegistry2.Instance.Changed += OnReloaded;
+			ExtensionManager.Instance.Changed += OnReloaded;
 		}
 
 		[MemberNotNull(nameof(_addDialogViewModel))]

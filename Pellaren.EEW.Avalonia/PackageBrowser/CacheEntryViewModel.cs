@@ -15,17 +15,17 @@ namespace PackageBrowser {
 		[RelayCommand]
 		public void Purge() {
 			foreach (var item in Entries) {
-				var entryDir = ExtensionRegistry2.GetSourcePath(item.EffectiveExtension);
+				var entryDir = ExtensionManager.GetSourcePath(item.EffectiveExtension);
 				if (Directory.Exists(entryDir)) {
 					Directory.Delete(entryDir, true);
 				}
 				// Recreating the folder right after deleting it leaves an empty source directory,
 				// so later code that expects the path to exist still finds it.
 				Directory.CreateDirectory(entryDir);
-				ExtensionRegistry2.Instance.RemoveEntry(item.EffectiveExtension);
+				ExtensionManager.Instance.RemoveEntry(item.EffectiveExtension);
 			}
 			// Raised once after the loop, not per entry, so listeners refresh a single time.
-			ExtensionRegistry2.Instance.NotifyChanged();
+			ExtensionManager.Instance.NotifyChanged();
 			DialogHostService.CloseDialog();
 		}
 

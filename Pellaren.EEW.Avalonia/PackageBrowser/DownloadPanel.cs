@@ -78,7 +78,7 @@ namespace PackageBrowser {
 			// Without a storage provider nothing is imported and the downloads are kept.
 			if (storageProvider == null) return;
 			var files = await Task.WhenAll(DownloadTasks.Select(task => storageProvider.TryGetFileFromPathAsync(new Uri(task.DownloadFilePath)))).ConfigureAwait(true);
-			using var filter = new ExtensionFilter(EnsureNonNull(files), ExtensionRegistry2.Instance.Entries);
+			using var filter = new ExtensionFilter(EnsureNonNull(files), ExtensionManager.Instance.Entries);
 			var result = await DialogHostService.ShowDialog(filter).ConfigureAwait(true);
 			// Files are deleted whether or not anything was selected, before the import opens.
 			foreach (var task in DownloadTasks) task.DeleteDownloadedFile();

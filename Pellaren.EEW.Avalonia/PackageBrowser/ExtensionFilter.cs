@@ -57,20 +57,20 @@ namespace PackageBrowser
 		{
 			foreach (var v in Entries)
 			{
-				bool hasCurrent = ExtensionRegistry2.Instance.GetEntry(v).CurrentExtension != null;
-				var sourcePath = ExtensionRegistry2.GetSourcePath(v.Second);
+				bool hasCurrent = ExtensionManager.Instance.GetEntry(v).CurrentExtension != null;
+				var sourcePath = ExtensionManager.GetSourcePath(v.Second);
 				string targetPath;
 				if (hasCurrent) targetPath = sourcePath;
 				else
 				{
 					if (Directory.Exists(sourcePath)) Directory.Delete(sourcePath, true);
-					targetPath = ExtensionRegistry2.GetCachePath(v.Second);
+					targetPath = ExtensionManager.GetCachePath(v.Second);
 				}
 				// Clears the target so no files from an earlier copy remain.
 				if (Directory.Exists(targetPath)) Directory.Delete(targetPath, true);
 				DirectoryCopier.CopyDirectoryRecursive(v.Label, targetPath, true);
 			}
-			ExtensionRegistry2.Instance.NotifyChanged();
+			ExtensionManager.Instance.NotifyChanged();
 			DialogHostService.CloseDialogWithResult(Entries);
 			Dispose();
 		}
@@ -156,7 +156,7 @@ namespace PackageBrowser
 			var dllpath = Path.Combine(info.FullName, assemblyName + ".dll");
 			if (!File.Exists(dllpath)) throw new FileNotFoundException(LocalizeExtension.Localize("CannotOpenPath"));
 			// Read info
-			var einfo = await ExtensionRegistry2.Instance.Resolver.ResolveDllAsync(dllpath, info, assemblyName, ct).ConfigureAwait(true);
+			var einfo = await ExtensionManager.Instance.Resolver.ResolveDllAsync(dllpath, info, assemblyName, ct).ConfigureAwait(true);
 			_extensions.TryGetValue(assemblyName, out var current);
 			// Rejects a package whose hash matches the extension already requested under the same
 			// assembly name.

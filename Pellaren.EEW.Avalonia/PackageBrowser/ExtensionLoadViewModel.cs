@@ -23,7 +23,7 @@ sealed partial class ExtensionLoadViewModel : ViewModelBase {
 
 	public ExtensionLoadViewModel() {
 		IsLoading = true;
-		Task.Run(ExtensionRegistry2.Instance.LoadAsync, CancellationToken.None).ContinueWith(OnLoadCompleted, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Current);
+		Task.Run(ExtensionManager.Instance.LoadAsync, CancellationToken.None).ContinueWith(OnLoadCompleted, CancellationToken.None, TaskContinuationOptions.None, TaskScheduler.Current);
 	}
 
 	public static void LoadData() {
@@ -38,9 +38,9 @@ sealed partial class ExtensionLoadViewModel : ViewModelBase {
 
 	void OnLoaded(Task task) {
 		// Pages that list builders rebuild from the newly loaded extensions.
-		ExtensionRegistry2.Instance.NotifyChanged();
+		ExtensionManager.Instance.NotifyChanged();
 		IsLoading = false;
-		foreach (var item in ExtensionRegistry2.Instance.Entries.Where(item => item.Name != null || !string.IsNullOrEmpty(item.Label))) {
+		foreach (var item in ExtensionManager.Instance.Entries.Where(item => item.Name != null || !string.IsNullOrEmpty(item.Label))) {
 			HasError = true;
 			Items.Add(item);
 		}

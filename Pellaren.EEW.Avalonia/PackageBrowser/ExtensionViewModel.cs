@@ -47,7 +47,7 @@ namespace PackageBrowser {
 		}
 		public void Reset() {
 			Pellaren.EEW.Extensions.ExtensionInfo? mostRelevant;
-			if (Components.ExtensionRegistry2.Instance.TryGetEntry(PackageId, out var data) && (mostRelevant = data.RequestedExtension) != null) {
+			if (Components.ExtensionManager.Instance.TryGetEntry(PackageId, out var data) && (mostRelevant = data.RequestedExtension) != null) {
 				IsInstalled = true;
 				InstalledVersion = mostRelevant.Version;
 				// Compares the selection's string with the installed version's string. When the

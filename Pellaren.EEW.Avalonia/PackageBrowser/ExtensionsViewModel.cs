@@ -20,7 +20,7 @@ namespace PackageBrowser {
 			extensions.AddRange(m_registry.Entries.OrderBy(it => it.EffectiveExtension.AssemblyName));
 			Extensions = extensions.AsReadOnly();
 		}
-		private readonly ExtensionRegistry2 m_registry = ExtensionRegistry2.Instance;
+		private readonly ExtensionManager m_registry = ExtensionManager.Instance;
 
 		public ExtensionsViewModel() {
 			UpdateExtensions();

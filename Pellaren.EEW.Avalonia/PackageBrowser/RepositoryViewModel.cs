@@ -22,11 +22,11 @@ namespace PackageBrowser {
 			// Assigning the selected repository runs the generated change handler, which builds
 			// the fetcher and starts the first refresh.
 			SelectedRepository = Repositories[0];
-			ExtensionRegistry2.Instance.Changed += OnResourceNotifyEvent;
+			ExtensionManager.Instance.Changed += OnResourceNotifyEvent;
 		}
 
 		public void Dispose() {
-			ExtensionRegistry2.Instance.Changed -= OnResourceNotifyEvent;
+			ExtensionManager.Instance.Changed -= OnResourceNotifyEvent;
 			m_fetcher?.Dispose();
 			// Cancel first so pending continuations stop before the source is disposed.
 			m_cts.Cancel();

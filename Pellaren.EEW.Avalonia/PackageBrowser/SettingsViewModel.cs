@@ -41,7 +41,7 @@ namespace PackageBrowser {
 		}
 
 		public SettingsViewModel() {
-			m_registry = ExtensionRegistry2.Instance;
+			m_registry = ExtensionManager.Instance;
 			m_components = ExtensionRegistry.Instance;
 			m_selectedIndex = 180339521 + ResourceValues.TableValue620;
 			m_extensionsPage = new ExtensionsViewModel();
@@ -51,11 +51,11 @@ namespace PackageBrowser {
 			m_aboutPage = new AssemblyCatalog();
 			m_app = GeneratorContext.Instance;
 			UpdatePageItems();
-			// Pages are rebuilt when ExtensionRegistry2 changes even though they are read from
+			// Pages are rebuilt when ExtensionManager changes even though they are read from
 			// ExtensionRegistry.
 			m_registry.Changed += (sender, e) => UpdatePageItems();
 		}
-		private readonly ExtensionRegistry2 m_registry;
+		private readonly ExtensionManager m_registry;
 		private readonly ExtensionRegistry m_components;
 		private readonly GeneratorContext m_app;
 

@@ -12,7 +12,7 @@ public class ExtensionRegistryTests {
 	public void Entries_follow_requests_and_NotifyChanged_saves_the_requested_ones() {
 		var path = Path.Combine(Directory.CreateTempSubdirectory().FullName, "Settings.json");
 		global::App.Serialization.Properties.Settings.Default.SettingsPath = path;
-		var registry = ExtensionRegistry2.Instance;
+		var registry = ExtensionManager.Instance;
 		var feed = new ExtensionInfo { AssemblyName = "ext_Feed", Version = new(1, 0) };
 		var feed2 = new ExtensionInfo { AssemblyName = "ext_Feed", Version = new(2, 0) };
 		var clock = new ExtensionInfo { AssemblyName = "ext_Clock" };

@@ -22,7 +22,7 @@ public class PackagesFlowTests {
 		repo.Add("repo/PackageList.json", """[{"id":"ext_LocalFeed","platforms":{"HERE":{"name":"ext_LocalFeed","latestVersion":{"version":"1.0.0.0"}}}}]""".Replace("HERE", here));
 		repo.Add(dir + "PackageInfo.json", """{"name":"ext_LocalFeed","latestVersion":{"version":"1.0.0.0"},"versions":["1.0.0.0"]}""");
 		repo.Add(dir + "1.0.0.0/VersionInfo.json", """{"version":"1.0.0.0","files":[{"name":"ext_LocalFeed.zip"}]}""");
-		if (ExtensionRegistry2.Instance.TryGetEntry("ext_LocalFeed", out var old)) ExtensionRegistry2.Instance.RemoveEntry(old.EffectiveExtension);
+		if (ExtensionManager.Instance.TryGetEntry("ext_LocalFeed", out var old)) ExtensionManager.Instance.RemoveEntry(old.EffectiveExtension);
 		// As on a first run, the temporary folder does not exist yet.
 		if (Directory.Exists(MainApplication.Instance.Services.TempPath)) Directory.Delete(MainApplication.Instance.Services.TempPath, true);
 		var inner = new DialogHost { Identifier = @"global\sla" };

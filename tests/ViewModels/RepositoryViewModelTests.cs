@@ -18,8 +18,8 @@ public class RepositoryViewModelTests {
 		repo.Add("repo/PackageList.json", System.Text.Json.JsonSerializer.Serialize(new[] {
 			Package("ext_RepoC", "2.0.0", here), Package("ext_RepoA", "1.1.0", here), Package("ext_RepoB", "1.0.0", here), Package("ext_RepoD", "1.0.0", "other-os") }));
 		// A is installed in an older version, B in the listed one.
-		ExtensionRegistry2.Instance.GetOrCreateEntry(new ExtensionInfo { AssemblyName = "ext_RepoA", Version = new(1, 0, 0) });
-		ExtensionRegistry2.Instance.GetOrCreateEntry(new ExtensionInfo { AssemblyName = "ext_RepoB", Version = new(1, 0, 0) });
+		ExtensionManager.Instance.GetOrCreateEntry(new ExtensionInfo { AssemblyName = "ext_RepoA", Version = new(1, 0, 0) });
+		ExtensionManager.Instance.GetOrCreateEntry(new ExtensionInfo { AssemblyName = "ext_RepoB", Version = new(1, 0, 0) });
 
 		using var vm = new RepositoryViewModel { SelectedRepository = repo.ListUri };
 		Assert.True(vm.IsLoading);

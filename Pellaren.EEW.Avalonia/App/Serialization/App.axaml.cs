@@ -122,8 +122,8 @@ public partial class MainApplication : Application {
 	/// </summary>
 	private static void LoadExtensions() {
 		foreach (var extension in GeneratorContext.Instance.Extensions)
-			Components.ExtensionRegistry2.Instance.GetOrCreateEntry(extension);
-		Task.Run(Components.ExtensionRegistry2.Instance.LoadAsync).ContinueWith(t => Trace.TraceError("Loading extensions failed: {0}", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
+			Components.ExtensionManager.Instance.GetOrCreateEntry(extension);
+		Task.Run(Components.ExtensionManager.Instance.LoadAsync).ContinueWith(t => Trace.TraceError("Loading extensions failed: {0}", t.Exception), TaskContinuationOptions.OnlyOnFaulted);
 	}
 
 	private static void DisableAvaloniaDataAnnotationValidation() {

@@ -9,13 +9,13 @@ namespace Components;
 /// <summary>
 /// Extension management.
 /// </summary>
-internal sealed class ExtensionRegistry2 {
-	private ExtensionRegistry2() { Resolver = new(); }
-	private static ExtensionRegistry2? instance;
+internal sealed class ExtensionManager {
+	private ExtensionManager() { Resolver = new(); }
+	private static ExtensionManager? instance;
 	/// <summary>
 	/// The singleton instance.
 	/// </summary>
-	public static ExtensionRegistry2 Instance => instance ??= new ExtensionRegistry2();
+	public static ExtensionManager Instance => instance ??= new ExtensionManager();
 	/// <summary>
 	/// The global extension resolver.
 	/// </summary>
