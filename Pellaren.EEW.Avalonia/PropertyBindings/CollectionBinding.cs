@@ -10,21 +10,21 @@ namespace PropertyBindings {
 			var list = Value as System.Collections.Generic.IEnumerable<T>;
 			if (list != null)
 			foreach (var i in list) {
-				Items2.Add(i);
+				ItemValues.Add(i);
 				// Children.Count is read before this Add, so each ItemReference indexes the entry
-				// just added to Items2.
+				// just added to ItemValues.
 				Children.Add(ViewModelFactory.Create(
-					new ItemReference(Items2, Children.Count, typeof(T))
+					new ItemReference(ItemValues, Children.Count, typeof(T))
 				));
 			}
 		}
 
 		public override void Execute() {
-			if (ValueType2.IsAssignableTo(typeof(ICollection<T>))) {
+			if (CollectionType.IsAssignableTo(typeof(ICollection<T>))) {
 				try {
 					// Needs a public parameterless constructor; without one, the catch leaves
 					// Value unchanged.
-					var list = (ICollection<T>)Activator.CreateInstance(ValueType2);
+					var list = (ICollection<T>)Activator.CreateInstance(CollectionType);
 					// A read-only collection is stored empty.
 					if (!list.IsReadOnly)
 						foreach (ValueViewModel itemViewModel in Children)

@@ -9,33 +9,33 @@ namespace PropertyBindings {
 	/// Opens a collection editor; the base form is used when the bound type is not an enumerable.
 	/// </summary>
 	internal class CommandViewModel : ValueViewModel, ICommandItems {
-		public Type ValueType2 {
-			get { return _ValueType2; }
+		public Type CollectionType {
+			get { return _CollectionType; }
 		}
-		private readonly Type _ValueType2;
+		private readonly Type _CollectionType;
 
-		public ObservableCollection<object> Items2 {
-			get { return _Items2; }
+		public ObservableCollection<object> ItemValues {
+			get { return _ItemValues; }
 		}
-		readonly ObservableCollection<object> _Items2 = new();
+		readonly ObservableCollection<object> _ItemValues = new();
 
 		public ObservableCollection<ValueViewModel> Children {
 			get { return _Children; }
 		}
 		ObservableCollection<ValueViewModel> ICommandItems.Items => Children;
-		IRelayCommand ICommandItems.Command => Command2;
+		IRelayCommand ICommandItems.Command => Command;
 		readonly ObservableCollection<ValueViewModel> _Children = new();
 
 		/// <summary>
 		/// valueType is the concrete collection to create, not the element type.
 		/// </summary>
 		public CommandViewModel(IValueBinding binding, Type valueType) : base(binding) {
-			_ValueType2 = valueType;
+			_CollectionType = valueType;
 		}
 
-		private RelayCommand _Command2;
-		public IRelayCommand Command2 {
-			get { return _Command2 ??= new RelayCommand(Execute); }
+		private RelayCommand _Command;
+		public IRelayCommand Command {
+			get { return _Command ??= new RelayCommand(Execute); }
 		}
 
 		public virtual void Execute() {

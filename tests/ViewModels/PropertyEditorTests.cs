@@ -52,7 +52,7 @@ public class PropertyEditorTests {
 		editor.Entries[5].IsSelected = false;
 		editor.Entries[1].IsSelected = true;
 		_ = DialogHostService.ShowDialog(editor);
-		editor.Command2.Execute(null);
+		editor.Command.Execute(null);
 		Assert.Equal([DayOfWeek.Sunday, DayOfWeek.Monday], (HashSet<DayOfWeek>)days.Value!);
 		Assert.False(host.IsOpen);
 	}
