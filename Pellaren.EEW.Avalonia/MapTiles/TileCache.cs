@@ -17,8 +17,8 @@ internal abstract class MapTile(TileIndex index) : IDisposable {
 	protected abstract Uri GetSourceUri();
 	/// <summary>Reads the content from the downloaded or cached file.</summary>
 	protected abstract Task DownloadAsync(FileInfo tempFile, CancellationToken cancellationToken);
-	protected virtual void Dispose2(bool disposing) { }
-	public void Dispose() => Dispose2(true);
+	protected virtual void Dispose(bool disposing) { }
+	public void Dispose() => Dispose(true);
 
 	internal async Task LoadAsync(string path, CancellationToken cancellationToken) {
 		var file = new FileInfo(path);

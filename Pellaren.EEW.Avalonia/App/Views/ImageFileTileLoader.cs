@@ -14,8 +14,8 @@ namespace App.Views {
 		/// <summary>
 		/// Both the bitmap and the image made from it are disposed, and each may be null.
 		/// </summary>
-		protected override void Dispose2(bool disposing) {
-			base.Dispose2(disposing);
+		protected override void Dispose(bool disposing) {
+			base.Dispose(disposing);
 			if (disposing) {
 				if (bitmap != null) bitmap.Dispose();
 				if (Image != null) Image.Dispose();
