@@ -34,9 +34,9 @@ namespace Components {
 				}
 				catch (Exception ex) {
 					if (catches is null) catches = new();
-					var msg_name = request.Name ?? request.Type;
-					var ex2 = new InvalidOperationException(string.Format(SharedCultures.CurrentCulture, LocalizeExtension.Localize("{0}: {1}"), msg_name, ex.Message), ex);
-					catches.Add((ex2, request));
+					var name = request.Name ?? request.Type;
+					var wrapped = new InvalidOperationException(string.Format(SharedCultures.CurrentCulture, LocalizeExtension.Localize("{0}: {1}"), name, ex.Message), ex);
+					catches.Add((wrapped, request));
 				}
 			}
 			// Runs even when some builds failed, so settings-free builders are still added before
