@@ -45,7 +45,7 @@ internal sealed class ExtensionManager {
 	/// <param name="extension">The extension.</param>
 	/// <returns>The entry.</returns>
 	public ExtensionViewModel GetEntry(ExtensionSelection extension) {
-		return GetOrCreateEntry(extension.Second);
+		return GetOrCreateEntry(extension.Imported);
 	}
 	/// <summary>
 	/// Gets an extension model by <see cref="ExtensionInfo"/>.

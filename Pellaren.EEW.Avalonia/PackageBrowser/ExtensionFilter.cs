@@ -58,17 +58,17 @@ namespace PackageBrowser
 			foreach (var v in Entries)
 			{
 				bool hasCurrent = ExtensionManager.Instance.GetEntry(v).CurrentExtension != null;
-				var sourcePath = ExtensionManager.GetSourcePath(v.Second);
+				var sourcePath = ExtensionManager.GetSourcePath(v.Imported);
 				string targetPath;
 				if (hasCurrent) targetPath = sourcePath;
 				else
 				{
 					if (Directory.Exists(sourcePath)) Directory.Delete(sourcePath, true);
-					targetPath = ExtensionManager.GetCachePath(v.Second);
+					targetPath = ExtensionManager.GetCachePath(v.Imported);
 				}
 				// Clears the target so no files from an earlier copy remain.
 				if (Directory.Exists(targetPath)) Directory.Delete(targetPath, true);
-				DirectoryCopier.CopyDirectoryRecursive(v.Label, targetPath, true);
+				DirectoryCopier.CopyDirectoryRecursive(v.FolderPath, targetPath, true);
 			}
 			ExtensionManager.Instance.NotifyChanged();
 			DialogHostService.CloseDialogWithResult(Entries);
@@ -90,8 +90,8 @@ namespace PackageBrowser
 			_disposed = true;
 			foreach (var v in Entries)
 			{
-				if (!v.Enabled) continue;
-				Directory.Delete(v.Label, true);
+				if (!v.IsTemporary) continue;
+				Directory.Delete(v.FolderPath, true);
 			}
 			_cancellation.Dispose();
 		}

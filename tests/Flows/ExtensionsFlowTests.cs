@@ -59,8 +59,8 @@ public class ExtensionsFlowTests {
 		var dir = Folder();
 
 		var reviewed = Assert.Single((await Review(registry.Entries, dir)).Entries);
-		Assert.Null(reviewed.First);
-		var info = reviewed.Second;
+		Assert.Null(reviewed.Current);
+		var info = reviewed.Imported;
 		Assert.Equal(("ext_LocalFeed", new Version(1, 0, 0, 0), "Local EEW feed"), (info.AssemblyName, info.Version, info.DisplayName));
 		// Reading the identity loads nothing into the app.
 		Assert.DoesNotContain(AssemblyLoadContext.All.Where(c => c != AssemblyLoadContext.Default && !c.IsCollectible).SelectMany(c => c.Assemblies), a => a.GetName().Name == "ext_LocalFeed");
@@ -93,7 +93,7 @@ public class ExtensionsFlowTests {
 
 		// An update of a loaded extension is staged and replaces the installed folder at the next start.
 		var update = await Review(registry.Entries, Folder("notes.txt"));
-		Assert.Equal(info.Hash, Assert.Single(update.Entries).First!.Hash);
+		Assert.Equal(info.Hash, Assert.Single(update.Entries).Current!.Hash);
 		Apply(update);
 		Assert.True(File.Exists(Path.Combine(ExtensionManager.GetSourcePath(info), "notes.txt")));
 		Assert.False(File.Exists(Path.Combine(cache, "notes.txt")));

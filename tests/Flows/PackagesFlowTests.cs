@@ -49,7 +49,7 @@ public class PackagesFlowTests {
 
 		await LocalFeedSource.Until(() => Shown() is ExtensionFilter { IsLoading: false });
 		var review = (ExtensionFilter)Shown()!;
-		Assert.Equal("ext_LocalFeed", Assert.Single(review.Entries).Second.AssemblyName);
+		Assert.Equal("ext_LocalFeed", Assert.Single(review.Entries).Imported.AssemblyName);
 		review.CancelCommand.Execute(null);
 		await install;
 		await LocalFeedSource.Until(() => !File.Exists(Assert.Single(panel.DownloadTasks).DownloadFilePath));
