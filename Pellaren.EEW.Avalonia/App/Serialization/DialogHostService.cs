@@ -7,11 +7,11 @@ namespace App.Serialization {
 	/// Close releases the most recent one, so opens and closes must pair up.
 	/// </summary>
 	static class DialogHostService {
-		static readonly string[] Froms = [@"global\cre-access", @"global\sla"];
-		static int _i = 0;
-		public static Task<object> ShowDialog(object content) => DialogHost.Show(content, Froms[_i++]);
-		public static Task<object> ShowDialogWithClosing(object content, DialogClosingEventHandler handler) => DialogHost.Show(content, Froms[_i++], handler);
-		public static void CloseDialog() { DialogHost.Close(Froms[--_i]); }
-		public static void CloseDialogWithResult(object data) { DialogHost.Close(Froms[--_i], data); }
+		static readonly string[] HostIds = [@"global\cre-access", @"global\sla"];
+		static int _depth = 0;
+		public static Task<object> ShowDialog(object content) => DialogHost.Show(content, HostIds[_depth++]);
+		public static Task<object> ShowDialogWithClosing(object content, DialogClosingEventHandler handler) => DialogHost.Show(content, HostIds[_depth++], handler);
+		public static void CloseDialog() { DialogHost.Close(HostIds[--_depth]); }
+		public static void CloseDialogWithResult(object data) { DialogHost.Close(HostIds[--_depth], data); }
 	}
 }
