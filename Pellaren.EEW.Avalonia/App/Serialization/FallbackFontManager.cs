@@ -45,43 +45,43 @@ namespace App.Serialization
 		{
 			CultureInfo currentUICulture = SharedCultures.CurrentUICulture;
 			HashSet<Typeface> hashSet = new HashSet<Typeface>();
-			foreach (Rune current in currentUICulture.NativeName.EnumerateRunes())
+			foreach (Rune rune in currentUICulture.NativeName.EnumerateRunes())
 			{
-				if (this.TryMatchCharacter(current.Value, FontStyle.Normal, FontWeight.Normal, FontStretch.Normal, currentUICulture, out Typeface typeface))
+				if (this.TryMatchCharacter(rune.Value, FontStyle.Normal, FontWeight.Normal, FontStretch.Normal, currentUICulture, out Typeface typeface))
 				{
 					hashSet.Add(typeface);
 				}
 			}
-			int num3 = 0;
-			string text = null;
-			foreach (Typeface current2 in hashSet)
+			int bestCount = 0;
+			string bestFamily = null;
+			foreach (Typeface candidate in hashSet)
 			{
-				string text2 = current2.FontFamily.Name;
-				if (this.TryCreateGlyphTypeface(text2, FontStyle.Normal, FontWeight.Normal, FontStretch.Normal, out IGlyphTypeface glyphTypeface))
+				string familyName = candidate.FontFamily.Name;
+				if (this.TryCreateGlyphTypeface(familyName, FontStyle.Normal, FontWeight.Normal, FontStretch.Normal, out IGlyphTypeface glyphTypeface))
 				{
 					using (glyphTypeface)
 					{
-						int num5 = 0;
+						int count = 0;
 						// Characters are counted per occurrence, so repeated letters add weight.
-						foreach (Rune current3 in currentUICulture.NativeName.EnumerateRunes())
+						foreach (Rune rune in currentUICulture.NativeName.EnumerateRunes())
 						{
 							// A glyph index of 0 means the character is missing from this
 							// typeface.
-							if (glyphTypeface.GetGlyph((uint)current3.Value) != 0)
+							if (glyphTypeface.GetGlyph((uint)rune.Value) != 0)
 							{
-								num5++;
+								count++;
 							}
 						}
-						if (num5 > num3)
+						if (count > bestCount)
 						{
-							num3 = num5;
-							text = text2;
+							bestCount = count;
+							bestFamily = familyName;
 						}
 					}
 				}
 			}
 			// When no candidate covers any character, the platform default is used.
-			return text ?? this.Inner.GetDefaultFontFamilyName();
+			return bestFamily ?? this.Inner.GetDefaultFontFamilyName();
 		}
 		public string[] GetInstalledFontFamilyNames(bool checkForUpdates = false)
 		{
