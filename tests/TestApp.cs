@@ -6,7 +6,7 @@ using Avalonia.Headless;
 
 namespace Pellaren.EEW.Tests;
 
-/// <summary>The program's own application (App.axaml's styles, resources and view locators) over a temporary data folder.</summary>
+/// <summary>The program's own application (MainApplication.axaml's styles, resources and view locators) over a temporary data folder.</summary>
 public class TestApp : MainApplication
 {
     public TestApp() : base(new TestEnvironment()) { }
