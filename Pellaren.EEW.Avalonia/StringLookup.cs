@@ -1,4 +1,4 @@
-// Hidden strings and constants (PLAN.md): these accessors decode nothing and return the empty value
+// Hidden strings and constants: these accessors decode nothing and return the empty value
 // of their type; chunk fields stay null and ResourceValues fields stay unassigned. Partial, so each
 // caller's accessors can be declared once beside these.
 #pragma warning disable CS0649
