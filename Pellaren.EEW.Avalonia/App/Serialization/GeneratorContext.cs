@@ -46,7 +46,7 @@ namespace App.Serialization {
 		public ISubColorScheme SecondarySubColorScheme { get; } = new ISubColorScheme.Default(System.Drawing.Color.White, System.Drawing.Color.Black, System.Drawing.Color.FromArgb(192, 255, 255, 255));
 
 		[JsonIgnore]
-		public INetworkProxyConfiguration DisplayFormat { get; } = new NetworkProxyConfiguration();
+		public INetworkProxyConfiguration ProxyConfiguration { get; } = new NetworkProxyConfiguration();
 
 		[JsonIgnore]
 		public TaggedPropertySet TaggedPropertyCollection { get; } = new([
