@@ -100,7 +100,7 @@ namespace Components {
 				throw;
 			}
 		}
-		public bool RemoveComponent(BuildContext context) {
+		public bool RestoreComponent(BuildContext context) {
 			var request = context.Descriptor;
 			if (!_requests.Remove(request)) return false;
 			_changes.Remove(context);
@@ -111,7 +111,7 @@ namespace Components {
 			request = request.WithRemoval(false);
 			return TryAddKey(def, ref request);
 		}
-		public bool ProcessChange(BuildContext context) {
+		public bool RemoveComponent(BuildContext context) {
 			var request = context.Descriptor;
 			if (!_requests.Remove(request)) return false;
 			_changes.Remove(context);

@@ -107,12 +107,12 @@ namespace PackageBrowser {
 		}
 
 		public void EnableEntry(ComponentViewModel nodeViewModel) {
-			_script.RemoveComponent(nodeViewModel.Change);
+			_script.RestoreComponent(nodeViewModel.Change);
 			GeneratorContext.Instance.SaveToFile();
 		}
 
 		public void DisableEntry(ComponentViewModel nodeViewModel) {
-			_script.ProcessChange(nodeViewModel.Change);
+			_script.RemoveComponent(nodeViewModel.Change);
 			GeneratorContext.Instance.SaveToFile();
 		}
 

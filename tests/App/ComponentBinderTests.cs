@@ -78,7 +78,7 @@ public class ComponentBinderTests {
 		BuildContext? removed = null;
 		binder.ComponentRemoved += (_, c) => removed = c;
 
-		Assert.True(binder.ProcessChange(binder.Changes.Single()));
+		Assert.True(binder.RemoveComponent(binder.Changes.Single()));
 
 		Assert.Empty(collector.Items);
 		Assert.NotNull(removed);
@@ -87,7 +87,7 @@ public class ComponentBinderTests {
 		new ComponentBinder(restarted, requests).BuildAll();
 		Assert.Empty(restarted.Items);
 
-		Assert.True(binder.RemoveComponent(binder.Changes.Single()));
+		Assert.True(binder.RestoreComponent(binder.Changes.Single()));
 		Assert.Equal(["clock"], collector.Items);
 		Assert.False(requests.Single().IsRemoval);
 	}
