@@ -112,10 +112,10 @@ internal sealed class ExtensionManager {
 			}
 		} while (changed);
 		ExtensionRegistry.Instance.LoadExtensions();
-		// The first load initializes collectors once; later loads dispose the previous entries
-		// instead.
+		// The first load initializes collectors once; later loads refresh the automatic components
+		// of the existing entries instead.
 		if (__hasInitialized) {
-			ExtensionRegistry.Instance.DisposeEntries();
+			ExtensionRegistry.Instance.RefreshAutomatic();
 		}
 		else {
 			__hasInitialized = true;

@@ -78,7 +78,7 @@ namespace Components {
 			_getRegistryEntry(collector).BuildAll();
 		}
 
-		public void DisposeEntries() {
+		public void RefreshAutomatic() {
 			foreach (var entry in _entries) {
 				entry.Value.RefreshAutomatic();
 			}
