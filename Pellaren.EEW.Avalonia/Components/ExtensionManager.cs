@@ -152,15 +152,15 @@ internal sealed class ExtensionManager {
 	/// </summary>
 	/// <param name="extension">The extension.</param>
 	/// <returns>The storage path.</returns>
-	public static string GetCachePath(ExtensionInfo extension) {
+	public static string GetInstallPath(ExtensionInfo extension) {
 		return Path.Combine(AppUtils.AppGlobalPaths.Instance.ExtensionsPath, extension.AssemblyName);
 	}
 	/// <summary>
-	/// Gets the cache path of an extension.
+	/// Gets the staging path of an extension.
 	/// </summary>
 	/// <param name="extension">The extension.</param>
-	/// <returns>The cache path.</returns>
-	public static string GetSourcePath(ExtensionInfo extension) {
+	/// <returns>The staging path.</returns>
+	public static string GetStagingPath(ExtensionInfo extension) {
 		return Path.Combine(AppUtils.AppGlobalPaths.Instance.ExtensionsTempPath, extension.AssemblyName);
 	}
 

@@ -13,7 +13,7 @@ partial class ExtensionViewModel {
 		if (CurrentExtension != null) return false;
 		var extension = EffectiveExtension;
 		try {
-			var dir = ExtensionManager.GetCachePath(extension);
+			var dir = ExtensionManager.GetInstallPath(extension);
 			var context = new ExtensionLoadContext(dir);
 			var assembly = context.LoadFromAssemblyPath(Path.Combine(dir, extension.AssemblyName + ".dll"));
 			List<Exception> exceptions = [];

@@ -15,7 +15,7 @@ namespace PackageBrowser {
 		[RelayCommand]
 		public void Purge() {
 			foreach (var item in Entries) {
-				var entryDir = ExtensionManager.GetSourcePath(item.EffectiveExtension);
+				var entryDir = ExtensionManager.GetStagingPath(item.EffectiveExtension);
 				if (Directory.Exists(entryDir)) {
 					Directory.Delete(entryDir, true);
 				}

@@ -58,13 +58,13 @@ namespace PackageBrowser
 			foreach (var v in Entries)
 			{
 				bool hasCurrent = ExtensionManager.Instance.GetEntry(v).CurrentExtension != null;
-				var sourcePath = ExtensionManager.GetSourcePath(v.Imported);
+				var sourcePath = ExtensionManager.GetStagingPath(v.Imported);
 				string targetPath;
 				if (hasCurrent) targetPath = sourcePath;
 				else
 				{
 					if (Directory.Exists(sourcePath)) Directory.Delete(sourcePath, true);
-					targetPath = ExtensionManager.GetCachePath(v.Imported);
+					targetPath = ExtensionManager.GetInstallPath(v.Imported);
 				}
 				// Clears the target so no files from an earlier copy remain.
 				if (Directory.Exists(targetPath)) Directory.Delete(targetPath, true);

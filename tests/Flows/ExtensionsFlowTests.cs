@@ -65,7 +65,7 @@ public class ExtensionsFlowTests {
 		// Reading the identity loads nothing into the app.
 		Assert.DoesNotContain(AssemblyLoadContext.All.Where(c => c != AssemblyLoadContext.Default && !c.IsCollectible).SelectMany(c => c.Assemblies), a => a.GetName().Name == "ext_LocalFeed");
 		Apply(await Review(registry.Entries, dir));
-		var cache = ExtensionManager.GetCachePath(info);
+		var cache = ExtensionManager.GetInstallPath(info);
 		Assert.True(File.Exists(Path.Combine(cache, "ext_LocalFeed.dll")));
 		Assert.True(Directory.Exists(dir));
 		Assert.Contains(GeneratorContext.Instance.Extensions, e => e.AssemblyName == "ext_LocalFeed");
@@ -95,11 +95,11 @@ public class ExtensionsFlowTests {
 		var update = await Review(registry.Entries, Folder("notes.txt"));
 		Assert.Equal(info.Hash, Assert.Single(update.Entries).Current!.Hash);
 		Apply(update);
-		Assert.True(File.Exists(Path.Combine(ExtensionManager.GetSourcePath(info), "notes.txt")));
+		Assert.True(File.Exists(Path.Combine(ExtensionManager.GetStagingPath(info), "notes.txt")));
 		Assert.False(File.Exists(Path.Combine(cache, "notes.txt")));
 		typeof(ExtensionManager).GetMethod("CleanExtensionTemp", BindingFlags.NonPublic | BindingFlags.Static)!.Invoke(null, null);
 		Assert.True(File.Exists(Path.Combine(cache, "notes.txt")));
-		Assert.False(Directory.Exists(ExtensionManager.GetSourcePath(info)));
+		Assert.False(Directory.Exists(ExtensionManager.GetStagingPath(info)));
 	}
 
 	[AvaloniaTheory]
