@@ -23,7 +23,6 @@ namespace PropertyBindings {
 			get { return _Children; }
 		}
 		ObservableCollection<ValueViewModel> ICommandItems.Items => Children;
-		IRelayCommand ICommandItems.Command => Command;
 		readonly ObservableCollection<ValueViewModel> _Children = new();
 
 		/// <summary>
