@@ -40,9 +40,9 @@ public class ViewTests {
 		{ nameof(ReportListViewModel), typeof(ItemListView), typeof(ListBox) },
 		{ nameof(PackageSelectionViewModel), typeof(PagePickerView), typeof(ListBox) },
 		{ nameof(Host), typeof(PagesView), typeof(Expander) },
-		{ nameof(ReportCardViewModel), typeof(ReportGroupView), typeof(DashboardView) },
+		{ nameof(ReportCardViewModel), typeof(ReportCardView), typeof(DashboardView) },
 		{ nameof(ReportItemViewModel), typeof(ReportItemView), typeof(DashboardView) },
-		{ nameof(SourceWorkerListViewModel), typeof(ItemCollectionView), typeof(ListBox) },
+		{ nameof(SourceWorkerListViewModel), typeof(SourceWorkerListView), typeof(ListBox) },
 		{ nameof(SettingsViewModel), typeof(SettingsView), typeof(FileDropView) },
 		{ nameof(ExtensionsViewModel), typeof(FileDropView), typeof(FloatingButton) },
 		{ nameof(HillshadeViewModel), typeof(OptionsPanel), typeof(Slider) },
@@ -52,7 +52,7 @@ public class ViewTests {
 		{ nameof(ExtensionFilter), typeof(ProgressView), typeof(ProgressBar) },
 		{ nameof(BuilderListViewModel), typeof(BuilderListView), typeof(ComboBox) },
 		{ nameof(PropertyListViewModel), typeof(PropertyListView), typeof(ItemsControl) },
-		{ nameof(FeatureViewModel), typeof(ExtensionEntryView), typeof(Expander) },
+		{ nameof(FeatureViewModel), typeof(FeatureView), typeof(Expander) },
 		{ nameof(MessageDialogViewModel), typeof(MessageDialogView), typeof(Button) },
 		{ nameof(FieldSelector), typeof(SelectionView), typeof(ComboBox) },
 		{ nameof(TextSetting), typeof(TextSettingView), typeof(TextBox) },
@@ -121,7 +121,7 @@ public class ViewTests {
 
 		main.SelectCommand.Execute("Earthquakes");
 		Dispatcher.UIThread.RunJobs();
-		Find<ItemCollectionView>(shell);
+		Find<SourceWorkerListView>(shell);
 		main.SelectCommand.Execute("History");
 		Dispatcher.UIThread.RunJobs();
 		Find<SettingsView>(shell);

@@ -2,11 +2,11 @@ using Avalonia.Controls;
 
 namespace App.Views;
 
-internal sealed partial class ReportGroupView : UserControl {
+internal sealed partial class ReportCardView : UserControl {
 	/// <summary>
 	/// Loads the XAML, whose template swaps in DashboardView as this control's visual tree.
 	/// </summary>
-	public ReportGroupView() {
+	public ReportCardView() {
 		InitializeComponent();
 	}
 }

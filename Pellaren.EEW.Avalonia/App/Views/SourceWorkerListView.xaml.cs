@@ -2,9 +2,9 @@ using Avalonia.Controls;
 
 namespace App.Views;
 
-internal sealed partial class ItemCollectionView : UserControl
+internal sealed partial class SourceWorkerListView : UserControl
 {
-    public ItemCollectionView()
+    public SourceWorkerListView()
     {
         // Loads the paired XAML markup; without it the control renders empty.
         InitializeComponent();

@@ -12,12 +12,12 @@ using Avalonia.Controls.Documents;
 using Avalonia.Data;
 using Avalonia.Data.Converters;
 
-internal sealed partial class ExtensionEntryView : UserControl {
+internal sealed partial class FeatureView : UserControl {
 
 	/// <summary>
 	/// 构造函数
 	/// </summary>
-	public ExtensionEntryView() {
+	public FeatureView() {
 		InitializeComponent();
 	}
 }
