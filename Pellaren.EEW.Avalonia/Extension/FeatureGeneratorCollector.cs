@@ -62,13 +62,11 @@ namespace Pellaren.EEW.Avalonia.Extension {
 			base.OnComponentsChange(sender, e);
 		}
 		private static void NotifyCollectionChanged_Handler(NotifyCollectionChangedEventArgs e) {
-			// The converter is cast to the concrete registry on each call; an InvalidCastException
-			// results if it is of another type. Items that are not generators of Feature also
-			// throw here.
-			foreach (var i in e.NewItems) ((GeneratorRegistry<Type, IGenerator<Feature>, Feature>)FeatureTypeConverter.Instance.Converter).Register((IGenerator<Feature>)i);
+			// Items that are not generators of Feature throw here.
+			foreach (var i in e.NewItems) FeatureTypeConverter.Instance.Converter.Register((IGenerator<Feature>)i);
 		}
 		private static void NotifyCollectionChanged_RemoveHandler(NotifyCollectionChangedEventArgs e) {
-			foreach (var i in e.OldItems) ((GeneratorRegistry<Type, IGenerator<Feature>, Feature>)FeatureTypeConverter.Instance.Converter).Unregister((IGenerator<Feature>)i);
+			foreach (var i in e.OldItems) FeatureTypeConverter.Instance.Converter.Unregister((IGenerator<Feature>)i);
 		}
 	}
 }

@@ -57,12 +57,10 @@ namespace Pellaren.EEW.Avalonia.Extension {
 			base.OnComponentsChange(sender, e);
 		}
 		private static void NotifyCollectionChanged_Handler(NotifyCollectionChangedEventArgs e, ReportCore.ReportGenerator manager) {
-			// The registry is fetched per item and cast to the concrete type; a different registry
-			// type throws.
-			foreach (var i in e.NewItems) ((GeneratorRegistry<Type, IGenerator<ReportModel>, ReportModel>)manager.GetRegistry()).Register((IGenerator<ReportModel>)i);
+			foreach (var i in e.NewItems) manager.GetRegistry().Register((IGenerator<ReportModel>)i);
 		}
 		private static void NotifyCollectionChanged_RemoveHandler(NotifyCollectionChangedEventArgs e, ReportCore.ReportGenerator manager) {
-			foreach (var i in e.OldItems) ((GeneratorRegistry<Type, IGenerator<ReportModel>, ReportModel>)manager.GetRegistry()).Unregister((IGenerator<ReportModel>)i);
+			foreach (var i in e.OldItems) manager.GetRegistry().Unregister((IGenerator<ReportModel>)i);
 		}
 	}
 }

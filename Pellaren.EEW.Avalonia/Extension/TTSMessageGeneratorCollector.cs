@@ -48,13 +48,11 @@ public class TTSMessageGeneratorCollector : ComponentCollector<IGenerator<TTSEnt
 		base.OnComponentsChange(sender, e);
 	}
 	private static void OnComponentsChangeAdd(NotifyCollectionChangedEventArgs e, ComponentRegistry components) {
-		// The foreach casts each item to IGenerator<TTSEntry>, and GetGenerators must return that
-		// exact GeneratorRegistry type or the cast throws.
 		foreach (IGenerator<TTSEntry> component in e.NewItems)
-			((GeneratorRegistry<Type, IGenerator<TTSEntry>, TTSEntry>)components.GetGenerators()).Add(component);
+			components.GetGenerators().Add(component);
 	}
 	private static void OnComponentsChangeRemove(NotifyCollectionChangedEventArgs e, ComponentRegistry components) {
 		foreach (IGenerator<TTSEntry> component in e.OldItems)
-			((GeneratorRegistry<Type, IGenerator<TTSEntry>, TTSEntry>)components.GetGenerators()).Remove(component);
+			components.GetGenerators().Remove(component);
 	}
 }
