@@ -61,7 +61,7 @@ public abstract class MapFeatureElement(Feature feature) : IDisposable
 	/// </summary>
 	public virtual IReadOnlyList<IMapFeatureRendererScope> RendererScopes { get; } = [];
 	/// <summary>
-	/// Gets the scopes added to this element from outside, applied after <see cref="RendererScopes"/>.
+	/// Gets the scopes added to this element from outside, entered before <see cref="RendererScopes"/>.
 	/// </summary>
 	public Collection<IMapFeatureRendererScope> Scopes { get; } = [];
 	internal CompositeMapFeatureRendererScope? CompositeScope {
