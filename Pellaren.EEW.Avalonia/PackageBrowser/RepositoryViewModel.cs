@@ -22,17 +22,17 @@ namespace PackageBrowser {
 			// Assigning the selected repository runs the generated change handler, which builds
 			// the fetcher and starts the first refresh.
 			SelectedRepository = Repositories[0];
-			ExtensionManager.Instance.Changed += OnResourceNotifyEvent;
+			ExtensionManager.Instance.Changed += OnExtensionsChanged;
 		}
 
 		public void Dispose() {
-			ExtensionManager.Instance.Changed -= OnResourceNotifyEvent;
+			ExtensionManager.Instance.Changed -= OnExtensionsChanged;
 			m_fetcher?.Dispose();
 			// Cancel first so pending continuations stop before the source is disposed.
 			m_cts.Cancel();
 			m_cts.Dispose();
 		}
-		void OnResourceNotifyEvent(object sender, EventArgs e) {
+		void OnExtensionsChanged(object sender, EventArgs e) {
 			// Runs only after the current fetch has completed successfully, and is dropped once
 			// the token is cancelled on dispose.
 			FetchTask.Task.ContinueWith(UpdatePackages, m_cts.Token, TaskContinuationOptions.OnlyOnRanToCompletion, m_ui);
@@ -42,7 +42,7 @@ namespace PackageBrowser {
 			if (list == null) return;
 			list.RefreshAll();
 			// Counts changed packages across the whole list, not just those passing the filter.
-			VisiblePackageCount = list.AllPackages.Count(p => p.IsSelectionChanged);
+			ChangedPackageCount = list.AllPackages.Count(p => p.IsSelectionChanged);
 			ApplyFilter(list);
 		}
 
@@ -75,7 +75,7 @@ namespace PackageBrowser {
 		[RelayCommand]
 		public void Refresh() {
 			IsLoading = true;
-			VisiblePackageCount = 0;
+			ChangedPackageCount = 0;
 			// The cache is cleared first so the new fetch gets the list from the repository.
 			m_fetcher?.ClearCache();
 			FetchTask = new DeferredResult<PackageListViewModel>(FetchPackagesAsync());
@@ -124,6 +124,6 @@ namespace PackageBrowser {
 		[ObservableProperty]
 		bool m_isLoading;
 		[ObservableProperty]
-		int m_visiblePackageCount;
+		int m_changedPackageCount;
 	}
 }

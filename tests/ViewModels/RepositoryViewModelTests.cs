@@ -24,12 +24,12 @@ public class RepositoryViewModelTests {
 		using var vm = new RepositoryViewModel { SelectedRepository = repo.ListUri };
 		Assert.True(vm.IsLoading);
 		var list = await vm.FetchTask.Task;
-		for (int i = 0; i < 500 && vm.VisiblePackageCount == 0; i++) await Task.Delay(10);
+		for (int i = 0; i < 500 && vm.ChangedPackageCount == 0; i++) await Task.Delay(10);
 		Assert.False(vm.IsLoading);
 		string[] Shown() => list.FilteredPackages.Select(p => p.PackageId).ToArray();
 
 		Assert.Equal(["ext_RepoA", "ext_RepoB", "ext_RepoC"], list.AllPackages.Select(p => p.PackageId));
-		Assert.Equal(1, vm.VisiblePackageCount);
+		Assert.Equal(1, vm.ChangedPackageCount);
 		vm.FilterIndex = 1;
 		Dispatcher.UIThread.RunJobs();
 		Assert.Equal(["ext_RepoA", "ext_RepoB"], Shown());

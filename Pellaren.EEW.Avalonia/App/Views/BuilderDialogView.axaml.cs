@@ -7,7 +7,7 @@ namespace App.Views;
 internal sealed partial class BuilderDialogView : UserControl
 {
     /// <summary>
-    /// Code-behind for the resources list; its layout and bindings live in the paired XAML.
+    /// Code-behind for the add-component dialog; its layout and bindings live in the paired XAML.
     /// </summary>
     public BuilderDialogView()
     {
