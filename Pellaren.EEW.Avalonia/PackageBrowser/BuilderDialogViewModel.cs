@@ -52,19 +52,17 @@ namespace PackageBrowser {
 		private void OnStructureChanged(object? sender, BuildContext e) {
 			ComponentViewModel eventNode = new(this, e, _script.IsAutomatic && e.Descriptor.BuilderProperties.Count == 0);
 			// Binary search only works if _roots stays sorted by EntryComparer; every insert goes
-			// through ~index, so order holds. A negative result is the bitwise complement of the
-			// insertion point.
+			// through the found index, so order holds. A negative result is the bitwise complement
+			// of the insertion point.
 			int index = _roots.BinarySearch(eventNode, _CompareDefault);
 			// An entry that compares equal to an existing one (same priority and same State type
-			// name) is not inserted, so duplicates by that key are dropped.
-			if (index < 0) _roots.Insert(~index, eventNode);
+			// name) is inserted beside it.
+			_roots.Insert(index < 0 ? ~index : index, eventNode);
 		}
 
 		private void OnStructureDeleted(object? sender, BuildContext e) {
-			ComponentViewModel eventNode = new(this, e, _script.IsAutomatic && e.Descriptor.BuilderProperties.Count == 0);
-			// Removal matches by comparer, not identity, so it removes whichever entry has the
-			// same priority and State type.
-			int index = _roots.BinarySearch(eventNode, _CompareDefault);
+			// Removal matches the removed context itself, as several entries can compare equal.
+			int index = _roots.ToList().FindIndex(entry => entry.Change == e);
 			if (index < 0) return;
 			_roots.RemoveAt(index);
 		}

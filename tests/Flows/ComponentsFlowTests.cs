@@ -82,4 +82,28 @@ public class ComponentsFlowTests {
 		Assert.Equal(2, page.Entries.Count);
 		GeneratorContext.Instance.ExtensionsConfig.Remove(Key);
 	}
+
+	[AvaloniaFact]
+	public async Task ASecondComponentOfABuilderGetsItsOwnRowAndRemovingOneLeavesTheOther() {
+		var outer = new DialogHost { Identifier = @"global\cre-access", Content = new DialogHost { Identifier = @"global\sla" } };
+		new Window { Content = outer }.Show();
+		HashSet<BuildRequest> requests = [];
+		GeneratorContext.Instance.ExtensionsConfig[Key] = requests;
+		var binder = new ComponentBinder(new TestCollector(false, new FileBuilder()), requests);
+		var page = new BuilderDialogViewModel(binder, "Tests");
+		foreach (var path in new[] { "a.txt", "b.txt" }) {
+			var add = page.RunCommand.ExecuteAsync(null);
+			var list = Assert.IsType<BuilderListViewModel>(outer.DialogContent);
+			list.SelectedBuilder = null;
+			list.SelectedBuilder = list.Builders.Single();
+			Assert.Single(list.PropertyEditor.Properties).Value.Value = path;
+			list.ConfirmCommand.Execute(null);
+			await add;
+			DialogHostService.CloseDialog();
+		}
+		Assert.Equal(2, page.Entries.Count);
+		page.Entries.Single(e => ((FileInfo)e.Change.State).Name == "a.txt").RemoveCommand.Execute(null);
+		Assert.Equal("b.txt", ((FileInfo)Assert.Single(page.Entries).Change.State).Name);
+		GeneratorContext.Instance.ExtensionsConfig.Remove(Key);
+	}
 }
